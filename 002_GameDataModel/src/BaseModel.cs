@@ -1,0 +1,8 @@
+[System.Serializable]
+public class BaseModel
+{
+	/// <summary>
+	/// A string id shared by all models.
+	/// </summary>
+	public string id;
+}

@@ -1,0 +1,14 @@
+using Tutorial;
+using BridaFen.Common.Singleton;
+using ServerUtilities;
+using UnityEngine;
+using UIToolkit;
+
+/// <summary>
+/// No behaviour of its own beyond its type.
+/// </summary>
+public class BattleIdleState : BattleState
+{
+	public override BattleStateType type { get { return BattleStateType.Idle; } }
+
+}

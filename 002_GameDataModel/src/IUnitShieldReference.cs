@@ -1,0 +1,7 @@
+	/// <summary>
+	/// The health value of the shield.
+	/// </summary>
+	public interface IUnitShieldReference
+	{
+		float health { get; }
+	}

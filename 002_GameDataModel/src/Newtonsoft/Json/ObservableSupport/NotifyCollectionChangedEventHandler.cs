@@ -1,0 +1,7 @@
+namespace Newtonsoft.Json.ObservableSupport
+{
+	/// <summary>
+	/// The delegate behind CollectionChanged; its arguments are NotifyCollectionChangedEventArgs.
+	/// </summary>
+	public delegate void NotifyCollectionChangedEventHandler(object sender, NotifyCollectionChangedEventArgs e);
+}
