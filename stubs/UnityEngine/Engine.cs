@@ -73,7 +73,8 @@ namespace UnityEngine
                 }
         }
 
-        /// <summary>Runs frames of the given length until done() is true or maxSeconds of game time pass; returns done().</summary>
+        /// <summary>Runs frames of the given length until done() is true or maxSeconds of game time pass; returns done().
+        /// Each frame also lets a millisecond of real time pass, for downloads and other work off the frame loop.</summary>
         public static bool StepUntil(Func<bool> done, float maxSeconds, float frame = 1f / 30f)
         {
             float end = Time.time + maxSeconds;
@@ -82,6 +83,7 @@ namespace UnityEngine
                 if (Time.time >= end)
                     return false;
                 Step(frame);
+                System.Threading.Thread.Sleep(1);
             }
             return true;
         }
