@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using BridaFen.Common.Singleton;
-using BridaFen.Community;
 using System.Security.Cryptography;
-using AssetBundleVersionDictionary = System.Collections.Generic.Dictionary<string, BridaFen.AssetBundles.AssetBundleVersion>;
 
 
 public class DeNetworkAssetBundleDownload

@@ -4,10 +4,10 @@ using System.Collections.Generic;
 
 using BridaFen.Common.Singleton;
 using GameDataModel;
+using EnumTypes = GameDataModel.EnumTypes;
 using GameDataModel.Models;
 using LitJson;
 using LinqTools;
-using ServerUtilities;
 using UnityEngine;
 
 /// <summary>

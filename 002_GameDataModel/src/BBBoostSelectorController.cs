@@ -6,7 +6,6 @@ using LinqTools;
 using GameDataModel;
 using GameDataModel.EnumTypes;
 using GameDataModel.Models;
-using BlackBelt.Views.Slots;
 
 /**
  * Boost Selector

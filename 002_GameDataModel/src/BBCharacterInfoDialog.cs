@@ -3,12 +3,11 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using TriggerModels;
 using GameDataModel;
 using GameDataModel.Models;
 using GameDataModel.EnumTypes;
 using BridaFen.Common.Singleton;
-using ServerUtilities;
+using static ServerUtilities;
 
 public class BBCharacterInfoDialog : DialogController
 {

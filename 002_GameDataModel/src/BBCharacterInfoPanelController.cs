@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using GameDataModel.Models;
-using GameDataModel.Networking;
 
 /// <summary>
 /// Detail panel for one character whose buttons are enabled from the permission flags and

@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using GameDataModel;
-using GameDataModel.Networking;
 using GameDataModel.Models;
 
 /// <summary>

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using LinqTools;
 
 using GameDataModel;
+using EnumTypes = GameDataModel.EnumTypes;
 using GameDataModel.EnumTypes;
 using GameDataModel.Models;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using BridaFen.Common.Singleton;
 
-using GameDataModel = Ralvodex.API.GameDataModel;
 
 /**
  * Button with BB button look designed to be used exclusively with

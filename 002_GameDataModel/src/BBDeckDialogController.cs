@@ -9,7 +9,6 @@ using BridaFen.Common;
 
 
 using Analytics;
-using GameDataModel.Constants;
 using GameDataModel.Models;
 
 public class BBDeckDialogController : DialogController

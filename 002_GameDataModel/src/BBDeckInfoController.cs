@@ -1,4 +1,3 @@
-using GameDataModel = Ralvodex.API.GameDataModel;
 
 using UnityEngine;
 using System;

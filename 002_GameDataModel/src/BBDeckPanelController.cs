@@ -5,11 +5,6 @@ using System;
 
 
 using GameDataModel.Models;
-using UnityTools.Attributes;
-using UnityTools.EditorTools;
-using UnityTools.ExtensionMethods;
-using UnityTools.Math;
-using UnityTools.TimeTools;
 using LinqTools;
 
 /**

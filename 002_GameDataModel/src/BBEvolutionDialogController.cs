@@ -3,6 +3,7 @@ using System.Collections;
 using Analytics;
 using BridaFen.Common.Singleton;
 using GameDataModel;
+using EnumTypes = GameDataModel.EnumTypes;
 using GameDataModel.Models;
 using LinqTools;
 using LitJson;

@@ -3,7 +3,6 @@ using System.Collections;
 using System;
 
 
-using UnityTools.Attributes;
 
 	/**
 	 * `BBEvolutionItemController` is a `Controller` to manage a character item

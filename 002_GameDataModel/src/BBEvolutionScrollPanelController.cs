@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 
-using UnityTools.Attributes;
-using UnityTools.UnityCoroutine;
 
 	public class BBEvolutionScrollPanelController : BBScrollPanelController {
 		private IDictionary<UserCharacter, BBScrollItemController> _items;

@@ -4,6 +4,7 @@ using System.IO;
 using BridaFen.Common;
 using LitJson;
 using GameDataModel;
+using EnumTypes = GameDataModel.EnumTypes;
 using GameDataModel.Models;
 using GameDataModel.EnumTypes;
 using BridaFen.Common.Singleton;

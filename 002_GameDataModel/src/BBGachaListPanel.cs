@@ -1,7 +1,6 @@
 using BridaFen.Common.Singleton;
 using GameDataModel;
 using GameDataModel.Models;
-using GameDataModel.MongoBackbone;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -308,7 +307,7 @@ public class BBGachaListPanel : AbstractViewController<BBGachaListPanel.DataMode
         float height = 0;
         // Premium-currency offers use the larger prefab; the cast assumes the contents are a
         // GameBaseGachaModel.
-        if ((gachaModel.gachaOfferContents as GameBaseGachaModel).CurrencyType == CurrencyType.PREMIUM_CURRENCY)
+        if ((gachaModel.gachaOfferContents as GameBaseGachaModel).CurrencyType == GameGachaCurrencyType.Gem)
         {
             go = UnityEngine.Object.Instantiate(_premiumGachaPrefab) as GameObject;
         }

@@ -3,12 +3,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using BridaFen.Common;
-using BridaFen.Common.Service;
 using BridaFen.Common.Singleton;
 using GameDataModel;
 using GameDataModel.Models;
 using GameDataModel.EnumTypes;
-using AssetBundles;
 using LinqTools;
 using LitJson;
 using Tutorial;
@@ -52,7 +50,7 @@ public class BBGachaPrisonScene : DialogController {
         List<BBGachaListItem.DataModel> gachaModels = new List<BBGachaListItem.DataModel>(gachaOfferModels.Count);
 
         foreach(GameGachaOfferModel gachaOffer in gachaOfferModels.OrderBy(r=>r.intId)
-            .Where(r=>r.Type == (int) GameGachaOfferType.Pool))
+            .Where(r=>r.Type == (int) BBGachaListItem.GachaOfferType.BASE_GACHA))
         {
             BBGachaListItem.DataModel gachaModel = BBGachaListItem.CreateDataModel(gachaOffer);
             gachaModels.Add(gachaModel);

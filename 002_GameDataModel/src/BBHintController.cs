@@ -16,7 +16,7 @@ public class BBHintController : AbstractViewController<BBHintController.DataMode
 	/**
 	 * Creates a basic data model for a hint controller.
 	 */
-	public static DataModel CreateDataModel(Ralvodex.API.GameDataModel.Models.GameHintModel hint)
+	public static DataModel CreateDataModel(GameDataModel.Models.GameHintModel hint)
 	{
 		return new DataModel()
 		{
@@ -57,6 +57,6 @@ public class BBHintController : AbstractViewController<BBHintController.DataMode
 	 */
 	public class DataModel : ViewModel
 	{
-		public Ralvodex.API.GameDataModel.Models.GameHintModel hint;
+		public GameDataModel.Models.GameHintModel hint;
 	}
 }

@@ -1,7 +1,6 @@
 using System.Collections;
 using BridaFen.Common.Singleton;
 using GameDataModel.EnumTypes;
-using ServerUtilities;
 using UnityEngine;
 
 public class BBLoginDialogController : DialogController

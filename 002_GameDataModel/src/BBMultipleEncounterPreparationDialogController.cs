@@ -7,7 +7,7 @@ using BridaFen.Common.Singleton;
 using GameDataModel;
 using GameDataModel.EnumTypes;
 using GameDataModel.Models;
-using ServerUtilities;
+using static ServerUtilities;
 
 /// <summary>
 /// Pre-battle dialog for a list of encounters, built either from dungeon events or from daily

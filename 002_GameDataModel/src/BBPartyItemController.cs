@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using BridaFen.Common.Singleton;
 
-using GameDataModel = Ralvodex.API.GameDataModel;
 
 /**
  * Displays a party item which includes an overlay, a character portrait and

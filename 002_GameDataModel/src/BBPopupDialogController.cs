@@ -4,7 +4,6 @@ using System.Collections;
 using BridaFen.Common.Singleton;
 using GameDataModel;
 using LitJson;
-using ServerUtilities;
 using UnityEngine;
 
 /// <summary>

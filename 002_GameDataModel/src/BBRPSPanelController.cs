@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 
-using GameDataModel = Ralvodex.API.GameDataModel;
 
 using UnityEngine;
 

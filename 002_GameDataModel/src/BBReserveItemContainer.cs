@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 
-using UnityTools.Attributes;
-using UnityTools.ExtensionMethods;
 
 	/**
 	 * `BBReserveItemContainer` is an item of the reserve scroll panel that

@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using LinqTools;
 using System;
 
-using UnityTools.Attributes;
-using UnityTools.ExtensionMethods;
-using UnityTools.UnityCoroutine;
 
 	/**
 	 * `BBReservePanelController` is a `Controller` that manages a panel of

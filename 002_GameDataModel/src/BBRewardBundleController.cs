@@ -1,4 +1,3 @@
-using BBPTools;
 using GameDataModel.EnumTypes;
 using GameDataModel.Models;
 using LinqTools;

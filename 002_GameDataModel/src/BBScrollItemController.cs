@@ -3,10 +3,6 @@ using System.Collections;
 using System;
 
 
-using UnityTools.Attributes;
-using UnityTools.EditorTools;
-using UnityTools.ExtensionMethods;
-using UnityTools.TimeTools;
 
 
 	/**

@@ -13,7 +13,7 @@ public class BBTriggerSpineAnimation : MonoBehaviour
 	public string animationName; 
 	public bool autoplay = true;
 	public bool loop;  
-	public AnimationState state;
+	public Spine.AnimationState state;
 
 	private bool initialized;
 	private SkeletonAnimation cachedSpineSkeleton;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using BridaFen.Common.Singleton;
 using GameDataModel;
 using GameDataModel.Models;
-using ServerUtilities;
+using static ServerUtilities;
 using UnityEngine;
 using LinqTools;
 

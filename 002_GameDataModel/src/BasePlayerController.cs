@@ -1,4 +1,5 @@
 using GameDataModel;
+using EnumTypes = GameDataModel.EnumTypes;
 using GameDataModel.Models;
 using UnityEngine;
 using BridaFen.Puzzle.DataGeneration;

@@ -1,6 +1,6 @@
 using GameDataModel;
 using GameDataModel.EnumTypes;
-using GameDataModel.GameDataModelController;
+using static GameDataModel.GameDataModelController;
 using GameDataModel.Models;
 using LinqTools;
 using System;

@@ -1,4 +1,3 @@
-using LS12V2.DTO;
 using UnityEngine;
 using System.Collections.Generic;
 

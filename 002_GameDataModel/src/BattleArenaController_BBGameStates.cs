@@ -9,7 +9,6 @@ using GameDataModel;
 using GameDataModel.EnumTypes;
 using GameDataModel.Models;
 
-using SGMLib;
 using Tutorial;
 
 using UnityEngine;

@@ -3,7 +3,6 @@ using UnityEngine;
 using GameDataModel;
 using GameDataModel.Models;
 using System;
-using PartyQuest;
 using BridaFen.Common.Singleton;
 
 /// <summary>

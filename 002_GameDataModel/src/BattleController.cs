@@ -1,5 +1,4 @@
 using System;
-using BridaFen.Common.Utilities;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

@@ -4,9 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Tutorial;
 using BridaFen.Common.Singleton;
-using ServerUtilities;
+using static ServerUtilities;
 using UnityEngine;
-using UIToolkit;
 
 public class BattleDefeatState : BattleState
 {

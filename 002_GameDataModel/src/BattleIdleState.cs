@@ -1,8 +1,6 @@
 using Tutorial;
 using BridaFen.Common.Singleton;
-using ServerUtilities;
 using UnityEngine;
-using UIToolkit;
 
 /// <summary>
 /// No behaviour of its own beyond its type.

@@ -2,10 +2,8 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using BridaFen.Anothy;
 using BridaFen.Common;
 using BridaFen.Puzzle.Controller.Movement;
-using BridaFen.Puzzle.Controller.Boosts;
 using BridaFen.Puzzle.DataGeneration;
 using BridaFen.Puzzle.Model;
 using BridaFen.Puzzle.Model.Matches;
@@ -172,10 +170,10 @@ private void _instantiatePuzzleMatrix()
 private void _onTokenNotify(TurnObjectNotificationObject notification)
 {
 	// Initializing
-	if (this._token.State == TurnState.Idle)
+	if (this._token.State == TurnState.Active)
 	{
 		// _isTurnActive guards against starting a second _executeTurn coroutine while one is
-		// running, because the token notifies repeatedly while it stays Idle.
+		// running, because the token notifies repeatedly while it stays Active.
 		if (this._token.MovesRemaining > 0 && this._isTurnActive == false)
 		{
 			this._isTurnActive = true;
@@ -292,7 +290,7 @@ private IEnumerator _executeTurn()
 {
 	// Keep evaluating the board after every move so that if
 	// the AI removes gems that make a match, it'll reevaluate all moves.
-	while (this._token.MovesRemaining > 0 && this._token.State == TurnState.Idle)
+	while (this._token.MovesRemaining > 0 && this._token.State == TurnState.Active)
 	{
 		// Refreshes the scratch board from the live one before every search, since the previous
 		// search left it shifted.

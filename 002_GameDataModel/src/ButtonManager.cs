@@ -1,6 +1,5 @@
 using UnityEngine;
 using BridaFen.Common.Singleton;
-using Sound;
 
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using SGMLib;
 
 using GameDataModel;
 using GameDataModel.EnumTypes;

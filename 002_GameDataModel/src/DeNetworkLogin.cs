@@ -1,4 +1,3 @@
-using ServerUtilities;
 using System;
 
 /// <summary>

@@ -3,10 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using BridaFen.Common.Singleton;
 using GameDataModel;
+using EnumTypes = GameDataModel.EnumTypes;
 using GameDataModel.Models;
 using LinqTools;
 using LitJson;
-using ServerUtilities;
+using static ServerUtilities;
 using UnityEngine;
 
 

@@ -5,7 +5,7 @@ using UnityEngine;
 using BridaFen.Common.Singleton;
 using GameDataModel;
 using GameDataModel.Models;
-using ServerUtilities;
+using static ServerUtilities;
 
 public class DungeonController : MapEventPointController
 {

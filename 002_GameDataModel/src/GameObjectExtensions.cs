@@ -169,4 +169,13 @@ public static class GameObjectExtensions
         instance.transform.Zero();
         return instance;
     }
+
+    public static void SetLayerRecursively(this GameObject go, int layer)
+    {
+        go.layer = layer;
+        foreach (Transform child in go.transform)
+        {
+            child.gameObject.SetLayerRecursively(layer);
+        }
+    }
 }

@@ -446,7 +446,7 @@ public class HudController : MonoBehaviour {
 	void OpenGachaAsync(Action callback ) {
 		if (_buttonGroup.StartHandler ()) {
 			var allGachaOffer = GameDataModel.GameDataModelController.GachaOffer.GetAllModels ()
-				.Where (g => g.Type == GameDataModel.EnumTypes.GachaOfferType.GACHA)
+				.Where (g => g.Type == (int) BBGachaListItem.GachaOfferType.BASE_GACHA)
 				.OrderByDescending (g => g.SortOrder)
 				.ToList ();
 

@@ -58,7 +58,7 @@ public class LocalizationManager : Singleton<LocalizationManager>
             return false;
         }
 
-        if (GameDataModelController.CurrentDataState == GameDataModelController.DataState.NoData)
+        if (GameDataModelController.CurrentDataState == GameDataModel.EnumTypes.GameDataModelControllerDataState.None)
         {
             Log.WarningNoTrace(">>>LocalizationManager.ExistKey:: No Data in GameDataModelController");
             return false;
@@ -77,7 +77,7 @@ public class LocalizationManager : Singleton<LocalizationManager>
             return key;
         }
 
-        if (GameDataModelController.CurrentDataState == GameDataModelController.DataState.NoData)
+        if (GameDataModelController.CurrentDataState == GameDataModel.EnumTypes.GameDataModelControllerDataState.None)
         {
             Log.WarningNoTrace(">>>LocalizationManager.Get:: No Data in GameDataModelController");
             return key;

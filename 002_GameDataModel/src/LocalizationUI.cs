@@ -38,8 +38,8 @@ public class LocalizationUI : MonoBehaviour
 
     IEnumerator Start()
     {
-        // Keys are only looked up once game data is past NoData.
-        while (GameDataModelController.CurrentDataState <= GameDataModelController.DataState.NoData)
+        // Keys are only looked up once game data is past None.
+        while (GameDataModelController.CurrentDataState <= GameDataModel.EnumTypes.GameDataModelControllerDataState.None)
         {
             yield return null;
         }

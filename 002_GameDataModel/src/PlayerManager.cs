@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using LinqTools;
-using Bridafen.DataModels;
 using GameDataModel.Models;
 using BridaFen.Common.Singleton;
 using BridaFen.Puzzle.Controller;

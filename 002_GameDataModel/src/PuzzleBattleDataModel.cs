@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using LinqTools;
-using Bridafen.DataModels;
 using DM = GameDataModel.Models;
 using BridaFen.Puzzle.Controller;
 

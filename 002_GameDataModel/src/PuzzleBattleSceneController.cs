@@ -6,7 +6,6 @@ using LinqTools;
 using GameDataModel;
 using GameDataModel.EnumTypes;
 using GameDataModel.Models;
-using ServerUtilities;
 using BridaFen.Common.Singleton;
 using BridaFen.Puzzle.Controller;
 using Analytics;
@@ -125,7 +124,7 @@ public class PuzzleBattleSceneController : SceneController
 		// values rising with connection progress.
 		while (
 			Singleton<UserProfileManager>.instance.UserProfile == null ||
-			(int) Singleton<SessionManager>.instance.CurrentConnectionState < (int) SessionCarrier.ConnectionState.GameSessionConnected
+			(int) Singleton<SessionManager>.instance.CurrentConnectionState < (int) SessionManager.ConnectedState.Connected
 		);
 
 		Exception error = null;

@@ -6,8 +6,6 @@ using BridaFen.Common.Singleton;
 
 using GameDataModel;
 using GameDataModel.Models;
-using LS12V2.DTO;
-using BridaFen.Puzzle.Common;
 
 public class RegionEventsController: MonoBehaviour {
 

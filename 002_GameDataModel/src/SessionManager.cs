@@ -4,7 +4,6 @@ using System.Threading;
 using UnityEngine;
 using System.Collections.Generic;
 using BridaFen.Common.Singleton;
-using BridaFen.Querying;
 using BridaFen.Rest;
 using GameDataModel;
 using GameDataModel.EnumTypes;
@@ -387,7 +386,7 @@ public class SessionManager : Singleton<SessionManager>
 
 	private void UpdateMetadataFromServer( Action action ){
 		Log.DebugNoTrace(">>>SessionManager.UpdateMetadataFromServer");
-		GameDataModelController.UpdateMetadata<GameDataModelNetworkData>( action );
+		GameDataModelController.UpdateMetadata( action );
 
 	}
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using BridaFen.Animations.Player;
-using UI.Bonus.Complete;
 using UnityEngine;
 
 /// <summary>

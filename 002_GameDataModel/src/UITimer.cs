@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using BridaFen.Common.Singleton;
-using BridaFen.Mario;
 
 
 public class UITimer : UITimerBase {

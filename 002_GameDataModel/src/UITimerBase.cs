@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using BridaFen.Common.Singleton;
-using BridaFen.Mario;
 
 
 public class UITimerBase : SimpleTimer {

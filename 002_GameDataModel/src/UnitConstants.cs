@@ -1,5 +1,6 @@
 using UnityEngine;
 using GameDataModel;
+using EnumTypes = GameDataModel.EnumTypes;
 using GameDataModel.Models;
 using GameDataModel.EnumTypes;
 using LinqTools;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Bridafen.DataModels;
 
 public class UnitPuzzleState : UnitState
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using GameDataModel.Helper;
 using GameDataModel.EnumTypes;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Common.Networking;
 using System;
 using System.Collections.Generic;
 using BridaFen.Common.Singleton;
@@ -7,10 +6,7 @@ using LitJson;
 using GameDataModel;
 using GameDataModel.EnumTypes;
 using GameDataModel.Models;
-using UnityTools;
 using LinqTools;
-using EnumsToExtensions;
-using GameDataModel.Extensions;
 using Analytics;
 
 public class UserProfile

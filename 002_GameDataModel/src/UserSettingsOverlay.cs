@@ -1,9 +1,6 @@
 using System.Collections;
-using SimpleJSON;
-using Network.ProtocolExtensions;
 using System.Collections.Generic;
 using UnityEngine;
-using BridaFen.Common.Util;
 using LitJson;
 
 using System;

@@ -145,9 +145,9 @@ public class VFXFactory : HeavySingleton<VFXFactory>
 	
 	private void startLoadingAllAssets()
 	{
-		// Loading starts now if data is at least Initialized. Otherwise it waits for UpToDate and
+		// Loading starts now if data is at least Assigned. Otherwise it waits for UpToDate and
 		// then unsubscribes, so loading starts only once.
-		if(GameDataModelController.CurrentDataState >= GameDataModelControllerDataState.Initialized)
+		if(GameDataModelController.CurrentDataState >= GameDataModelControllerDataState.Assigned)
 		{
 			StartCoroutine(startLoading());
 		}

@@ -1,8 +1,8 @@
 using System;
 using BridaFen.Common.Singleton;
 using GameDataModel;
+using EnumTypes = GameDataModel.EnumTypes;
 using GameDataModel.Models;
-using ServerUtilities;
 using UnityEngine;
 using LinqTools;
 

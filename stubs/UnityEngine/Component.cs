@@ -28,6 +28,27 @@ namespace UnityEngine
             get { return owner == null ? null : owner.transform; }
         }
 
+        // The engine's old shortcuts: GetComponent of that type.
+        public Renderer renderer
+        {
+            get { return GetComponent<Renderer>(); }
+        }
+
+        public Collider collider
+        {
+            get { return GetComponent<Collider>(); }
+        }
+
+        public Animation animation
+        {
+            get { return GetComponent<Animation>(); }
+        }
+
+        public Camera camera
+        {
+            get { return GetComponent<Camera>(); }
+        }
+
         public override string name
         {
             get { return owner == null ? base.name : owner.name; }

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's player loop. The host program (start/ or a test) calls
 // Engine.Step(seconds) once per frame: Start before a behaviour's first Update, then Update, coroutines,
-// Invoke timers, LateUpdate, end-of-frame coroutines and the deferred Destroy calls.
+// Invoke timers, legacy Animations, LateUpdate, end-of-frame coroutines and the deferred Destroy calls.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,6 +11,8 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> roots = new List<GameObject>();
         static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
+        // Set by Application.LoadLevel: the scene is unloaded at the end of the frame.
+        internal static bool unloadPending;
 
         internal sealed class Timer
         {
@@ -57,6 +59,9 @@ namespace UnityEngine
                             c.Advance();
             foreach (MonoBehaviour b in Live())
                 RunTimers(b);
+            foreach (Animation a in Object.all.OfType<Animation>().ToList())
+                if (a && a.isActiveAndEnabled)
+                    a.Advance(Time.deltaTime);
             foreach (MonoBehaviour b in Live())
                 if (b && b.started && b.isActiveAndEnabled)
                     Messages.Call(b, "LateUpdate", null);
@@ -71,6 +76,11 @@ namespace UnityEngine
                     pendingDestroy.Remove(pair);
                     DestroyNow(pair.Key);
                 }
+            if (unloadPending)
+            {
+                unloadPending = false;
+                UnloadScene();
+            }
         }
 
         /// <summary>Runs frames of the given length until done() is true or maxSeconds of game time pass; returns done().
@@ -95,6 +105,7 @@ namespace UnityEngine
                 DestroyNow(go);
             roots.Clear();
             pendingDestroy.Clear();
+            unloadPending = false;
             Object.all.RemoveAll(o => o is Component || o is GameObject);
             Time.Reset();
         }

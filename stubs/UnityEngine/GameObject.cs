@@ -46,6 +46,22 @@ namespace UnityEngine
             get { return this; }
         }
 
+        // The engine's old shortcuts: GetComponent of that type.
+        public Renderer renderer
+        {
+            get { return GetComponent<Renderer>(); }
+        }
+
+        public Collider collider
+        {
+            get { return GetComponent<Collider>(); }
+        }
+
+        public Animation animation
+        {
+            get { return GetComponent<Animation>(); }
+        }
+
         public int layer { get; set; }
 
         public string tag { get; set; } = "Untagged";

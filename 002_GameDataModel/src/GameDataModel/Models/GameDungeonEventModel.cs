@@ -100,6 +100,6 @@ namespace GameDataModel.Models
 		/// <summary>
 		/// Only the flag decides the type; the data fields play no part.
 		/// </summary>
-		public BattleType EventType { get { return isBattleArena ? BattleType.DUNGEON_EVENT_BATTLE_ARENA : BattleType.DUNGEON_EVENT; } }
+		public BattleType EventType { get { return isBattleArena ? BattleType.BATTLE_ARENA : BattleType.DUNGEON; } }
 	}
 }

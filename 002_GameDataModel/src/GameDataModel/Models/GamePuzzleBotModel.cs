@@ -3,7 +3,6 @@ using GameDataModel;
 using GameDataModel.Metas;
 using GameDataModel.JSON;
 using GameDataModel.Models;
-using GameDataModel.Collections;
 
 
 namespace GameDataModel.Models{

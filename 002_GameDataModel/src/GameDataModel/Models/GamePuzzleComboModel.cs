@@ -2,7 +2,6 @@ using UnityEngine;
 using GameDataModel;
 using GameDataModel.Metas;
 using GameDataModel.JSON;
-using GameDataModel.Collections;
 
 
 namespace GameDataModel.Models{

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using GameDataModel;
 using GameDataModel.Metas;
 using GameDataModel.JSON;
-using GameDataModel.Collections;
 
 namespace GameDataModel.Models{
 	/// <summary>

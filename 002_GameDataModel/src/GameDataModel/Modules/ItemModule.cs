@@ -9,7 +9,6 @@ using UnityEngine;
 using GameDataModel.JSON;
 using GameDataModel.Metas;
 using GameDataModel.Models;
-using GameDataModel.Controllers;
 using GameDataModel.EnumTypes;
 
 

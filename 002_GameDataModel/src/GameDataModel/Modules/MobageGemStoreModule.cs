@@ -7,7 +7,6 @@ using UnityEngine;
 using GameDataModel.JSON;
 using GameDataModel.Metas;
 using GameDataModel.Models;
-using GameDataModel.Controllers;
 
 namespace GameDataModel.Modules
 {

@@ -9,7 +9,6 @@ using GameDataModel.JSON;
 using GameDataModel.EnumTypes;
 using GameDataModel.Metas;
 using GameDataModel.Models;
-using GameDataModel.Controllers;
 
 namespace GameDataModel.Modules
 {

@@ -8,7 +8,7 @@ namespace BridaFen.Puzzle.Controller
 {
 	/// <summary>
 	/// Drives the end-turn button from the current turn token: it is enabled and relabelled as
-	/// moves are used, and hidden while the token is not idle.
+	/// moves are used, and hidden while the token is not active.
 	/// </summary>
 	public class MatchButtonController : MonoBehaviour
 	{
@@ -88,12 +88,12 @@ namespace BridaFen.Puzzle.Controller
 
 		private void onStateChange()
 		{
-			if (_token.State == TurnObjectState.Idle)
+			if (_token.State == TurnState.Active)
 			{
 				_button.gameObject.SetActive(true);
 				enableButton(true);
 				// The flag keeps the touch handlers from being added twice when the token goes
-				// Idle repeatedly.
+				// Active repeatedly.
 				if (!_registered)
 				{
 					TouchInputManager.instance.onFirstTouch += onFirstTouch;

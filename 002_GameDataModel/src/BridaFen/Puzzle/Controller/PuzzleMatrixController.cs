@@ -160,7 +160,7 @@ namespace BridaFen.Puzzle.Controller
         }
 
         /// <summary>
-        /// A zero field or a Default game type means keep the current setting. Zero therefore
+        /// A zero field or a None game type means keep the current setting. Zero therefore
         /// cannot be used to set a limit to zero.
         /// </summary>
         public void SetupGame(PuzzleMatrixSetupObject setup)
@@ -180,7 +180,7 @@ namespace BridaFen.Puzzle.Controller
 
             if (setup.PieceDropModelId != 0)
                 OverrideDropPattern(setup.PieceDropModelId);
-            if (setup.GameType != PuzzleMatrixGameType.Default)
+            if (setup.GameType != PuzzleMatrixGameType.None)
                 SetGameMode(setup.GameType);
         }
 

@@ -2,7 +2,6 @@ using BridaFen.Puzzle.Model;
 using BridaFen.Common.Singleton;
 using System.Collections;
 using UnityEngine;
-using GameWarrior.GameData.Middleware;
 using BridaFen.Puzzle.Controller.Movement;
 
 namespace BridaFen.Puzzle.Controller
@@ -83,7 +82,7 @@ namespace BridaFen.Puzzle.Controller
             else
             {
                 Singleton<InitializationManager>.Instantiate();
-                while (GameDataModel.GameDataModelController.CurrentDataState < GameDataModel.GameDataModelController.State.POPULATED)
+                while (GameDataModel.GameDataModelController.CurrentDataState < GameDataModel.EnumTypes.GameDataModelControllerDataState.Assigned)
                     yield return CommonWaitForSeconds.waitZero;
             }
             if (_autoInit)
@@ -152,13 +151,13 @@ namespace BridaFen.Puzzle.Controller
         private void drawPieceWork()
         {
             if (GUILayout.Button("Generate Scroll Piece", GUILayout.Width(_width), GUILayout.Height(_height)))
-                _model.ChangeRandomPiece((BBPieceType)Random.Range((int)BBPieceType.SCROLL_WARRIOR, (int)BBPieceType.SCROLL_ROGUE + 1));
+                _model.ChangeRandomPiece((BBPieceType)Random.Range((int)BBPieceType.ScrollVerticalLineDestroyer, (int)BBPieceType.ScrollPrism + 1));
 
             if (GUILayout.Button("Generate Stone Piece", GUILayout.Width(_width), GUILayout.Height(_height)))
-                _model.ChangeRandomPiece((BBPieceType)Random.Range((int)BBPieceType.STONE_WARRIOR, (int)BBPieceType.STONE_ROGUE + 1));
+                _model.ChangeRandomPiece((BBPieceType)Random.Range((int)BBPieceType.StoneTokenWarrior, (int)BBPieceType.StoneTokenRogue + 1));
 
             if (GUILayout.Button("Generate Gold Piece", GUILayout.Width(_width), GUILayout.Height(_height)))
-                _model.ChangeRandomPiece((BBPieceType)Random.Range((int)BBPieceType.GOLD_WARRIOR, (int)BBPieceType.GOLD_ROGUE + 1));
+                _model.ChangeRandomPiece((BBPieceType)Random.Range((int)BBPieceType.GoldTokenWarrior, (int)BBPieceType.GoldTokenRogue + 1));
         }
 
         private void drawToggleOnColor()

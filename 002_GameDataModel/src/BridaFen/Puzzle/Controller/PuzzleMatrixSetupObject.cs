@@ -1,7 +1,7 @@
 namespace BridaFen.Puzzle.Controller
 {
     /// <summary>
-    /// Per-encounter overrides. Zero or Default leaves the controller's current value unchanged.
+    /// Per-encounter overrides. Zero or None leaves the controller's current value unchanged.
     /// </summary>
     [System.Serializable]
     public class PuzzleMatrixSetupObject

@@ -1,5 +1,4 @@
 using BridaFen.Common;
-using BridaFen.Puzzle.Delegates;
 using BridaFen.Puzzle.Model;
 using BridaFen.Puzzle.Model.Notifiers;
 using BridaFen.Puzzle.View;

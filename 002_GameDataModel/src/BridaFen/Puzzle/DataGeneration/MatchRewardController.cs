@@ -7,8 +7,6 @@ using BridaFen.Puzzle.Model;
 using BridaFen.Puzzle.Model.Matches;
 using BridaFen.Puzzle.Model.Movements;
 using BridaFen.Puzzle.Model.Notifiers;
-using BridaFen.Puzzle.Model.Pathfinder;
-using BridaFen.Puzzle.StateMachine;
 using GameDataModel;
 using Object = UnityEngine.Object;
 

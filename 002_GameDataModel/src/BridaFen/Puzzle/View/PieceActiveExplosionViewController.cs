@@ -99,7 +99,7 @@ namespace BridaFen.Puzzle.View
 				return;
 			}
 
-			if( pieceDefinition.ExplosionSFX != SFXType.None )
+			if( pieceDefinition.ExplosionSFX != SFXClipType.None )
 			{
 				// The sound plays only for pieces on a row index of 0 or more.
 				if( myModel.TemporaryRow >= 0 ) AudioController.PlaySFX(pieceDefinition.ExplosionSFX);

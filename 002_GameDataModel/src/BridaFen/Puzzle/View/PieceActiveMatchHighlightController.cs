@@ -67,7 +67,7 @@ namespace BridaFen.Puzzle.View
 		private void doHighlight( bool mark )
 		{
 			// Empty pieces and Scroll matches never show a highlight, whatever the mark.
-			if(myModel.Type == BBPieceType.BBPieceEmpty ||
+			if(myModel.Type == BBPieceType.None ||
 			   myModel.CurrentMatchType == MatchType.Scroll)
 			{
 				_player.gameObject.SetActive(false);

@@ -134,7 +134,7 @@ namespace BridaFen.Puzzle.View
 			{
 				// The on-colour image is used only when the piece's unit class is present;
 				// otherwise the off-colour image is shown. Both start fully opaque here.
-				if( TemporaryGlobalController.LocalUnitClasses.HasClass( myModel.Type.ConvertPieceTypeToUnitClass() ) )
+				if( TemporaryGlobalController.LocalUnitClasses.HasClass( UnitConstants.ConvertPieceTypeToUnitClass( myModel.Type ) ) )
 				{
 
 					this._onColorstaticImage.gameObject.SetActive(true);
@@ -169,7 +169,7 @@ namespace BridaFen.Puzzle.View
 		{
 			// A negative current row means the piece is not on the board, so no sound is played
 			// for it.
-			if( myModel.Type.IsScrollPiece() && myModel.CurrentRow >= 0 ) AudioController.PlaySFX( SFXClipType.SpecialPieceSpawn );
+			if( BBPieceTypeHandler.IsScrollPiece( myModel.Type ) && myModel.CurrentRow >= 0 ) AudioController.PlaySFX( SFXClipType.SpecialPieceSpawn );
 		}
 		#endregion
 
@@ -182,7 +182,7 @@ namespace BridaFen.Puzzle.View
 
 			if( !string.IsNullOrEmpty( this._currentDefinition.StaticImage ) )
 			{
-				if( TemporaryGlobalController.LocalUnitClasses.HasClass( myModel.Type.ConvertPieceTypeToUnitClass() ) )
+				if( TemporaryGlobalController.LocalUnitClasses.HasClass( UnitConstants.ConvertPieceTypeToUnitClass( myModel.Type ) ) )
 				{
 					// Only acts when the wanted image is not already showing, so repeated
 					// notifications do not restart the fade.

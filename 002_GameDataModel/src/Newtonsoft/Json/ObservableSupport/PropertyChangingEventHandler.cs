@@ -1,3 +1,5 @@
+using System.ComponentModel;
+
 namespace Newtonsoft.Json.ObservableSupport
 {
 	/// <summary>

@@ -128,20 +128,20 @@ namespace BridaFen.Puzzle.Controller.Movement
 
 		protected void highlightRowCol() {
 			myView.AutoDarkAll(true);
-			myView.AutoDarkRow(currentPiece.CurrentRow);
+			myView.AutoDarkRow(currentPiece.CurrentRow, false);
 			myView.ClearDarkRow(currentPiece.CurrentRow);
-			myView.AutoDarkCol(currentPiece.CurrentColumn);
+			myView.AutoDarkCol(currentPiece.CurrentColumn, false);
 			myView.ClearDarkCol(currentPiece.CurrentColumn);
 		}
 
 		protected void highlightRow() {
 			myView.AutoDarkAll(true);
-			myView.AutoDarkRow(currentPiece.CurrentRow);
+			myView.AutoDarkRow(currentPiece.CurrentRow, false);
 			myView.ClearDarkRow(currentPiece.CurrentRow);
 		}
 		protected void highlightCol() {
 			myView.AutoDarkAll(true);
-			myView.AutoDarkCol(currentPiece.CurrentColumn);
+			myView.AutoDarkCol(currentPiece.CurrentColumn, false);
 			myView.ClearDarkCol(currentPiece.CurrentColumn);
 		}
 

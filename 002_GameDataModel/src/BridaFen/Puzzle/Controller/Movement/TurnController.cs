@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using BridaFen.Common.Util;
 using BridaFen.Common.ObjectPool.Sync;
 using BridaFen.Puzzle.Model;
 using BridaFen.Puzzle.Model.Movements;

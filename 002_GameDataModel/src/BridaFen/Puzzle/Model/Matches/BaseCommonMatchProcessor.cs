@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using BridaFen.Puzzle.Model.Enums;
 using BridaFen.Puzzle.Model.Movements;
 using System.Collections.Generic;
 

@@ -13,5 +13,6 @@ namespace BridaFen.Puzzle.Model.Notifiers
 		MarkedAsMatch,
 		MarkedAsCloseToMatch,
 		MarkedMatchType,
+		UpdateView,
 		}
 	}

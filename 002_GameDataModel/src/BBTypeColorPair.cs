@@ -1,0 +1,10 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// SimplePair closed over its types, so the inspector can keep it.
+/// </summary>
+[Serializable]
+public class BBTypeColorPair : SimplePair<BBPieceType, Color>
+{
+}

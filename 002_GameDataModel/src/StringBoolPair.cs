@@ -1,0 +1,16 @@
+using System;
+
+/// <summary>
+/// SimplePair closed over its types, so the inspector can keep it.
+/// </summary>
+[Serializable]
+public class StringBoolPair : SimplePair<string, bool>
+{
+    public StringBoolPair()
+    {
+    }
+
+    public StringBoolPair(string first, bool second) : base(first, second)
+    {
+    }
+}

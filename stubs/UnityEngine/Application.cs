@@ -1,0 +1,124 @@
+// Stand-in for the Unity engine's application services (UnityEngine.Application, AsyncOperation,
+// RuntimePlatform). There are no scenes: LoadLevel* records the level asked for and raises
+// levelRequested for the host; LoadLevel/LoadLevelAsync destroy at the end of the frame what is not
+// marked DontDestroyOnLoad, as leaving a scene does; the async calls return a done AsyncOperation.
+// OpenURL and Quit only log.
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        static string persistentPath = Path.Combine(Path.GetTempPath(), "unity-persistent-data");
+
+        /// <summary>Host-facing: raised with the level name whenever the game asks to load a level.</summary>
+        public static event Action<string> levelRequested;
+
+        /// <summary>Writable data folder (created on first read); the host may point it elsewhere. By
+        /// default a folder under the system temp directory.</summary>
+        public static string persistentDataPath
+        {
+            get
+            {
+                Directory.CreateDirectory(persistentPath);
+                return persistentPath;
+            }
+            set { persistentPath = value; }
+        }
+
+        /// <summary>The StreamingAssets folder beside the program.</summary>
+        public static string streamingAssetsPath
+        {
+            get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); }
+        }
+
+        public static RuntimePlatform platform
+        {
+            get
+            {
+                if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
+                    return RuntimePlatform.WindowsPlayer;
+                if (RuntimeInformation.IsOSPlatform(OSPlatform.OSX))
+                    return RuntimePlatform.OSXPlayer;
+                return RuntimePlatform.LinuxPlayer;
+            }
+        }
+
+        public static bool isPlaying
+        {
+            get { return true; }
+        }
+
+        public static int targetFrameRate { get; set; } = -1;
+
+        /// <summary>Name of the level last asked for ("" before any).</summary>
+        public static string loadedLevelName { get; private set; } = "";
+
+        public static void LoadLevel(string name)
+        {
+            Engine.unloadPending = true;
+            RecordLevel(name);
+        }
+
+        public static AsyncOperation LoadLevelAsync(string name)
+        {
+            LoadLevel(name);
+            return new AsyncOperation();
+        }
+
+        public static void LoadLevelAdditive(string name)
+        {
+            RecordLevel(name);
+        }
+
+        public static AsyncOperation LoadLevelAdditiveAsync(string name)
+        {
+            LoadLevelAdditive(name);
+            return new AsyncOperation();
+        }
+
+        static void RecordLevel(string name)
+        {
+            loadedLevelName = name;
+            Time.timeSinceLevelLoad = 0f;
+            levelRequested?.Invoke(name);
+        }
+
+        public static void OpenURL(string url)
+        {
+            Debug.Log("Application.OpenURL: " + url);
+        }
+
+        public static void Quit()
+        {
+            Debug.Log("Application.Quit");
+        }
+    }
+
+    // Done at once: nothing loads in the background here.
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone
+        {
+            get { return true; }
+        }
+
+        public float progress
+        {
+            get { return 1f; }
+        }
+
+        public bool allowSceneActivation { get; set; } = true;
+    }
+
+    public enum RuntimePlatform
+    {
+        OSXPlayer = 1,
+        WindowsPlayer = 2,
+        IPhonePlayer = 8,
+        Android = 11,
+        LinuxPlayer = 13
+    }
+}

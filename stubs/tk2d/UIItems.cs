@@ -1,0 +1,128 @@
+// Stand-in for 2D Toolkit's UI input parts (tk2dUIItem, tk2dUIDragItem, tk2dUIManager, tk2dUICamera,
+// tk2dButton). No touches arrive here: an item raises its events (C# events, then the message to its
+// target) when Press/Release/SimulateClick are called, only while it is enabled and the manager's input
+// is on; a press also raises the manager's OnAnyPress.
+using System;
+using UnityEngine;
+
+public class tk2dUIItem : MonoBehaviour
+{
+    /// <summary>Receives the messages named below (none when null or empty).</summary>
+    public GameObject sendMessageTarget;
+    public string SendMessageOnDownMethodName = "";
+    public string SendMessageOnUpMethodName = "";
+    public string SendMessageOnClickMethodName = "";
+    public string SendMessageOnReleaseMethodName = "";
+
+    public event Action OnDown;
+    public event Action OnUp;
+    public event Action OnClick;
+
+    bool pressed;
+
+    /// <summary>A touch goes down on the item.</summary>
+    public void Press()
+    {
+        tk2dUIManager manager = tk2dUIManager.Instance;
+        if (!isActiveAndEnabled || pressed || (manager != null && !manager.InputEnabled))
+            return;
+        if (manager != null)
+            manager.RaiseAnyPress();
+        pressed = true;
+        if (OnDown != null)
+            OnDown();
+        Send(SendMessageOnDownMethodName);
+    }
+
+    /// <summary>The touch lifts over the item: up, click, then release.</summary>
+    public void Release()
+    {
+        if (!isActiveAndEnabled || !pressed)
+            return;
+        pressed = false;
+        if (OnUp != null)
+            OnUp();
+        Send(SendMessageOnUpMethodName);
+        if (OnClick != null)
+            OnClick();
+        Send(SendMessageOnClickMethodName);
+        Send(SendMessageOnReleaseMethodName);
+    }
+
+    public void SimulateClick()
+    {
+        Press();
+        Release();
+    }
+
+    void Send(string methodName)
+    {
+        if (sendMessageTarget != null && !string.IsNullOrEmpty(methodName))
+            sendMessageTarget.SendMessage(methodName, SendMessageOptions.DontRequireReceiver);
+    }
+}
+
+public class tk2dUIDragItem : MonoBehaviour
+{
+    /// <summary>Starts following the touch; no touches arrive, so the item stays where it is.</summary>
+    public void ButtonDown()
+    {
+    }
+}
+
+public class tk2dUIManager : MonoBehaviour
+{
+    static tk2dUIManager instance;
+
+    /// <summary>The manager of the scene, or null.</summary>
+    public static tk2dUIManager Instance
+    {
+        get { return instance; }
+    }
+
+    public bool InputEnabled { get; set; } = true;
+
+    /// <summary>Raised when any touch goes down.</summary>
+    public event Action OnAnyPress;
+
+    void Awake()
+    {
+        instance = this;
+    }
+
+    internal void RaiseAnyPress()
+    {
+        if (OnAnyPress != null)
+            OnAnyPress();
+    }
+}
+
+public class tk2dUICamera : MonoBehaviour
+{
+    [SerializeField] LayerMask raycastLayerMask = -1;
+
+    /// <summary>The layers whose items take touches.</summary>
+    public void AssignRaycastLayerMask(LayerMask mask)
+    {
+        raycastLayerMask = mask;
+    }
+}
+
+public class tk2dButton : MonoBehaviour
+{
+    public delegate void ButtonHandlerDelegate(tk2dButton source);
+
+    public Camera viewCamera;
+    public float targetScale = 1.1f;
+    public float scaleTime = 0.05f;
+    public float pressedWaitTime = 0.3f;
+
+    public event ButtonHandlerDelegate ButtonPressedEvent;
+
+    /// <summary>The button is pressed and released.</summary>
+    public void SimulatePress()
+    {
+        if (isActiveAndEnabled && ButtonPressedEvent != null)
+            ButtonPressedEvent(this);
+    }
+}
