@@ -24,7 +24,7 @@ public class BBButton : MonoBehaviour, IInputHandler
 	protected bool		_toggleCollider = true;
 
 	[SerializeField]
-	protected SFXClipType		_downSound	 = SFXClipType.BB_SFX_UI01;
+	protected SFXClipType		_downSound	 = SFXClipType.ButtonPress;
 	[SerializeField]
 	protected string			_downMessage = null;
 	[SerializeField]
@@ -34,7 +34,7 @@ public class BBButton : MonoBehaviour, IInputHandler
 	[SerializeField]
 	protected string			_upMessage	 = null;
 	[SerializeField]
-	protected SFXClipType		_clickSound	 = SFXClipType.BB_SFX_UI02;
+	protected SFXClipType		_clickSound	 = SFXClipType.None;
 	[SerializeField]
 	protected string			_clickMessage= null;
 

@@ -426,7 +426,7 @@ public class BBCharacterPortraitController : AbstractViewController<BBCharacterP
                     AddRenderer(s.renderer);
                     SetRendererEnabled(portraitSprite.renderer, true);
                     // set visiblity based on current state
-                    portraitSprite.renderer.enabled = state == (state & (ViewState.Visible | ViewState.Appearing));
+                    portraitSprite.renderer.enabled = state == (state & (ViewState.Shown | ViewState.Showing));
                 }
                 portraitDone = true;
             });
@@ -442,7 +442,7 @@ public class BBCharacterPortraitController : AbstractViewController<BBCharacterP
                         AddRenderer(portraitSprite.renderer);
                         SetRendererEnabled(portraitSprite.renderer, true);
                         // set visiblity based on current state
-                        portraitSprite.renderer.enabled = state == (state & (ViewState.Visible | ViewState.Appearing));
+                        portraitSprite.renderer.enabled = state == (state & (ViewState.Shown | ViewState.Showing));
                     }
                 }
                 portraitDone = true;

@@ -25,7 +25,7 @@ public class BBClaimRewardDialogController : DialogController
 		public override DialogSplitterType splitter { get { return DialogSplitterType.SemiTransparent; } }
 	}
 
-	public static DataModel CreateDataModel (UserProfile profile, BundleRewardSource source, IList<BaseReward> rewards, IList<BaseReward> tomorrowRewards)
+	public static DataModel CreateDataModel (UserProfile profile, BundleRewardSource source, IList<BaseReward> rewards, IList<BaseReward> tomorrowRewards = null)
 	{
 		return new DataModel {
 			profile = profile,

@@ -268,7 +268,7 @@ public class BBDeckPanelController : AbstractViewController<BBDeckPanelControlle
 		foreach (var controller in _items.Values) {
 			// Items already initialized or hidden are removed at once; others are hidden first and
 			// removed once the hide completes.
-			if ((controller.state & (ViewState.Initialized | ViewState.Hidden)) != ViewState.NotInitialized) {
+			if ((controller.state & (ViewState.Initialized | ViewState.Hidden)) != 0) {
 				removeAction(controller);
 			} else {
 				controller.Hide(c => {

@@ -26,19 +26,19 @@ public class BBDefeatCallToAction : DialogController
 
 		public string continueLabel;
 
-		public override DialogController.DialogType type
+		public override DialogType type
 		{
 			get
 			{
-				return DialogController.DialogType.BBDefeatCallToAction;
+				return DialogType.BBDefeatCallToAction;
 			}
 		}
 
-		public override DialogController.DialogSplitterType splitter
+		public override DialogSplitterType splitter
 		{
 			get
 			{
-				return DialogController.DialogSplitterType.SemiTransparent;
+				return DialogSplitterType.SemiTransparent;
 			}
 		}
 	}

@@ -464,7 +464,7 @@ public class BBEncounterInfoController : AbstractViewController<BBEncounterInfoC
 					SetRendererEnabled(portraitSprite.renderer, true);
 					// The portrait arrives asynchronously, so its renderer is registered with the
 					// view and then shown only if the view is active now.
-					portraitSprite.renderer.enabled = state == (state & ViewState.Active);
+					portraitSprite.renderer.enabled = state == (state & (ViewState.Showing | ViewState.Shown));
 				}
 			});
 		}

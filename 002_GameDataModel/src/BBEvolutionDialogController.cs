@@ -30,19 +30,19 @@ public class BBEvolutionDialogController : DialogController
 
 		public bool evolved;
 
-		public override DialogController.DialogType type
+		public override DialogType type
 		{
 			get
 			{
-				return DialogController.DialogType.BBEvolutionDialog;
+				return DialogType.BBEvolutionDialog;
 			}
 		}
 
-		public override DialogController.DialogSplitterType splitter
+		public override DialogSplitterType splitter
 		{
 			get
 			{
-				return DialogController.DialogSplitterType.Solid;
+				return DialogSplitterType.Solid;
 			}
 		}
 	}
@@ -319,13 +319,13 @@ public class BBEvolutionDialogController : DialogController
 		{
 			bool trained = false;
 			bool canceled = false;
-			HeavySingleton<BBFrontend>.instance.PushFrontendDialog(BBPopupDialogController.CreateDataModel(Singleton<LocalizationManager>.instance.Get("ui_evolution_max_level_title"), Singleton<LocalizationManager>.instance.Get("ui_evolution_max_level_message"), delegate
+			HeavySingleton<BBFrontend>.instance.PushFrontendDialog(BBPopupDialogController.CreateDataModel(Singleton<LocalizationManager>.instance.Get("ui_evolution_max_level_title"), Singleton<LocalizationManager>.instance.Get("ui_evolution_max_level_message"), delegate()
 			{
 				HeavySingleton<BBFrontend>.instance.PopDialog(delegate(DialogController c)
 				{
 					canceled = true;
 				});
-			}, Singleton<LocalizationManager>.instance.Get("ui_button_cancel"), delegate
+			}, Singleton<LocalizationManager>.instance.Get("ui_button_cancel"), delegate()
 			{
 				HeavySingleton<BBFrontend>.instance.PopDialog(delegate(DialogController c)
 				{

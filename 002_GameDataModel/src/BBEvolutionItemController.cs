@@ -108,7 +108,7 @@ using System;
 		 *
 		 * @see ViewModel
 		 */
-		new public class DataModel : ViewModel {
+		new public class DataModel : BBBaseItemController.DataModel {
 			/**
 			 * The user profile.
 			 */

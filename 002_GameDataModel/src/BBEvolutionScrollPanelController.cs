@@ -12,7 +12,7 @@ using System;
 			Action<UserCharacter> selectedCharacterChangeAction = null,
 			Action<float> scrollChangeAction = null,
 			UserCharacter selectedCharacter = null,
-			UnitConstants.UnitClass classFilter = UnitConstants.UnitClass.Any
+			UnitConstants.UnitClass classFilter = UnitConstants.UnitClass.None
 		) {
 			return new DataModel() {
 				profile = profile,

@@ -271,7 +271,7 @@ public class BBGachaListPanel : AbstractViewController<BBGachaListPanel.DataMode
             }
             else
             {
-                controller.Hide(ignoreAnimation: true, callback: (AbstractViewController<BBGachaListItem.DataModel> c) =>
+                controller.Hide(animate: false, callback: (AbstractViewController<BBGachaListItem.DataModel> c) =>
                 {
                     removeAction(c as BBGachaListItem);
                 });
@@ -335,7 +335,7 @@ public class BBGachaListPanel : AbstractViewController<BBGachaListPanel.DataMode
             // Without a callback the item is initialised but never shown or recorded in _items.
             if (callback != null)
             {
-                gachaListItem.Show(callback: null, ignoreAnimation: true);
+                gachaListItem.Show(animate: false);
                 callback(gachaListItem);
             }
         });

@@ -285,14 +285,14 @@ public class BBGachaPrisonScene : DialogController {
                 BBPopupDialogController.CreateOkDataModel(
                     title: Singleton<LocalizationManager>.instance.Get("ui_error_deckSize_title"),
                     message: message,
-                    okCallback: () =>
+                    okAction: () =>
                     {
                         HeavySingleton<BBFrontend>.instance.PushFrontendDialog(
                             BBDeckDialogController.CreateDataModel(Singleton<UserProfileManager>.instance.UserProfile),
                             null
                         );
                     },
-                    okButtonText: "ui_button_ok"
+                    okLabel: "ui_button_ok"
                 ),
                 _ =>
                 {
@@ -396,14 +396,14 @@ public class BBGachaPrisonScene : DialogController {
                         (int)model.profile.characterInventory[_characterId].rarity));
 
                     HeavySingleton<BBFrontend>.instance.PushFrontendDialog(
-                        dataModel: characterModel,
-                        doneCallback: null
+                        model: characterModel,
+                        callback: null
                         );
                 };
                 HeavySingleton<BBFrontend>.instance.PushFrontendDialog(animationModel, null); 
             }; 
             purchaseModel = new BBPurchaseModel(
-                storeID: cost,
+                cost: cost,
                 successResponse: SuccessResponse,
                 cancelResponse: CancelPurchase,
                 currencyType: CurrencyType.GEMS,
@@ -459,8 +459,8 @@ public class BBGachaPrisonScene : DialogController {
                         (int)model.profile.characterInventory[_characterId].rarity));
 
                     HeavySingleton<BBFrontend>.instance.PushFrontendDialog(
-                        dataModel: characterModel,
-                        doneCallback: null
+                        model: characterModel,
+                        callback: null
                         );
                 };
                 HeavySingleton<BBFrontend>.instance.hud.UpdateView();
@@ -474,7 +474,7 @@ public class BBGachaPrisonScene : DialogController {
             if (GetUserGachaKeyCount() > 0)
             {
                 purchaseModel = new BBPurchaseModel(
-                storeID: cost,
+                cost: cost,
                 successResponse: SuccessResponse,
                 cancelResponse: CancelPurchase,
                 currencyType: CurrencyType.ITEM,
@@ -485,7 +485,7 @@ public class BBGachaPrisonScene : DialogController {
             else
             {
                 purchaseModel = new BBPurchaseModel(
-                storeID: cost,
+                cost: cost,
                 successResponse: SuccessResponse,
                 cancelResponse: CancelPurchase,
                 currencyType: CurrencyType.GOLD,

@@ -141,7 +141,7 @@ public class BBMultipleEncounterPreparationDialogController : BBBasePreparationD
                 BBNewBoostsSelectorController.CreateDataModel(
                     model.profile, onBoostClickedAction: () => { OnBoostSelectionChange(); })
             ),
-            (BBEncounterAndBoostPanelController c) => { AddView(c); encounterAndBoostDone = true; }
+            c => { AddView(c); encounterAndBoostDone = true; }
         );
         // The boost panel must be ready before the deck panel asks it for the selected boosts.
         while (!encounterAndBoostDone) { yield return null; }
@@ -150,11 +150,11 @@ public class BBMultipleEncounterPreparationDialogController : BBBasePreparationD
         this._userDeckPanel.Initialize(
             BBDeckPanelController.CreateDataModel(
                 model.profile,
-                onSelectedChange: (UserCharacter c, Action cb) => { OnSelectedDeckItemChange(c, cb); },
-                onReorder: (BBDeckItemController d, BBDeckItemController c) => { OnReorder(d, c); },
-                selectedBoosts: this._encounterAndBoostPanel.GetSelectedBoostModelList()
+                selectedCharacterChangeAction: (UserCharacter c, Action cb) => { OnSelectedDeckItemChange(c, cb); },
+                deckReorderAction: (BBDeckItemController d, BBDeckItemController c) => { OnReorder(d, c); },
+                boosts: this._encounterAndBoostPanel.GetSelectedBoostModelList()
             ),
-            onDone: () =>
+            callback: () =>
             {
                 this._userDeckPanel.Show(null);
                 userPartyDone = true;
@@ -167,7 +167,7 @@ public class BBMultipleEncounterPreparationDialogController : BBBasePreparationD
                 model.encounters,
                 (BBEncounterInfoController.DataModel e, Action cb) => { OnEncounterSelected(e, cb); }
             ),
-            (BBEncounterPanelController c) => { AddView(c); encountersDone = true; }
+            c => { AddView(c); encountersDone = true; }
         );
 
         if (this._encountersTitle != null)

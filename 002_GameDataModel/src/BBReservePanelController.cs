@@ -29,7 +29,7 @@ using System;
 			Action<UserCharacter> selectedCharacterChangeAction = null,
 			Action<float> scrollChangeAction = null,
 			UserCharacter selectedCharacter = null,
-			UnitConstants.UnitClass classFilter = UnitConstants.UnitClass.Any,
+			UnitConstants.UnitClass classFilter = UnitConstants.UnitClass.None,
 			Action<BBDeckItemController, BBDeckItemController> swapAction = null
 		) {
 			return new DataModel() {
@@ -80,7 +80,7 @@ using System;
 		protected override IEnumerator InitializePrimitive() {
 			yield return StartCoroutine(base.InitializePrimitive());
 			_containers = new LinkedList<BBReserveItemContainer>();
-			cdr = new Dictionary<UserCharacter, BBBaseScrollItemController>();
+			_controllers = new Dictionary<UserCharacter, BBBaseScrollItemController>();
 			var done = false;
 			UpdateModel(c => {
 				done = true;
@@ -115,7 +115,7 @@ using System;
 			var controller = go2.GetComponent<BBDeckItemController>();
 			_containers.Last.Value.AddItem(controller);
 			controller.transform.localPosition = controller.transform.localPosition.NewZ(0);
-			cdr[character] = controller;
+			_controllers[character] = controller;
 			controller.Initialize(
 				BBDeckItemController.CreateDataModel(
 					model.profile,
@@ -159,12 +159,12 @@ using System;
 		public void ReplaceCharacter(UserCharacter reserveCharacter, UserCharacter deckCharacter, Action<BBScrollPanelController> callback = null) {
 			// The item is reused only when the incoming deck character still passes the class
 			// filter; otherwise the full update rebuilds the list.
-			if (model.classFilter == UnitConstants.UnitClass.Any || deckCharacter.characterDM.UnitClass == model.classFilter) {
+			if (model.classFilter == UnitConstants.UnitClass.None || deckCharacter.characterDM.UnitClass == model.classFilter) {
 				// The deck character qualifies for the panel's filter so it's safe to
 				// switch the item controller.
-				var controller = (BBDeckItemController)cdr[reserveCharacter];
-				cdr.Remove(reserveCharacter);
-				cdr[deckCharacter] = controller;
+				var controller = (BBDeckItemController)_controllers[reserveCharacter];
+				_controllers.Remove(reserveCharacter);
+				_controllers[deckCharacter] = controller;
 				controller.model.character = deckCharacter;
 				controller.UpdateModel();
 				// The selection is cleared because the selected reserve character may have left
@@ -175,7 +175,7 @@ using System;
 		}
 
 		public void SetDragDropRaycastsActive(bool active) {
-			foreach (BBDeckItemController c in cdr.Values) {
+			foreach (BBDeckItemController c in _controllers.Values) {
 				c.SetRayCastCollision(active);
 			}
 		}

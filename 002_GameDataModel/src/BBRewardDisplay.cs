@@ -15,11 +15,11 @@ public class BBRewardDisplay : MonoBehaviour
     /// </summary>
     static Dictionary<int, string> userRewardIcons = new Dictionary<int, string>()
     {
-        {(int)BundleRewardType.GameItem, "Asset_Map_TapReward_Item"},
-        {(int)BundleRewardType.Card, "Asset_Map_TapReward_Character"},
-        {(int)BundleRewardType.Coins, "Asset_Map_TapReward_Coin"},
-        {(int)BundleRewardType.Gems, "Asset_Map_TapReward_Gem"},
-        {(int)BundleRewardType.XPPool, "Asset_Map_TapReward_XP"},
+        {(int)BundleRewardType.ITEM, "Asset_Map_TapReward_Item"},
+        {(int)BundleRewardType.CHARACTER, "Asset_Map_TapReward_Character"},
+        {(int)BundleRewardType.GOLD, "Asset_Map_TapReward_Coin"},
+        {(int)BundleRewardType.GEMS, "Asset_Map_TapReward_Gem"},
+        {(int)BundleRewardType.POOL, "Asset_Map_TapReward_XP"},
         {(int)BundleRewardType.XP, "Asset_Map_TapReward_Pool"},
     };
 

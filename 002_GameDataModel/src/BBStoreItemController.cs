@@ -369,7 +369,7 @@ public class BBStoreItemController : AbstractViewController<BBStoreItemControlle
                 if (imageSprite.renderer != null) {
                     AddRenderer(s.renderer);
                     SetRendererEnabled(imageSprite.renderer, true);
-                    imageSprite.renderer.enabled = (state & (ViewState.Activating | ViewState.Enabled)) == state;
+                    imageSprite.renderer.enabled = (state & (ViewState.Showing | ViewState.Shown)) == state;
                 }
                 imageDone = true;
             });
@@ -377,7 +377,7 @@ public class BBStoreItemController : AbstractViewController<BBStoreItemControlle
                 if (imageSprite != null && imageSprite.renderer != null) {
                     AddRenderer(imageSprite.renderer);
                     SetRendererEnabled(imageSprite.renderer, true);
-                    imageSprite.renderer.enabled = (state & (ViewState.Activating | ViewState.Enabled)) == state;
+                    imageSprite.renderer.enabled = (state & (ViewState.Showing | ViewState.Shown)) == state;
                 }
                 imageDone = true;
             }

@@ -29,14 +29,14 @@ public class BuffSkillEffect : SkillEffect {
 	{
 		_multiplier = 1f;
 		if(model.JsonArgs.ContainsAndNotNull("multiplier")) {
-			_multiplier = (float) model.JsonArgs["multiplier"];
+			_multiplier = ArgToFloat(model.JsonArgs["multiplier"]);
 		}
 
 		// If no growth is given, it defaults to a quarter of the multiplier. Example: multiplier 2
 		// gives growth 0.5.
 		_growth = _multiplier * 0.25f;
 		if(model.JsonArgs.ContainsAndNotNull("growth")) {
-			_growth = (float) model.JsonArgs["growth"];
+			_growth = ArgToFloat(model.JsonArgs["growth"]);
 		}
 	} 
 

@@ -23,8 +23,8 @@ public class CurseSkillEffect : SkillEffect {
 	{
 		// Both keys are read without a presence check, so a model that lacks either one fails
 		// here.
-		_inMultiplier = (float) model.JsonArgs["in"];
-		_outMultiplier = (float) model.JsonArgs["out"];
+		_inMultiplier = ArgToFloat(model.JsonArgs["in"]);
+		_outMultiplier = ArgToFloat(model.JsonArgs["out"]);
 	}
 
 	public override bool stackable { get { return false; } }

@@ -27,7 +27,7 @@ public class DamageOverTimeSkillEffect : SkillEffect {
 			_multipliers = new List<float>(multipliers.Count);
 
 			for(int i=0, l=multipliers.Count; i < l; i++) {
-				var multiplier = (float) multipliers[i];
+				var multiplier = ArgToFloat(multipliers[i]);
 				_multipliers.Add(multiplier);
 			}
 		}

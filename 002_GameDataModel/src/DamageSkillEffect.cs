@@ -17,7 +17,7 @@ public class DamageSkillEffect : SkillEffect {
 	{
 		_multiplier = 1f;
 		if(model.JsonArgs.ContainsAndNotNull("multiplier")) {
-			_multiplier = (float) model.JsonArgs["multiplier"];
+			_multiplier = ArgToFloat(model.JsonArgs["multiplier"]);
 		}
 
 		// The source's damage modifier is captured when the effect is built, not when it is

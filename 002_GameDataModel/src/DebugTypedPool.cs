@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using BridaFen.Common.ObjectPool.Sync;
-using UnitConstants;
+using static UnitConstants;
 using UnityEngine;
 
 /// <summary>

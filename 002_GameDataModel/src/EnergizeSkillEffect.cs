@@ -19,7 +19,7 @@ public class EnergizeSkillEffect : SkillEffect {
 	{
 		_amount = target.model.MaxSkillCharge;
 		if(model.JsonArgs.ContainsAndNotNull("amount")) {
-            _amount = (float)model.JsonArgs["amount"];
+            _amount = ArgToFloat(model.JsonArgs["amount"]);
         }
 	}
 

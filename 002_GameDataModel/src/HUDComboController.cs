@@ -21,8 +21,8 @@ public class HUDComboController : MonoBehaviour
 			{
 				_value.AnimateParams(
 					to:num,
-					time:500,
-					endCallback:() =>
+					milliseconds:500,
+					callback:() =>
 					{
 						animation.PlayQueued(_animName, QueueMode.PlayNow);
 					});
@@ -31,8 +31,8 @@ public class HUDComboController : MonoBehaviour
 			{
 				_ghostValue.AnimateParams(
 					to:num,
-					time:500,
-					endCallback:() =>
+					milliseconds:500,
+					callback:() =>
 					{
 						animation.PlayQueued(_animName, QueueMode.PlayNow);
 					});
@@ -41,7 +41,7 @@ public class HUDComboController : MonoBehaviour
 			{
 				_staticValue.AnimateParams(
 					to:num,
-					time:500);
+					milliseconds:500);
 			}
 		}
 		else

@@ -17,7 +17,7 @@ public class HealSkillEffect : SkillEffect {
 	{
 		_multiplier = 1f;
 		if(model.JsonArgs.ContainsAndNotNull("multiplier")) {
-			_multiplier = (float) model.JsonArgs["multiplier"];
+			_multiplier = ArgToFloat(model.JsonArgs["multiplier"]);
 		}
 	}
 

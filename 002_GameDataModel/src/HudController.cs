@@ -192,6 +192,10 @@ public class HudController : MonoBehaviour {
 		(
 			amount => SetInitialValues()
 		);
+
+		// The gacha screen that the HUD opens shows cards of the offers' pools, grouped and their
+		// pictures fetched once, here.
+		GachaPrisonController.PreloadAll ();
 	}
 
 	void SetInitialValues()

@@ -207,7 +207,7 @@ public class RegionController : SceneController
 			
 			string locationName = LocalizationManager.instance.Get( "ui_daily_dungeon_event_list_name" );
 
-			BBMultipleEncounterPreparationDialogController.DataModel dataModel = BBMultipleEncounterPreparationDialogController.CreateDataModel<GameDailyDungeonModel> (userProfile, arrGameDailyDungeonModels , locationName, null);
+			BBMultipleEncounterPreparationDialogController.DataModel dataModel = BBMultipleEncounterPreparationDialogController.CreateDataModel (userProfile, arrGameDailyDungeonModels , locationName, null);
 			BBFrontend.instance.PushFrontendDialog (dataModel, null);
 		}
 

@@ -22,7 +22,7 @@ public class ShieldSkillEffect : SkillEffect {
         float multiplier = 1;
 
         if (model.JsonArgs.ContainsAndNotNull("multiplier")) {
-            multiplier = (float)model.JsonArgs["multiplier"];
+            multiplier = ArgToFloat(model.JsonArgs["multiplier"]);
         }
         
         _shieldHealthCapacity = multiplier * sourcePower;

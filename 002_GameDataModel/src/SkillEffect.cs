@@ -4,6 +4,7 @@ using System;
 
 using GameDataModel.Models;
 using GameDataModel.EnumTypes;
+using LitJson;
 
 /// <summary>
 /// Base for all timed combat effects. Each public action resets or updates state and then hands off
@@ -239,5 +240,13 @@ public abstract class SkillEffect : IEquatable<SkillEffect>, IComparable<SkillEf
     /// </summary>
     public virtual bool IsCounter(SkillEffect other) {
         return false;
+    }
+
+    /// <summary>
+    /// A number of the effect's arguments, written with or without decimals (LitJson reads 2 as an
+    /// int and 1.5 as a double, and has no float conversion).
+    /// </summary>
+    protected static float ArgToFloat(JsonData value) {
+        return value.IsDouble ? (float)(double)value : (float)(long)value;
     }
 }

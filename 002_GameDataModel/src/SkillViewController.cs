@@ -5,7 +5,6 @@ using GameDataModel.EnumTypes;
 using System;
 using BridaFen.Animations.Player;
 using BridaFen.Animations.Player.Base;
-using BridaFen.ObservableDataModel.DataBind;
 using GameDataModel.Models;
 
 /// <summary>

@@ -28,7 +28,7 @@ public class UnitDeadState : UnitState
 		bool effectManagerDone = true;
 		controller.view.skillEffectManagerView.Hide(() => {
 			effectManagerDone = true;
-		}, killImmediate:true);
+		}, animate:false);
 		do {
 			yield return null;
 		} while (!effectManagerDone);

@@ -180,6 +180,10 @@ public class UserProfileManager : Singleton<UserProfileManager>
 	{
         float timeStarted = Time.realtimeSinceStartup;
         _userProfile.ParseUserProfile(newUserProfileJson);
+		// The tutorial steps are built from the metadata, then the player's saved progress is put
+		// back on them, before any screen asks for a step.
+		TutorialMainController.FillAllData();
+		TutorialMainController.UpdateUserData();
 		GamePlayStatsController.LoadSavedStats();
         float timeEnded = Time.realtimeSinceStartup;
         Debug.Log("UserProfileManager.ParseUserProfile took: " + Mathf.RoundToInt((timeEnded - timeStarted) * 1000));

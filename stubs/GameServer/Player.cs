@@ -111,7 +111,8 @@ namespace GameServer
         public bool arenaEverWin;
         public int arenaWins;
         public long arenaOwnTs;
-        public string stats;
+        /// <summary>The puzzle stats the client saved last, as the profile hands them back.</summary>
+        public JsonNode stats;
         public JsonNode tutorialSteps = new JsonArray();
         public JsonNode tutorialActions = new JsonArray();
 
@@ -163,7 +164,7 @@ namespace GameServer
                 },
                 ["setns"] = Settings(),
                 ["stmn"] = Stamina(),
-                ["puzzle_stats"] = null,
+                ["puzzle_stats"] = stats == null ? new JsonObject() : stats.DeepClone(),
                 ["character_inventory"] = inventory,
                 ["character_team"] = Strings(team),
                 ["character_history"] = Strings(history),

@@ -57,7 +57,8 @@ namespace GameServer
                 ["/api/character/evolve"] = Evolve,
                 ["/api/character/dismiss"] = Dismiss,
                 ["/api/character/update/new-badge"] = NewBadge,
-                ["/api/puzzle/stats"] = (p, b) => { p.stats = Required(b, "stats"); return new JsonObject(); },
+                // The client sends the stats JSON as a string with its quotes escaped.
+                ["/api/puzzle/stats"] = (p, b) => { p.stats = JsonNode.Parse(Required(b, "stats").Replace("\\\"", "\"")); return new JsonObject(); },
             };
         }
 

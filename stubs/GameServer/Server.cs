@@ -1,7 +1,8 @@
 // Stand-in for the game's server, which is not rebuilt: an HttpListener on 127.0.0.1 on a free port,
 // started in-process by the start program and the tests. It answers only what the client calls: the
 // OAuth steps (temporary token, authorize, token), the login that opens a session and hands over the
-// profile, the metadata (the shipped data_bootstrap.json) and the game requests of SessionManager.
+// profile, the metadata (the shipped data_bootstrap.json), the game requests of SessionManager and the
+// asset downloads (asset bundles and images, see Server.Assets.cs).
 // Every answer is computed from the request, the in-memory player records and the shipped game data.
 // Game answers are JSON {"result": {..., "user": ...}, "error": null | {"id": <ErrorId>, "message"}};
 // a request without the LCD token gets 401.
@@ -112,6 +113,12 @@ namespace GameServer
             if (path.StartsWith("/OAuth/", StringComparison.Ordinal))
             {
                 OAuth(context, path, body);
+                return;
+            }
+
+            if (path.StartsWith("/DownloadContent/", StringComparison.Ordinal) || path.StartsWith("/images/", StringComparison.Ordinal))
+            {
+                Asset(context, path);
                 return;
             }
 

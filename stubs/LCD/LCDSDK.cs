@@ -26,6 +26,13 @@ namespace LCD
             accessToken = Guid.NewGuid().ToString("N");
         }
 
+        /// <summary>For the host: back to the state before Init, with no token and no events.</summary>
+        public static void Reset()
+        {
+            accessToken = null;
+            reportedEvents.Clear();
+        }
+
         /// <summary>Null until Init has run.</summary>
         public static string GetAccessToken()
         {

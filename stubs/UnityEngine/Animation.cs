@@ -1,8 +1,9 @@
 // Stand-in for the Unity engine's animation (UnityEngine.Animation, AnimationState, AnimationClip,
-// WrapMode, Animator, AnimationCurve, Keyframe). Nothing moves: a legacy Animation's Play makes the named
-// state play for its clip's length, advanced by the frame loop (Engine.Step, after Update) at the state's
-// speed, so isPlaying goes false when its time is up unless it loops. A clip the Animation doesn't hold
-// is made on first use with length 0. AnimationCurve.Evaluate is the engine's Hermite curve.
+// WrapMode, QueueMode, Animator, AnimationCurve, Keyframe). Nothing moves: a legacy Animation's Play
+// makes the named state play for its clip's length, advanced by the frame loop (Engine.Step, after
+// Update) at the state's speed, so isPlaying goes false when its time is up unless it loops. A clip the
+// Animation doesn't hold is made on first use with length 0. AnimationCurve.Evaluate is the engine's
+// Hermite curve.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,6 +16,12 @@ namespace UnityEngine
         Default = 0,
         Once = 1,
         Loop = 2
+    }
+
+    public enum QueueMode
+    {
+        CompleteOthers = 0,
+        PlayNow = 5
     }
 
     public sealed class AnimationClip : Object
@@ -142,11 +149,23 @@ namespace UnityEngine
         // Plays the clip once the states playing now have finished.
         public AnimationState PlayQueued(string animation)
         {
-            if (isPlaying)
+            return PlayQueued(animation, QueueMode.CompleteOthers);
+        }
+
+        // PlayNow starts the clip over at once, beside what plays.
+        public AnimationState PlayQueued(string animation, QueueMode queue)
+        {
+            AnimationState state = State(animation);
+            if (queue == QueueMode.PlayNow)
+            {
+                state.time = 0f;
+                state.playing = state.length > 0f;
+            }
+            else if (isPlaying)
                 queued.Add(animation);
             else
                 Play(animation);
-            return State(animation);
+            return state;
         }
 
         public void Stop()

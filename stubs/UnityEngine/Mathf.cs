@@ -88,6 +88,11 @@ namespace UnityEngine
             return Clamp(value, 0f, 1f);
         }
 
+        public static float Lerp(float a, float b, float t)
+        {
+            return a + (b - a) * Clamp01(t);
+        }
+
         static float DeltaAngle(float current, float target)
         {
             float delta = target - current;

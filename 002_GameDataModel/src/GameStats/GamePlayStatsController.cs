@@ -27,6 +27,7 @@ namespace GameStats
             addSampleModules();
 
             persistentModules.Add(new ServerPersistentStats());
+            persistentModules.Add(new FilePersistentStats());
         }
 
         public static void RegisterModule(InterfaceStatModule module)

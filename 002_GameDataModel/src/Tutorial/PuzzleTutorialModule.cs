@@ -298,7 +298,7 @@ namespace Tutorial
         /// </summary>
         private void StartDialog(DialogData data)
         {
-            if (data.Step2 != TutorialStepType.TST_PB_None)
+            if (data.Step2 != TutorialStepType.TST_RESERVED_Null)
             {
                 // If the paired step has already begun, this one is marked Finished without a
                 // dialog and the game is not paused.

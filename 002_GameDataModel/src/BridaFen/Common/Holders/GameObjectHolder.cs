@@ -82,7 +82,7 @@ namespace BridaFen.Common.Holders
 
 			if (positions < 0)
 			{
-				for (var i = 0, count = Mathf.Abs(positions); i < count; i++)
+				for (int i = 0, count = Mathf.Abs(positions); i < count; i++)
 				{
 					SwiftOriginal(-1);
 					SwiftClone(-1);

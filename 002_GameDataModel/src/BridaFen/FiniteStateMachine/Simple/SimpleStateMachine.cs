@@ -19,11 +19,23 @@ namespace BridaFen.FiniteStateMachine.Simple
 
 		private void Awake()
 		{
-			// _stateIndex is never filled here, so GoTo(K) needs subclasses to populate it or it
-			// throws KeyNotFoundException.
+			// Registration happens in Awake, so it is done before any Initialize or GoTo call.
 			foreach(var state in _states) {
 				RegisterState(state);
 			}
+		}
+
+		private void RegisterState(T state)
+		{
+			// Each state is found by its type key, and enters, exits and ticks itself.
+			_stateIndex.Add(state.type, state);
+			RegisterState(
+				state.type.ToString(),
+				state,
+				(from, data, cb) => state.Enter(from, data, cb),
+				(to, data, cb) => state.Exit(to, data, cb),
+				state.Tick,
+				state.allowReentry);
 		}
 		
 		protected override void InitializePrimitive(System.Action<System.Exception> callback)

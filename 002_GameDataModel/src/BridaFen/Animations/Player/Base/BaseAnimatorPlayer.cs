@@ -425,7 +425,7 @@ namespace BridaFen.Animations.Player.Base
         /// <param name="name">Name.</param>
         /// <param name="loop">If set to <c>true</c> loop.</param>
         /// <param name="callback">Callback.</param>
-        public void Play(string name, bool loop, Action callback = null)
+        public void Play(string name, bool loop = false, Action callback = null)
         {
             if (ExistAnimation(name))
             {

@@ -1,0 +1,39 @@
+using UnityEngine;
+
+/// <summary>
+/// Sizes a tk2d sprite from the width and height ranges: a sliced sprite through its dimensions,
+/// any other sprite through its scale. Only the enabled sides are written.
+/// </summary>
+public class Basetk2dSpriteController : BaseSpriteSizeController {
+	[SerializeField]
+	protected tk2dBaseSprite sprite;
+
+	public Color CurrentColor{
+		get {
+			return sprite.color;
+		}
+
+		set {
+			sprite.color = value;
+		}
+	}
+
+	protected override void updateView(){
+		if(sprite == null)
+			return;
+
+		// Same gating as the setters: width follows enableVertical, height enableHorizontal.
+		tk2dSlicedSprite sliced = sprite as tk2dSlicedSprite;
+		if(sliced != null){
+			Vector2 dimensions = sliced.dimensions;
+			if(enableVertical) dimensions.x = width.Current;
+			if(enableHorizontal) dimensions.y = height.Current;
+			sliced.dimensions = dimensions;
+		}else{
+			Vector3 scale = sprite.scale;
+			if(enableVertical) scale.x = width.Current;
+			if(enableHorizontal) scale.y = height.Current;
+			sprite.scale = scale;
+		}
+	}
+}

@@ -1,0 +1,260 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Billing;
+using Game.Start;
+using GameDataModel.EnumTypes;
+using LitJson;
+using NUnit.Framework;
+using Tutorial;
+using UnityEngine;
+
+namespace Game.Tests
+{
+    // Job 6: the screens' rules, on the game as the start program brings it online (server stand-in,
+    // login, metadata, profile). The screens' own objects are built here as their scenes would hold
+    // them, since no scene can be loaded.
+    public class ScreenTests
+    {
+        Boot boot;
+        string dataPath;
+
+        [SetUp]
+        public void StartGame()
+        {
+            Engine.Reset();
+            dataPath = Path.Combine(Path.GetTempPath(), "screen-tests-" + Guid.NewGuid().ToString("N"));
+            boot = new Boot(dataPath);
+            Assert.That(boot.Run(120f), Is.True, "the game did not come online");
+        }
+
+        [TearDown]
+        public void StopGame()
+        {
+            boot.Dispose();
+            Engine.Reset();
+            Bank.catalog.Clear();
+            try
+            {
+                Directory.Delete(dataPath, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+
+        static UserProfile Profile
+        {
+            get { return UserProfileManager.instance.UserProfile; }
+        }
+
+        static void Until(Func<bool> done)
+        {
+            Assert.That(Engine.StepUntil(done, 60f, 0.02f), Is.True, "not done in time");
+        }
+
+        static void Set(object target, string field, object value)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+                if (f != null)
+                {
+                    f.SetValue(target, value);
+                    return;
+                }
+            }
+            throw new MissingFieldException(target.GetType().Name, field);
+        }
+
+        static T Get<T>(object target, string field)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+                if (f != null)
+                    return (T)f.GetValue(target);
+            }
+            throw new MissingFieldException(target.GetType().Name, field);
+        }
+
+        static T Child<T>(GameObject parent, string name) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.parent = parent.transform;
+            return go.AddComponent<T>();
+        }
+
+        [Test]
+        public void TheProfileHoldsTheLoginAnswersCharactersDeckCurrenciesAndStamina()
+        {
+            UserCharacter starter = Profile.characterInventory.Values.Single();
+            Assert.That(starter.characterDM.Id, Is.EqualTo("1"));
+            Assert.That(starter.level, Is.EqualTo(1));
+            Assert.That(Profile.characterTeam.Values, Is.EqualTo(new[] { starter }));
+            Assert.That(Profile.gold, Is.EqualTo(500));
+            Assert.That(Profile.gems, Is.EqualTo(20));
+            // A new player starts with full stamina: level 1 holds 10.
+            Assert.That(Profile.stats.maxEnergy, Is.EqualTo(10));
+            Assert.That(Profile.LocalStaminaCount, Is.EqualTo(10));
+        }
+
+        [Test]
+        public void TheStoreRefusesAGemPackTheBillingLeavesUnpaid()
+        {
+            Bank.catalog.Add(new ItemData { sku = "1", price = 0.99, value = 100, displayPrice = "0.99" });
+
+            // The gem store lists the billing's packs, styled from the game data.
+            IList<ItemData> listed = null;
+            IAPManager.instance.GetStoreItemList(items => listed = items);
+            BBStoreItemController.DataModel pack = BBStoreItemController.CreateDataModel(listed.Single());
+            Assert.That(pack.currency, Is.EqualTo(CurrencyType.MONEY));
+            Assert.That(pack.itemQuantity, Is.EqualTo(100));
+            Assert.That(BBPurchaseController.isGemBankDisabled, Is.False);
+
+            // Buying it, as the store dialog does for a money pack.
+            bool? bought = null;
+            IAPManager.instance.PurchaseASC((ItemData)pack.data, ok => bought = ok);
+            Until(() => bought != null);
+
+            Assert.That(bought, Is.False);
+            Assert.That(Bank.balance, Is.EqualTo(0));
+            Assert.That(Profile.gems, Is.EqualTo(20));
+        }
+
+        [Test]
+        public void AGachaPullPaidInGoldBringsTheDrawnCharacterIntoTheProfileBeforeTheScreenSeesIt()
+        {
+            bool drawnInProfile = false;
+            string drawn = null;
+            // As the gacha screen buys the left side of offer 1 in gold, without the confirm dialog.
+            var purchase = new BBPurchaseModel(100, json =>
+            {
+                drawn = (string)json["updated"]["character_inventory"][0]["_id"];
+                drawnInProfile = Profile.characterInventory.ContainsKey(drawn);
+            }, null, CurrencyType.GOLD, BBPurchaseModel.PurchaseType.GACHA, gachaID: 1);
+            BBFrontend.instance.ShowPurchaseConfirmDialog(purchase, "", null, false);
+            Until(() => drawn != null);
+
+            Assert.That(drawnInProfile, Is.True);
+            Assert.That(Profile.gold, Is.EqualTo(400));
+            Assert.That(Profile.characterInventory.Count, Is.EqualTo(2));
+        }
+
+        [Test]
+        public void AnEvolutionNeedsEveryMaterialOfItsRecipeInFull()
+        {
+            // The evolution info panel with its requirement prefab, as the evolution screen holds it.
+            var prefabs = new GameObject("prefabs");
+            prefabs.SetActive(false);
+            var requirementPrefab = new GameObject("Requirement");
+            requirementPrefab.transform.parent = prefabs.transform;
+            var requirement = requirementPrefab.AddComponent<BBEvolutionRequirementController>();
+            Set(requirement, "_name", Child<tk2dTextMesh>(requirementPrefab, "Name"));
+            Set(requirement, "_count", Child<tk2dTextMesh>(requirementPrefab, "Count"));
+            var info = new GameObject("EvolutionInfo").AddComponent<BBEvolutionInfoController>();
+            Set(info, "_requirementPrefab", requirementPrefab);
+
+            UserCharacter starter = Profile.characterInventory.Values.Single();
+            bool ready = false;
+            info.Initialize(BBEvolutionInfoController.CreateDataModel(Profile, starter), () => ready = true);
+            Until(() => ready);
+            Func<List<BBEvolutionRequirementController.DataModel>> update = () =>
+            {
+                bool updated = false;
+                info.UpdateModel(c => updated = true);
+                Until(() => updated);
+                return info.requirements.Select(r => r.model).ToList();
+            };
+
+            // Recipe 1: two of item 7 (warrior A) and one of item 22 (totem A); a new player has none.
+            List<BBEvolutionRequirementController.DataModel> needed = update();
+            Assert.That(needed.Select(r => r.item.Id + ":" + r.currentCount + "/" + r.totalRequired), Is.EqualTo(new[] { "7:0/2", "22:0/1" }));
+            Assert.That(Get<tk2dTextMesh>(info.requirements.First(), "_count").text, Is.EqualTo("0/2"));
+            Assert.That(needed.Any(r => r.fulfilled), Is.False);
+
+            // The items arrive as the server reports them: deltas in "updated".
+            bool parsed = false;
+            UserProfileManager.instance.ParseUserProfileUpdatedAndDeleted(JsonMapper.ToObject("{\"updated\":{\"items\":[{\"item_id\":\"7\",\"quantity\":2}]}}"), () => parsed = true);
+            Assert.That(parsed, Is.True);
+            needed = update();
+            Assert.That(needed.Select(r => r.fulfilled), Is.EqualTo(new[] { true, false }));
+            Assert.That(starter.IsEvolvable(Profile), Is.False);
+
+            UserProfileManager.instance.ParseUserProfileUpdatedAndDeleted(JsonMapper.ToObject("{\"updated\":{\"items\":[{\"item_id\":\"22\",\"quantity\":1}]}}"), () => { });
+            Assert.That(update().All(r => r.fulfilled), Is.True);
+            Assert.That(starter.IsEvolvable(Profile), Is.True);
+        }
+
+        [Test]
+        public void ATutorialStepIsRaisedOnItsUserActionAndFinishingTheLastEndsTheTutorial()
+        {
+            var raised = new List<TutorialStepType>();
+            TutorialMainController.Subscribe(raised.Add);
+            Assert.That(TutorialMainController.IsTutorialCompleted, Is.False);
+
+            // Both map steps of the data wait for one entry into the map.
+            TutorialMainController.RaiseUserAction(UserActionEventType.UAET_EnterMap);
+            Until(() => raised.Count == 2);
+            Assert.That(raised, Is.EqualTo(new[] { TutorialStepType.TST_MAP_Welcome, TutorialStepType.TST_MAP_MoreHeroes }));
+
+            TutorialMainController.SetStepState(TutorialStepType.TST_MAP_Welcome, TutorialStepState.Finished);
+            Assert.That(TutorialMainController.IsTutorialCompleted, Is.False);
+            Assert.That(TutorialMainController.StepState(TutorialStepType.TST_MAP_MoreHeroes), Is.EqualTo(TutorialStepState.NotStarted));
+
+            TutorialMainController.SetStepState(TutorialStepType.TST_MAP_MoreHeroes, TutorialStepState.Finished);
+            Assert.That(TutorialMainController.IsTutorialCompleted, Is.True);
+            Assert.That(raised.Last(), Is.EqualTo(TutorialStepType.TST_RESERVED_TutorialFinished));
+        }
+
+        [Test]
+        public void ALocalizedTextIsLookedUpInTheLanguageAndAMissingKeyFallsBackToReadableWords()
+        {
+            LocalizationManager.instance.CurrentLanguage = LocalizationManager.Language.Spanish;
+
+            Assert.That(LocalizationManager.instance.Get("char_1_name"), Is.EqualTo("Guerrero joven"));
+            Assert.That(LocalizationManager.instance.Get("ui_error_deckSize", 7, 5, 2), Is.EqualTo("Tienes 7 héroes pero puedes tener 5. Despide 2."));
+            Assert.That(LocalizationManager.instance.Get("ui_dailyBonus_title"), Is.EqualTo("Daily Bonus Title"));
+        }
+
+        [Test]
+        public void ThePauseOverlaysVolumesPlayAtOnceAndAreStoredOnTheServerOnResume()
+        {
+            // The login answer's settings are applied: the new player's volumes are 80.
+            Assert.That(AudioController.BGMVolume, Is.EqualTo(0.8f).Within(1e-6));
+
+            // The pause overlay as its scene holds it; the music slider carries its live-volume
+            // manager.
+            var dialog = new GameObject("BBPauseDialog");
+            dialog.SetActive(false);
+            var pause = dialog.AddComponent<BBPauseOverlay>();
+            var music = Child<tk2dUIScrollbar>(dialog, "Music");
+            var musicManager = music.gameObject.AddComponent<SliderMusicManager>();
+            Set(musicManager, "_PauseOverlay", pause);
+            Set(pause, "_musicVolumeSlider", music);
+            Set(pause, "_sfxVolumeSlider", Child<tk2dUIScrollbar>(dialog, "Sfx"));
+            Set(pause, "_quitButton", Child<BBButton>(dialog, "Quit"));
+            dialog.SetActive(true);
+
+            bool ready = false, resumed = false;
+            pause.Initialize(BBPauseOverlay.CreateDataModel(Profile.userSettings, () => resumed = true, null), () => ready = true);
+            Until(() => ready);
+            Assert.That(music.Value, Is.EqualTo(0.8f).Within(1e-6));
+
+            music.Value = 0.5f;
+            Assert.That(AudioController.BGMVolume, Is.EqualTo(0.5f).Within(1e-6));
+            Assert.That(Profile.userSettings.musicVolume, Is.EqualTo(50));
+            Assert.That(pause.valueUpdated, Is.True);
+
+            // Resume sends the settings and waits for the server's answer, which carries what it
+            // stored back into the profile: the 50 sent, not a change made after sending.
+            pause.Resume();
+            Profile.userSettings.musicVolume = 0;
+            Until(() => resumed);
+            Assert.That(Profile.userSettings.musicVolume, Is.EqualTo(50));
+            Assert.That(Profile.userSettings.sfxVolume, Is.EqualTo(80));
+        }
+    }
+}

@@ -1,0 +1,150 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GameDataModel;
+using GameDataModel.EnumTypes;
+using LitJson;
+using NUnit.Framework;
+using UnityEngine;
+
+namespace Game.Tests
+{
+    // Job 3: SessionManager logs in through the OAuth steps and sends its requests to the game server
+    // stand-in, started here on a free port; each answer comes back parsed, a game error as GameError.
+    public class SessionTests
+    {
+        GameServer.Server server;
+        string dataPath;
+
+        [SetUp]
+        public void StartServer()
+        {
+            Engine.Reset();
+            dataPath = Path.Combine(Path.GetTempPath(), "session-tests-" + Guid.NewGuid().ToString("N"));
+            Application.persistentDataPath = dataPath;
+            server = new GameServer.Server().Start();
+            AppConfig.Server = server.Url;
+        }
+
+        [TearDown]
+        public void StopServer()
+        {
+            Engine.Reset();
+            server.Dispose();
+            try
+            {
+                Directory.Delete(dataPath, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+
+        internal static UserProfile Profile
+        {
+            get { return UserProfileManager.instance.UserProfile; }
+        }
+
+        internal static void Until(Func<bool> done)
+        {
+            Assert.That(Engine.StepUntil(done, 120f, 0.02f), Is.True, "no answer in time");
+        }
+
+        // The login, then the metadata update, after which the profile of the login answer is taken.
+        internal static void LogIn()
+        {
+            bool connected = false, updated = false;
+            SessionManager.instance.Init(() => connected = true);
+            Until(() => connected);
+            GameDataModelController.UpdateMetadata(() => updated = true);
+            Until(() => updated && Profile != null);
+        }
+
+        [Test]
+        public void LoginOpensASessionAndTheMetadataUpdateBringsTheProfile()
+        {
+            LogIn();
+
+            Assert.That(SessionManager.instance.CurrentConnectionState, Is.EqualTo(SessionManager.ConnectedState.Connected));
+            Assert.That(SessionManager.instance.UserSession, Is.Not.Null);
+            Assert.That(GameDataModelController.CurrentDataState, Is.EqualTo(GameDataModelControllerDataState.UpToDate));
+            Assert.That(GameDataModelController.Character.GetModel(1), Is.Not.Null);
+            Assert.That(Profile.gold, Is.EqualTo(500));
+            Assert.That(Profile.characterInventory.Values.Single().characterDM.Id, Is.EqualTo("1"));
+        }
+
+        [Test]
+        public void ABattleStartSpendsStaminaAndItsWonEndGrantsTheRewardsItHeld()
+        {
+            LogIn();
+            int stamina = Profile.LocalStaminaCount;
+            int gems = Profile.gems;
+
+            ServerUtilities.PuzzleStartResponse start = null;
+            SessionManager.instance.DungeonEventPointStart("1", new List<string>(), r => start = r);
+            Until(() => start != null && Profile.LocalStaminaCount != stamina);
+            Assert.That(start.error, Is.Null);
+            Assert.That(Profile.LocalStaminaCount, Is.EqualTo(stamina - 1));
+            // The first win of dungeon event 1 holds its first-clear bundle: 5 gems and item 1.
+            Assert.That(start.rewards.Select(r => r.type), Is.EquivalentTo(new[] { BundleRewardType.GEMS, BundleRewardType.ITEM }));
+
+            ServerUtilities.PuzzleEndResponse end = null;
+            SessionManager.instance.SendDungeonMatchResult(true, new List<int>(), string.Empty, r => end = r);
+            Until(() => end != null && Profile.gems != gems);
+            Assert.That(end.error, Is.Null);
+            Assert.That(end.rewards.Count, Is.EqualTo(2));
+            Assert.That(Profile.gems, Is.EqualTo(gems + 5));
+            Assert.That(Profile.GetItemQuantity("1"), Is.EqualTo(1));
+        }
+
+        [Test]
+        public void AGachaBuySpendsItsCostAndBringsTheDrawnCharacter()
+        {
+            LogIn();
+            int gems = Profile.gems;
+
+            RestResponse response = null;
+            JsonData answer = null;
+            // Offer 2, left side: one character for 5 gems.
+            SessionManager.instance.PurchaseGacha(2, 0, false, (r, json) => { response = r; answer = json; });
+            Until(() => answer != null && Profile.characterInventory.Count == 2);
+            Assert.That(response.Error, Is.Null);
+            Assert.That((int)answer["result"]["updated"]["currency"]["gems"], Is.EqualTo(-5));
+            Assert.That(Profile.gems, Is.EqualTo(gems - 5));
+        }
+
+        [Test]
+        public void TheDailyRewardGivesTodaysRewardsToClaimAndShowsTomorrows()
+        {
+            LogIn();
+
+            JsonData answer = null;
+            SessionManager.instance.DailyReward((r, json) => answer = json);
+            Until(() => answer != null && Profile.userReward.Count > 0);
+            JsonData result = answer["result"];
+            Assert.That((int)result["updated"]["daily_reward"]["count"], Is.EqualTo(1));
+            // Daily reward 1 is bundle 1: 100 gold and 10 xp, to be claimed.
+            Assert.That(Profile.userReward.Values.Select(r => r.type), Is.EquivalentTo(new[] { BundleRewardType.GOLD, BundleRewardType.XP }));
+            Assert.That(Profile.userReward.Values.All(r => r.source == BundleRewardSource.DAILY_REWARD), Is.True);
+            Assert.That(result["updated"]["daily_reward"]["next"].Count, Is.EqualTo(2));
+        }
+
+        [Test]
+        public void AnErrorAnswerBecomesAGameErrorWithTheTextOfItsErrorRecord()
+        {
+            LogIn();
+            int gems = Profile.gems;
+
+            RestResponse response = null;
+            // Offer 2, right side: ten characters, more than a level 1 reserve holds beside the first one.
+            SessionManager.instance.PurchaseGacha(2, 1, false, (r, json) => response = r);
+            Until(() => response != null);
+            ServerUtilities.GameError error = response.Error as ServerUtilities.GameError;
+            Assert.That(error, Is.Not.Null);
+            Assert.That(error.id, Is.EqualTo(ErrorId.NotEnoughReserveSpace));
+            Assert.That(error.title, Is.EqualTo("Reserve Full"));
+            Assert.That(Profile.gems, Is.EqualTo(gems));
+        }
+    }
+}
