@@ -240,6 +240,10 @@ namespace UnityEngine
     {
         Keyframe[] keyframes;
 
+        public AnimationCurve() : this(new Keyframe[0])
+        {
+        }
+
         public AnimationCurve(params Keyframe[] keys)
         {
             keyframes = (keys ?? new Keyframe[0]).OrderBy(k => k.time).ToArray();

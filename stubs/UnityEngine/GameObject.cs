@@ -141,6 +141,7 @@ namespace UnityEngine
                     if (needed != null && GetComponent(needed) == null && !needed.IsAbstract)
                         AddComponentUnwoken(needed);
             Component c = (Component)Activator.CreateInstance(componentType, true);
+            Cloner.FillSerialized(c, 0);
             c.Attach(this);
             c.name = name;
             components.Add(c);

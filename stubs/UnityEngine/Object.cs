@@ -244,18 +244,58 @@ namespace UnityEngine
             return copy;
         }
 
+        // The fields the engine keeps for an object: for the game's scripts, its serialized fields (public
+        // or [SerializeField], of a serializable type); for the stand-ins' own types, all their state.
         internal static IEnumerable<FieldInfo> Fields(Type type)
         {
-            for (Type t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+            for (Type t = type; t != null && t != typeof(Object) && t != typeof(object) && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    yield return f;
+                    if (t.Assembly == typeof(Object).Assembly ? !typeof(Delegate).IsAssignableFrom(f.FieldType) : Serialized(f))
+                        yield return f;
+        }
+
+        static bool Serialized(FieldInfo f)
+        {
+            return !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && SerializableType(f.FieldType, true);
+        }
+
+        static bool SerializableType(Type t, bool allowList)
+        {
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t))
+                return true;
+            if (allowList && t.IsArray && t.GetArrayRank() == 1)
+                return SerializableType(t.GetElementType(), false);
+            if (allowList && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+                return SerializableType(t.GetGenericArguments()[0], false);
+            return !t.IsArray && !t.IsInterface && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false)
+                && !(t.IsGenericType && t.Namespace != null && t.Namespace.StartsWith("System"));
+        }
+
+        // As after loading a scene, serialized fields of a serializable class, array or list type are never null.
+        internal static void FillSerialized(object target, int depth)
+        {
+            if (depth > 7)
+                return;
+            foreach (FieldInfo f in Fields(target.GetType()))
+            {
+                Type t = f.FieldType;
+                if (f.DeclaringType.Assembly == typeof(Object).Assembly || f.GetValue(target) != null || t == typeof(string) || typeof(Object).IsAssignableFrom(t))
+                    continue;
+                if (t.IsArray)
+                    f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsClass && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                {
+                    object value = Activator.CreateInstance(t, true);
+                    FillSerialized(value, depth + 1);
+                    f.SetValue(target, value);
+                }
+            }
         }
 
         static void CopyFields(object source, object target, Dictionary<object, object> map)
         {
-            for (Type t = source.GetType(); t != null && t != typeof(Object) && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    f.SetValue(target, CopyValue(f.GetValue(source), map));
+            foreach (FieldInfo f in Fields(source.GetType()))
+                f.SetValue(target, CopyValue(f.GetValue(source), map));
             if (source is Behaviour b)
                 ((Behaviour)target).enabledValue = b.enabled;
         }
@@ -273,6 +313,8 @@ namespace UnityEngine
             if (type.IsArray)
             {
                 Array source = (Array)value;
+                if (source.Rank != 1)
+                    return source.Clone();
                 Array copy = Array.CreateInstance(type.GetElementType(), source.Length);
                 for (int i = 0; i < source.Length; i++)
                     copy.SetValue(CopyValue(source.GetValue(i), map), i);
@@ -286,27 +328,16 @@ namespace UnityEngine
                     copy.Add(CopyValue(item, map));
                 return copy;
             }
+            if (type.IsValueType && type.Namespace == "UnityEngine")
+                return value;
             if (type.IsValueType || type.IsDefined(typeof(SerializableAttribute), false))
             {
-                if (type.IsValueType && type.Namespace == "UnityEngine")
-                    return value;
-                object copy = type.IsValueType ? value : Activator.CreateInstance(type, true);
-                if (copy == null)
-                    return value;
+                object copy = type.IsValueType ? value : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
                 if (!type.IsValueType)
                     map[value] = copy;
-                bool changed = false;
                 foreach (FieldInfo f in Fields(type))
-                {
-                    object v = f.GetValue(value);
-                    object c = CopyValue(v, map);
-                    if (!type.IsValueType || !ReferenceEquals(v, c))
-                    {
-                        f.SetValue(copy, c);
-                        changed = true;
-                    }
-                }
-                return type.IsValueType && !changed ? value : copy;
+                    f.SetValue(copy, CopyValue(f.GetValue(value), map));
+                return copy;
             }
             return value;
         }
