@@ -129,7 +129,15 @@ namespace Game.Tests
 
             ServerUtilities.PuzzleStartResponse start = null;
             SessionManager.instance.DungeonEventPointStart("1", new System.Collections.Generic.List<string>(), r => start = r);
-            SessionTests.Until(() => start != null && LocalNotificationManager.instance.Notifications.Count > 0);
+            SessionTests.Until(() => start != null);
+            // The profile schedules only once the server's stamp of the spend is past on its clock; an
+            // answer within the same millisecond is scheduled at the next count of the stamina.
+            if (LocalNotificationManager.instance.Notifications.Count == 0)
+            {
+                System.Threading.Thread.Sleep(2);
+                UserProfile profile = UserProfileManager.instance.UserProfile;
+                profile.LocalStaminaCount = profile.LocalStaminaCount;
+            }
 
             LocalNotificationObject note = LocalNotificationManager.instance.Notifications.Values.Single();
             Assert.That(note.NotificationType, Is.EqualTo(LocalNotificationObject.Type.Stamina));

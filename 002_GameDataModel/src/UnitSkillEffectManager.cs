@@ -85,6 +85,10 @@ public class UnitSkillEffectManager : MonoBehaviour {
 
             yield return StartCoroutine(ApplySkillEffectCoroutine(item));
         }
+
+        if (callback != null) {
+            callback();
+        }
     }
     private IEnumerator ApplySkillEffectCoroutine(SkillEffect item) {
         // Waits out any removal or clear in progress so the list is not modified while it is

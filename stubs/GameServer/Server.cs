@@ -97,7 +97,14 @@ namespace GameServer
                 }
                 catch (Exception e)
                 {
-                    Write(context, 500, "text/plain", e.ToString());
+                    try
+                    {
+                        Write(context, 500, "text/plain", e.ToString());
+                    }
+                    catch (Exception)
+                    {
+                        // The client is gone (or the server stopping): nobody to answer.
+                    }
                 }
             }
         }

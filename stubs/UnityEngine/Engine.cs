@@ -101,8 +101,15 @@ namespace UnityEngine
         /// <summary>Destroys every object, persistent ones too, and clears what the engine keeps between frames.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in roots.ToList())
-                DestroyNow(go);
+            // Destroying can make new objects (an OnDestroy that reaches a singleton): pass again until none is left.
+            for (int pass = 0; pass < 10; pass++)
+            {
+                List<GameObject> live = Object.all.OfType<GameObject>().Where(g => g).ToList();
+                if (live.Count == 0)
+                    break;
+                foreach (GameObject go in live)
+                    DestroyNow(go);
+            }
             roots.Clear();
             pendingDestroy.Clear();
             unloadPending = false;

@@ -93,7 +93,11 @@ namespace BridaFen.Rest {
 					break;
 				} catch(WebException e) when (e.Response != null) {
 					using(HttpWebResponse webResponse = (HttpWebResponse)e.Response) {
-						Read(webResponse, response);
+						try {
+							Read(webResponse, response);
+						} catch(Exception) {
+							// An error answer cut short is still an error; what it said is lost.
+						}
 					}
 					response.Error = new RestError(ErrorId.NetworkError, e);
 					break;

@@ -1,0 +1,739 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using BridaFen.Animations.Player;
+using BridaFen.Puzzle.Controller;
+using BridaFen.Puzzle.Controller.Movement;
+using BridaFen.Puzzle.Model;
+using BridaFen.Puzzle.View;
+using GameDataModel;
+using GameDataModel.Models;
+using NUnit.Framework;
+using PredefinedHotween.OneShot;
+using UnityEngine;
+
+namespace Game.Tests
+{
+    // Job 5: the battle. BattleController's states take the party of the LocalPlayerController and
+    // the wave of the BotPlayerController through targetting and resolving; the commands become skill
+    // effects on the units until one side has no unit left, and the end is reported to the server.
+    public class BattleTests
+    {
+        SessionTests session;
+
+        // The server stand-in is started as the session tests start it; the pictures of the units come
+        // from it too.
+        [SetUp]
+        public void StartServer()
+        {
+            Engine.Reset();
+            session = new SessionTests();
+            session.StartServer();
+            AppConfig.AssetHost = AppConfig.Server;
+            Application.levelRequested += LoadDialogScene;
+        }
+
+        [TearDown]
+        public void StopServer()
+        {
+            Application.levelRequested -= LoadDialogScene;
+            Engine.Reset();
+            // The pictures still being downloaded land before the server closes.
+            System.Threading.Thread.Sleep(200);
+            session.StopServer();
+        }
+
+        [Test]
+        public void APartyWinsAgainstTheWaveOfItsDungeonEventAndTheServerGrantsTheRewards()
+        {
+            Frontend();
+            LogIn();
+            StartDungeonEvent("1", "1");
+            Battle battle = BuildBattle();
+            Wait(cb => battle.Controller.Initialize(battle.Scene, cb));
+            Wait(cb => battle.Manager.Initialize(battle.Scene, WavesController.CreateModel(GameDataModelController.DungeonEvent["1"]), battle.Board, cb));
+            Wait(cb => battle.Manager.GoToIntro(cb));
+            int gems = Profile.gems;
+
+            Fight(battle, new PuzzleBattleDataModel(Profile, battle.Player, battle.Opponent), () => Profile.gems != gems);
+
+            Assert.That(battle.Controller.state, Is.EqualTo(BattleStateType.Victory));
+            Assert.That(battle.Opponent.remainingUnits, Is.Empty);
+            // The first win of dungeon event 1 holds its first-clear bundle: 5 gems and item 1.
+            Assert.That(Profile.gems, Is.EqualTo(gems + 5));
+            Assert.That(Profile.GetItemQuantity("1"), Is.EqualTo(1));
+        }
+
+        [Test]
+        public void AnAttackHitsTheClassItBeatsHarderAndTheClassItLosesToSofterAndGrowsWithTheCombo()
+        {
+            LogIn();
+            Battle battle = Ready(new[] { Character(1, 100, 40, 30) }, new[] { Character(4, 200, 20, 10), Character(2, 200, 20, 10), Character(3, 200, 20, 10) });
+            UnitController warrior = battle.Player.units[0];
+
+            Execute(battle, BattleCommandFactory.CreateAttackBattleCommand(warrior, Enemy(battle, 0), warrior.model.AttackSkill, 0));
+            Execute(battle, BattleCommandFactory.CreateAttackBattleCommand(warrior, Enemy(battle, 1), warrior.model.AttackSkill, 0));
+            Execute(battle, BattleCommandFactory.CreateAttackBattleCommand(warrior, Enemy(battle, 2), warrior.model.AttackSkill, 3));
+
+            // Power 40: a quarter more on the rogue, plain on the wizard, a quarter less on the
+            // ranger, here with the 0.2 bonus of a combo of 3: 30 * 1.2 = 36.
+            Assert.That(Enemy(battle, 0).model.CurrentHP, Is.EqualTo(150));
+            Assert.That(Enemy(battle, 1).model.CurrentHP, Is.EqualTo(160));
+            Assert.That(Enemy(battle, 2).model.CurrentHP, Is.EqualTo(164));
+        }
+
+        [Test]
+        public void TheHealingSkillOfTheWizardHealsTheWholeTeamAndSpendsItsCharge()
+        {
+            LogIn();
+            Battle battle = Ready(new[] { Character(2, 100, 40, 30), Character(1, 100, 40, 30) }, new[] { Character(4, 100, 20, 10) });
+            UnitController wizard = battle.Player.units[0];
+            foreach (UnitController unit in battle.Player.remainingUnits)
+                unit.model.CurrentHP = 40;
+            wizard.model.MaxSkill();
+
+            Execute(battle, BattleCommandFactory.CreateSkillBattleCommand(wizard, battle.Player.units[1], wizard.model.MainSkill));
+
+            // Half the wizard's power, 20, rolled within 10% either way.
+            foreach (UnitController unit in battle.Player.units.Take(2))
+                Assert.That(unit.model.CurrentHP, Is.InRange(58, 62));
+            Assert.That(wizard.model.CurrentSkillCharge, Is.EqualTo(0));
+        }
+
+        [Test]
+        public void TheShieldOfTheGuardianTakesTheHitsUntilItBreaks()
+        {
+            LogIn();
+            Battle battle = Ready(new[] { Character(5, 100, 40, 30) }, new[] { Character(4, 100, 25, 10) });
+            UnitController guardian = battle.Player.units[0];
+            UnitController rogue = Enemy(battle, 0);
+            guardian.model.MaxSkill();
+
+            Execute(battle, BattleCommandFactory.CreateSkillBattleCommand(guardian, guardian, guardian.model.MainSkill));
+            Execute(battle, BattleCommandFactory.CreateAttackBattleCommand(rogue, guardian, rogue.model.AttackSkill, 0));
+            Assert.That(guardian.shielded, Is.True);
+            Assert.That(guardian.model.CurrentHP, Is.EqualTo(100));
+
+            // The shield holds the guardian's power, 40 rolled within 10%; the second hit of 25 breaks it,
+            // and what the shield doesn't hold of the 50 comes off the guardian.
+            Execute(battle, BattleCommandFactory.CreateAttackBattleCommand(rogue, guardian, rogue.model.AttackSkill, 0));
+            Assert.That(guardian.shielded, Is.False);
+            Assert.That(guardian.model.CurrentHP, Is.InRange(86, 94));
+        }
+
+        [Test]
+        public void APowerBuffRaisesThePowerOfItsTargetByHalfThePowerOfItsCaster()
+        {
+            LogIn();
+            Battle battle = Ready(new[] { Character(2, 100, 40, 30), Character(1, 100, 30, 30) }, new[] { Character(4, 100, 20, 10) });
+
+            Receive(battle.Player.units[1], battle.Player.units[0], 6);
+
+            Assert.That(battle.Player.units[1].model.CurrentPower, Is.EqualTo(50));
+        }
+
+        [Test]
+        public void TheStunOfTheRangersSkillKeepsItsTargetFromActingForOneTurn()
+        {
+            LogIn();
+            Battle battle = Ready(new[] { Character(3, 100, 40, 30) }, new[] { Character(4, 200, 20, 10) });
+            UnitController ranger = battle.Player.units[0];
+            UnitController rogue = Enemy(battle, 0);
+            ranger.model.MaxSkill();
+
+            Execute(battle, BattleCommandFactory.CreateSkillBattleCommand(ranger, rogue, ranger.model.MainSkill));
+            Assert.That(rogue.stunned, Is.True);
+            Assert.That(BattleCommandFactory.CreateAttackBattleCommand(rogue, ranger, rogue.model.AttackSkill, 0).CanExecute(), Is.False);
+
+            // Its turn passes at its action tick; the stun ends with the round.
+            Tick(rogue.BeginActionTick);
+            Tick(rogue.EndRoundTick);
+            Assert.That(rogue.stunned, Is.False);
+            Assert.That(BattleCommandFactory.CreateAttackBattleCommand(rogue, ranger, rogue.model.AttackSkill, 0).CanExecute(), Is.True);
+        }
+
+        [Test]
+        public void ACursedUnitTakesHalfAgainAsMuchDamageAndDealsHalf()
+        {
+            LogIn();
+            Battle battle = Ready(new[] { Character(1, 100, 40, 30), Character(2, 200, 40, 30) }, new[] { Character(4, 200, 20, 10) });
+            UnitController rogue = Enemy(battle, 0);
+
+            Receive(rogue, battle.Player.units[0], 7);
+            Execute(battle, BattleCommandFactory.CreateAttackBattleCommand(battle.Player.units[0], rogue, battle.Player.units[0].model.AttackSkill, 0));
+            Execute(battle, BattleCommandFactory.CreateAttackBattleCommand(rogue, battle.Player.units[1], rogue.model.AttackSkill, 0));
+
+            // The warrior's 50 on the rogue becomes 75; the rogue's 25 on the wizard becomes 12.5.
+            Assert.That(rogue.cursed, Is.True);
+            Assert.That(rogue.model.CurrentHP, Is.EqualTo(125));
+            Assert.That(battle.Player.units[1].model.CurrentHP, Is.EqualTo(187));
+        }
+
+        [Test]
+        public void AManaDrainEmptiesTheSkillChargeOfItsTarget()
+        {
+            LogIn();
+            Battle battle = Ready(new[] { Character(1, 100, 40, 30) }, new[] { Character(2, 100, 20, 10) });
+            UnitController wizard = Enemy(battle, 0);
+            wizard.model.MaxSkill();
+            Assert.That(wizard.model.IsSkillReady, Is.True);
+
+            Receive(wizard, battle.Player.units[0], 8);
+
+            Assert.That(wizard.model.CurrentSkillCharge, Is.EqualTo(0));
+            Assert.That(wizard.model.IsSkillReady, Is.False);
+        }
+
+        [Test]
+        public void AFallenPartyEndsTheBattleInDefeatAndGivingUpReportsTheLoss()
+        {
+            Frontend();
+            LogIn();
+            StartDungeonEvent("1", "1");
+            int gems = Profile.gems;
+            Battle battle = BuildBattle();
+            Wait(cb => battle.Controller.Initialize(battle.Scene, cb));
+            Wait(cb => battle.Manager.Initialize(battle.Scene, WavesController.CreateModel(GameDataModelController.DungeonEvent["1"]), battle.Board, cb));
+            // The party is a wounded wizard; the wave's rogue beats wizards, so its bot always strikes.
+            Wait(cb => battle.Player.SetupTeam(new[] { Character(2, 100, 10, 30) }, null, () => cb(null)));
+            battle.Player.units[0].model.CurrentHP = 20;
+            Wait(cb => battle.Manager.GoToIntro(cb));
+            var states = new List<BattleStateType>();
+            var phases = new List<BattleResolvingFlowStateType>();
+            battle.States.OnStateChange += (state, data) => states.Add(state.type);
+            battle.Flow.OnStateChange += (state, data) => phases.Add(state.type);
+
+            Fight(battle, new PuzzleBattleDataModel(Profile, battle.Player, battle.Opponent), () => DefeatDialog() != null);
+            ServerUtilities.PuzzleEndResponse end = null;
+            DefeatDialog().GiveUp(r => end = r);
+            Until(() => end != null);
+
+            // The wizard falls to the rogue in the first round.
+            Assert.That(states, Is.EqualTo(new[] { BattleStateType.Targetting, BattleStateType.Resolving, BattleStateType.Defeat }));
+            Assert.That(phases, Is.EqualTo(new[] { BattleResolvingFlowStateType.Buff, BattleResolvingFlowStateType.Debuff, BattleResolvingFlowStateType.Battle, BattleResolvingFlowStateType.Idle }));
+            Assert.That(battle.Player.units[0].state.state.type, Is.EqualTo(UnitStateType.Dead));
+            Assert.That(end.error, Is.Null);
+            Assert.That(end.rewards, Is.Empty);
+            Assert.That(Profile.gems, Is.EqualTo(gems));
+        }
+
+        // Rounds until done: each time the party is to pick its targets, the player lets the bot pick
+        // them. The battle starts as the puzzle battle's Battle state starts it: the players take their
+        // battle places, then a battle of the current wave begins.
+        static void Fight(Battle battle, PuzzleBattleDataModel puzzleBattle, Func<bool> done)
+        {
+            Wait(cb => battle.Manager.GoToBattle(cb));
+            Wait(cb => battle.Controller.GoToTargetting(puzzleBattle.CreateBattle(battle.Manager.waveCurrent, 0, 0), cb));
+            Until(() =>
+            {
+                if (battle.AutoTarget.gameObject.activeInHierarchy && battle.AutoTarget.buttonEnabled)
+                    battle.AutoTarget.GetComponent<tk2dUIItem>().SimulateClick();
+                return done();
+            });
+        }
+
+        static BBDefeatDialogController DefeatDialog()
+        {
+            return UnityEngine.Object.FindObjectsOfType<BBDefeatDialogController>().FirstOrDefault(d => d.state == ViewState.Shown);
+        }
+
+        static void Execute(Battle battle, BattleCommand command)
+        {
+            Wait(cb => command.Execute(battle.Controller, false, cb));
+        }
+
+        // The target receives the skill effect of the game data from the source, as a command sends it.
+        static void Receive(UnitController target, UnitController source, int effectId)
+        {
+            GameSkillEffectModel effect = GameDataModelController.SkillEffect.GetModel(effectId);
+            Wait(cb => target.ReceiveSkill(source, source.model.AttackSkill, new[] { SkillEffectFactory.CreateSkillEffect(effect, source.model.AttackSkill, source, target) }, cb));
+        }
+
+        static void Tick(Action<Action> tick)
+        {
+            bool done = false;
+            tick(() => done = true);
+            Until(() => done);
+        }
+
+        static UnitController Enemy(Battle battle, int index)
+        {
+            return battle.Opponent.units[index];
+        }
+
+        // A battle scene whose two sides are set up as the player manager does it, with the party and
+        // the wave given.
+        static Battle Ready(IList<UserCharacter> party, IList<UserCharacter> wave)
+        {
+            Battle battle = BuildBattle();
+            Wait(cb => battle.Player.Initialize(battle.Manager, 0, battle.Board.PlayerStats, battle.Board.PlayerCombos, battle.Board.Turn, party, null, cb));
+            Wait(cb => battle.Opponent.Initialize(battle.Manager, 1, battle.Board.OpponentPlayerStats, battle.Board.OpponentPlayerCombos, battle.Board.Turn, wave, null, null, null, cb));
+            return battle;
+        }
+
+        static UserCharacter Character(int id, int hp, int power, int speed)
+        {
+            var character = new UserCharacter { id = "c" + id, hp = hp, power = power, speed = speed, level = 1 };
+            character.SetCharacterDM(id.ToString());
+            return character;
+        }
+
+        #region Session
+
+        static UserProfile Profile
+        {
+            get { return SessionTests.Profile; }
+        }
+
+        static void LogIn()
+        {
+            SessionTests.LogIn();
+        }
+
+        // What the map and the encounter's preparation dialog do: the player picks the event point, the
+        // server starts its dungeon event, and the profile keeps which encounter it is and what it holds.
+        static void StartDungeonEvent(string eventPointId, string id)
+        {
+            Profile.mapLevelState.eventPointId = eventPointId;
+            ServerUtilities.PuzzleStartResponse start = null;
+            SessionManager.instance.DungeonEventPointStart(id, new List<string>(), r => start = r);
+            Until(() => start != null);
+            Assert.That(start.error, Is.Null);
+            Profile.mapLevelState.type = MapLevelState.Type.DungeonEvent;
+            Profile.mapLevelState.DungeonEventId = id;
+            Profile.encounterRewards.Clear();
+            Profile.encounterRewards.AddRange(start.rewards);
+        }
+
+        static void Wait(Action<Action<Exception>> action)
+        {
+            bool done = false;
+            Exception error = null;
+            action(e => { error = e; done = true; });
+            Until(() => done);
+            Assert.That(error, Is.Null);
+        }
+
+        static void Until(Func<bool> done)
+        {
+            SessionTests.Until(done);
+        }
+
+        #endregion
+
+        #region The engine's part: the frontend, the dialog scenes and the battle scene
+
+        static void Set(object target, string field, object value)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (f != null)
+                {
+                    f.SetValue(target, value);
+                    return;
+                }
+            }
+            throw new MissingFieldException(target.GetType().Name, field);
+        }
+
+        static T Child<T>(GameObject parent, string name) where T : Component
+        {
+            GameObject go = new GameObject(name);
+            go.transform.parent = parent.transform;
+            return go.AddComponent<T>();
+        }
+
+        // A state of a machine, on its own object: states show their object only while active.
+        static S State<S>(GameObject machine, object controller) where S : MonoBehaviour
+        {
+            S state = Child<S>(machine, typeof(S).Name);
+            Set(state, "_controller", controller);
+            return state;
+        }
+
+        // An animation player with no clips: every animation it is asked for ends at once.
+        static GenericUnityAnimationPlayer Clipless(GameObject go)
+        {
+            go.AddComponent<Animation>();
+            return go.AddComponent<GenericUnityAnimationPlayer>();
+        }
+
+        static tk2dTextMesh Text(GameObject parent, string name)
+        {
+            tk2dTextMesh text = Child<tk2dTextMesh>(parent, name);
+            text.gameObject.AddComponent<MeshRenderer>();
+            return text;
+        }
+
+        // The frontend as the boot path makes it: its config with a camera holding the dialog layers and
+        // an empty HUD, kept as placeholders outside the scene.
+        static void Frontend()
+        {
+            GameObject prefabs = new GameObject("-Resources");
+            prefabs.SetActive(false);
+            UnityEngine.Object.DontDestroyOnLoad(prefabs);
+            BBFrontendConfig config = ScriptableObject.CreateInstance<BBFrontendConfig>();
+            BBFrontendCamera layers = Child<BBFrontendCamera>(prefabs, "FrontendCamera");
+            layers.gameObject.AddComponent<Camera>();
+            layers.gameObject.AddComponent<tk2dUIManager>();
+            layers.frontendLayer = Layer(layers.gameObject, "FrontendLayer", 0);
+            layers.hudLayer = Layer(layers.gameObject, "HudLayer", 1);
+            layers.tutorialLayer = Layer(layers.gameObject, "TutorialLayer", 2);
+            layers.loadingLayer = Layer(layers.gameObject, "LoadingLayer", 3);
+            layers.popupLayer = Layer(layers.gameObject, "PopupLayer", 4);
+            config.cameraPrefab = layers.gameObject;
+            config.hudPrefab = Child<HudController>(prefabs, "Hud").gameObject;
+            config.loadingOverlayPrefab = Child<Transform>(prefabs, "LoadingOverlay").gameObject;
+            config.loadingOverlayMessage = Child<tk2dTextMesh>(prefabs, "LoadingOverlayMessage").gameObject;
+            config.solidSplitterPrefab = Child<Transform>(prefabs, "SolidSplitter").gameObject;
+            config.semiTransparentSplitterPrefab = Child<Transform>(prefabs, "SemiTransparentSplitter").gameObject;
+            config.preloadedDialogs = new DialogType[0];
+            BBFrontend.instance.Initialize(config);
+        }
+
+        static DialogLayer Layer(GameObject camera, string name, int index)
+        {
+            DialogLayer layer = Child<DialogLayer>(camera, name);
+            Set(layer, "_index", index);
+            Set(layer, "_minDepth", 100f * (4 - index));
+            Set(layer, "_maxDepth", 100f * (5 - index));
+            Set(layer, "_capacity", 10);
+            return layer;
+        }
+
+        // A dialog's scene, built when the game loads it: its root object, named as the scene, holds
+        // the dialog's controller with its views and states.
+        static void LoadDialogScene(string level)
+        {
+            if (level == DialogType.BBVictoryDialog.ToString())
+                VictoryDialogScene(level);
+            else if (level == DialogType.BBDefeatDialog.ToString())
+                DefeatDialogScene(level);
+        }
+
+        static void VictoryDialogScene(string name)
+        {
+            GameObject root = new GameObject(name);
+            root.SetActive(false);
+            BBVictoryDialogController dialog = root.AddComponent<BBVictoryDialogController>();
+            VictoryDialogShieldController shield = Child<VictoryDialogShieldController>(root, "shield");
+            VictoryDialogLevelUpController levelUp = Child<VictoryDialogLevelUpController>(root, "levelUp");
+            Set(levelUp, "_levelUpLabel", Text(levelUp.gameObject, "label"));
+            Set(levelUp, "_rewardBundleAnimator", Child<BBRewardBundleAnimator>(levelUp.gameObject, "rewards"));
+            VictoryDialogVictoryController victory = Child<VictoryDialogVictoryController>(root, "victory");
+            VictoryDialogStateMachine states = Child<VictoryDialogStateMachine>(root, "states");
+            VictoryDialogShieldState shieldState = State<VictoryDialogShieldState>(states.gameObject, dialog);
+            Set(shieldState, "_shield", shield);
+            VictoryDialogLevelUpState levelUpState = State<VictoryDialogLevelUpState>(states.gameObject, dialog);
+            Set(levelUpState, "_levelUp", levelUp);
+            VictoryDialogVictoryState victoryState = State<VictoryDialogVictoryState>(states.gameObject, dialog);
+            Set(victoryState, "_victory", victory);
+            Set(states, "_states", new VictoryDialogState[] { shieldState, levelUpState, victoryState });
+            Set(dialog, "_stateMachine", states);
+            Set(dialog, "_shield", shield);
+            Set(dialog, "_levelUp", levelUp);
+            Set(dialog, "_victory", victory);
+            root.SetActive(true);
+        }
+
+        static void DefeatDialogScene(string name)
+        {
+            GameObject root = new GameObject(name);
+            root.SetActive(false);
+            BBDefeatDialogController dialog = root.AddComponent<BBDefeatDialogController>();
+            DefeatDialogShieldController shield = Child<DefeatDialogShieldController>(root, "shield");
+            DefeatDialogDefeatController defeat = Child<DefeatDialogDefeatController>(root, "defeat");
+            Set(defeat, "_rewardBundle", Child<BBRewardBundleController>(defeat.gameObject, "rewards"));
+            Set(defeat, "_reviveButton", Child<BBCostButton>(defeat.gameObject, "revive"));
+            Set(defeat, "_noReward", new GameObject("noReward"));
+            DefeatDialogStateMachine states = Child<DefeatDialogStateMachine>(root, "states");
+            DefeatDialogShieldState shieldState = State<DefeatDialogShieldState>(states.gameObject, dialog);
+            Set(shieldState, "_shield", shield);
+            DefeatDialogDefeatState defeatState = State<DefeatDialogDefeatState>(states.gameObject, dialog);
+            Set(defeatState, "_defeat", defeat);
+            Set(states, "_states", new DefeatDialogState[] { shieldState, defeatState });
+            Set(dialog, "_stateMachine", states);
+            Set(dialog, "_shield", shield);
+            Set(dialog, "_defeat", defeat);
+            root.SetActive(true);
+        }
+
+        // The battle part of the puzzle battle scene: the board with its turns, the player manager with
+        // the local player and the bot, three unit slots each, the battle controller with its states,
+        // and the HUD's items button. Built inactive and activated once wired, as a scene loads.
+        sealed class Battle
+        {
+            public PuzzleMatrixController Board;
+            public PlayerManager Manager;
+            public LocalPlayerController Player;
+            public BotPlayerController Opponent;
+            public BattleController Controller;
+            public BattleStateMachine States;
+            public BattleResolvingFlowStateMachine Flow;
+            public PuzzleBattleSceneController Scene;
+            public BBButton AutoTarget;
+        }
+
+        // The local player's seat at the board.
+        sealed class Seat : ITurnPlayer
+        {
+            public ITurnObject Token { get; set; }
+            public IPuzzleMoveControl Controls { get; set; }
+        }
+
+        static Battle BuildBattle()
+        {
+            var battle = new Battle();
+            GameObject root = new GameObject("PuzzleBattle");
+            root.SetActive(false);
+            Camera camera = Child<Camera>(root, "camera");
+            // Prefabs are kept under an inactive object: they don't run, their copies do. The default
+            // hit effect is a resource.
+            GameObject prefabs = new GameObject("prefabs");
+            prefabs.SetActive(false);
+            BaseDamageFX hit = Child<BaseDamageFX>(prefabs, "DefaultDamageVFX");
+            Set(hit, "player", Clipless(hit.gameObject));
+            Resources.Register("BattleFX/DefaultDamageVFX", hit.gameObject);
+
+            // The board and its turns.
+            PuzzleMatrixModel model = new GameObject("board").AddComponent<PuzzleMatrixModel>();
+            model.Initialize(6, 6, true);
+            GameObject boardView = new GameObject("boardView");
+            boardView.SetActive(false);
+            PuzzleMatrixView view = boardView.AddComponent<PuzzleMatrixView>();
+            GameObject puzzle = new GameObject("puzzle");
+            puzzle.transform.parent = root.transform;
+            battle.Board = puzzle.AddComponent<PuzzleMatrixController>();
+            TurnController turn = puzzle.AddComponent<TurnController>();
+            Set(battle.Board, "myModel", model);
+            Set(battle.Board, "myView", view);
+            Set(battle.Board, "_notifier", puzzle.AddComponent<PuzzleMatrixControllerEventNotifier>());
+            Set(battle.Board, "_turn", turn);
+            Set(battle.Board, "_timeBetweenExplosionsCombo", new[] { 0.1f, 0.2f });
+            Set(turn, "myModel", model);
+            Set(turn, "myView", view);
+            Set(turn, "_controller", battle.Board);
+            Set(turn, "_notifier", puzzle.AddComponent<TurnControllerEventNotifier>());
+
+            // The players.
+            battle.Manager = Child<PlayerManager>(root, "players");
+            PlayerManagerStateMachine managerStates = Child<PlayerManagerStateMachine>(battle.Manager.gameObject, "states");
+            Set(managerStates, "_states", new PlayerManagerState[] {
+                State<PlayerManagerIntroState>(managerStates.gameObject, battle.Manager),
+                State<PlayerManagerBattleState>(managerStates.gameObject, battle.Manager),
+            });
+            Set(battle.Manager, "_stateMachine", managerStates);
+
+            battle.Player = Child<LocalPlayerController>(battle.Manager.gameObject, "player");
+            Set(battle.Player, "unitControllers", Enumerable.Range(0, 3).Select(i => Unit(battle.Player.gameObject, "unit" + i, camera, prefabs)).ToList());
+            Set(battle.Player, "_stateMachine", PlayerStates(battle.Player));
+            Set(battle.Player, "_turnController", turn);
+            battle.AutoTarget = Child<BBButton>(battle.Player.gameObject, "autoTarget");
+            battle.AutoTarget.gameObject.AddComponent<tk2dUIItem>();
+            Set(battle.AutoTarget, "_target", battle.Player.gameObject);
+            Set(battle.AutoTarget, "_clickMessage", "AutoTarget");
+            Set(battle.Player, "_autoTarget", battle.AutoTarget);
+            Set(battle.Player, "_inputCatcher", Child<Transform>(battle.Player.gameObject, "inputCatcher").gameObject);
+            Set(battle.Player.gameObject.AddComponent<BattleBotPlayerController>(), "_owner", battle.Player);
+
+            battle.Opponent = Child<BotPlayerController>(battle.Manager.gameObject, "opponent");
+            Set(battle.Opponent, "unitControllers", Enumerable.Range(0, 3).Select(i => Unit(battle.Opponent.gameObject, "enemy" + i, camera, prefabs)).ToList());
+            Set(battle.Opponent, "_stateMachine", PlayerStates(battle.Opponent));
+            Set(battle.Opponent, "puzzleMatrixModel", model);
+            Set(battle.Opponent, "_turnController", turn);
+            BattleBotPlayerController bot = battle.Opponent.gameObject.AddComponent<BattleBotPlayerController>();
+            Set(bot, "_owner", battle.Opponent);
+            Set(battle.Opponent, "_battleBotController", bot);
+            Set(battle.Manager, "_player", battle.Player);
+            Set(battle.Manager, "_opponent", battle.Opponent);
+
+            // The battle controller and its states; the resolving flow runs under the resolving state.
+            battle.Controller = Child<BattleController>(root, "battle");
+            battle.States = Child<BattleStateMachine>(battle.Controller.gameObject, "states");
+            BattleResolvingState resolving = State<BattleResolvingState>(battle.States.gameObject, battle.Controller);
+            battle.Flow = Child<BattleResolvingFlowStateMachine>(resolving.gameObject, "flow");
+            Set(battle.Flow, "_states", new BattleResolvingFlowState[] {
+                State<BattleResolvingFlowIdleState>(battle.Flow.gameObject, resolving),
+                State<BattleResolvingFlowBuffState>(battle.Flow.gameObject, resolving),
+                State<BattleResolvingFlowDebuffState>(battle.Flow.gameObject, resolving),
+                State<BattleResolvingFlowBattleState>(battle.Flow.gameObject, resolving),
+            });
+            Set(resolving, "_resolvingFlow", battle.Flow);
+            Set(battle.States, "_states", new BattleState[] {
+                State<BattleIdleState>(battle.States.gameObject, battle.Controller),
+                State<BattleTargettingState>(battle.States.gameObject, battle.Controller),
+                resolving,
+                State<BattleVictoryState>(battle.States.gameObject, battle.Controller),
+                State<BattleDefeatState>(battle.States.gameObject, battle.Controller),
+            });
+            Set(battle.Controller, "_stateMachine", battle.States);
+
+            // The HUD's items button, where the rewards units carry fly to.
+            BattleHudController hud = Child<BattleHudController>(root, "hud");
+            BBButton items = Child<BBButton>(hud.gameObject, "items");
+            items.gameObject.AddComponent<tk2dUIItem>();
+            items.gameObject.AddComponent<Animation>().AddClip(new AnimationClip { length = 0.1f }, "BouncingScale");
+            Set(hud, "_itemsButton", items);
+
+            // The scene controller only joins the parts here; it stays inactive, so it does not start
+            // a scene of its own.
+            GameObject scene = new GameObject("scene");
+            scene.SetActive(false);
+            battle.Scene = scene.AddComponent<PuzzleBattleSceneController>();
+            Set(battle.Scene, "_battleController", battle.Controller);
+            Set(battle.Scene, "_playerManager", battle.Manager);
+            Set(battle.Scene, "_puzzleController", battle.Board);
+            Set(battle.Scene, "_battleHud", hud);
+
+            root.SetActive(true);
+            turn.RegisterPlayer(new Seat(), true);
+            return battle;
+        }
+
+        static PlayerStateMachine PlayerStates(BasePlayerController player)
+        {
+            PlayerStateMachine states = Child<PlayerStateMachine>(player.gameObject, "states");
+            Set(states, "_states", new PlayerState[] {
+                State<PlayerIntroState>(states.gameObject, player),
+                State<PlayerBattleState>(states.gameObject, player),
+            });
+            return states;
+        }
+
+        // A unit as its prefab is wired: the controller with its data, notifier, effect and shield
+        // managers and states; its view with the skill icon, bars, shakes, effects, texts, bonuses and
+        // carried reward; its target marker and highlight. No art.
+        static UnitController Unit(GameObject parent, string name, Camera camera, GameObject prefabs)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.parent = parent.transform;
+            UnitData data = go.AddComponent<UnitData>();
+            UnitController unit = go.AddComponent<UnitController>();
+
+            UnitStateMachine states = Child<UnitStateMachine>(go, "states");
+            Set(states, "_states", new UnitState[] {
+                State<UnitIntroState>(states.gameObject, unit),
+                State<UnitPuzzleState>(states.gameObject, unit),
+                State<UnitBattleState>(states.gameObject, unit),
+                State<UnitDeadState>(states.gameObject, unit),
+                State<UnitWaveTransitionState>(states.gameObject, unit),
+            });
+
+            UnitViewController view = Child<UnitViewController>(go, "view");
+            Set(view, "observableData", data);
+            Set(view, "spriteLoader", Child<RemoteSpriteLoader>(view.gameObject, "pedestal"));
+            Set(view, "_skillController", SkillView(view.gameObject, data));
+            Set(view, "hpBar", Bar(view.gameObject, "hp"));
+            Set(view, "frameShakeAnimator", Shake(view.gameObject, "frame"));
+            Set(view, "characterShakeAnimator", Shake(view.gameObject, "character"));
+            SingleVFXController vfx = Child<SingleVFXController>(view.gameObject, "vfx");
+            Set(vfx, "target", vfx.transform);
+            Set(vfx, "rootTarget", vfx.transform);
+            Set(view, "vfxController", vfx);
+            Set(view, "rewardOverlay", new GameObjectInstantiator { prefab = RewardOverlay(prefabs), parent = view.transform, oneInstance = true });
+            Set(view, "shieldBar", new GameObjectInstantiator { prefab = Bar(prefabs, "shieldBar").gameObject, parent = view.transform, oneInstance = true });
+            MidWaveRewardFX flare = Child<MidWaveRewardFX>(prefabs, "flare");
+            Set(flare, "movementParams", new TweenParamsContainer { duration = 0.1f });
+            Set(view, "midWaveFlarePrefab", new GameObjectInstantiator { prefab = flare.gameObject, parent = view.transform });
+            TextVFXController damage = Child<TextVFXController>(view.gameObject, "damage");
+            Set(damage, "myCamera", camera);
+            Set(damage, "finalPosition", damage.transform);
+            Set(damage, "defs", Child<TextVFXDefinitions>(view.gameObject, "texts"));
+            Set(view, "_damageFXController", damage);
+            Set(view, "_damageBonus", Bonus(view.gameObject, "damageBonus"));
+            Set(view, "_speedBonus", Bonus(view.gameObject, "speedBonus"));
+            Set(view, "_powerBonus", Bonus(view.gameObject, "powerBonus"));
+            Set(view, "_healthBonus", Bonus(view.gameObject, "healthBonus"));
+            Set(view, "_skillEffectManagerView", Child<UnitSkillEffectManagerView>(view.gameObject, "effects"));
+
+            Set(unit, "_model", data);
+            Set(unit, "_view", view);
+            Set(unit, "_notifier", go.AddComponent<UnitCBC>());
+            Set(unit, "_stateMachine", states);
+            Set(unit, "_effectManager", go.AddComponent<UnitSkillEffectManager>());
+            Set(unit, "_shieldManager", go.AddComponent<UnitShieldManager>());
+
+            GameObject target = new GameObject("target");
+            target.transform.parent = go.transform;
+            target.AddComponent<BoxCollider>();
+            target.AddComponent<InputHandlerComponent>();
+            Child<MeshRenderer>(target, "marker");
+            UnitTargetAnimationController targetAnimation = Child<UnitTargetAnimationController>(prefabs, "targetAnimation");
+            Set(targetAnimation, "_animationPlayer", Clipless(targetAnimation.gameObject));
+            Set(target.AddComponent<UnitTargetController>(), "targetAnimationGameObject", new GameObjectInstantiator { prefab = targetAnimation.gameObject, parent = target.transform, oneInstance = true });
+            UnitHighlightController highlight = Child<UnitHighlightController>(go, "highlight");
+            foreach (string layer in new[] { "_bgAnimPlayer", "_rimAnimPlayer", "_skillFrameAnimPlayer", "_healthFrameAnimPlayer" })
+                Set(highlight, layer, Clipless(Child<Transform>(highlight.gameObject, layer).gameObject));
+            return unit;
+        }
+
+        static SkillViewController SkillView(GameObject parent, UnitData data)
+        {
+            SkillViewController skill = Child<SkillViewController>(parent, "skill");
+            Set(skill, "_unitModel", data);
+            Set(skill, "_frame", Child<tk2dSprite>(skill.gameObject, "frame"));
+            Set(skill, "_rarityIcon", Child<tk2dSprite>(skill.gameObject, "rarity"));
+            Set(skill, "_skillCounterBackground", Child<tk2dSprite>(skill.gameObject, "counter"));
+            Set(skill, "_readyIcon", Child<SkillViewReadyIconController>(skill.gameObject, "ready"));
+            SkillViewStateMachine states = Child<SkillViewStateMachine>(skill.gameObject, "states");
+            SkillViewSkillCounterState counter = State<SkillViewSkillCounterState>(states.gameObject, skill);
+            Set(counter, "_skillCounterValue", Child<tk2dTextMesh>(counter.gameObject, "value"));
+            Set(states, "_states", new SkillViewState[] {
+                State<SkillViewHiddenState>(states.gameObject, skill),
+                State<SkillViewRarityState>(states.gameObject, skill),
+                counter,
+                State<SkillViewSkillReadyState>(states.gameObject, skill),
+            });
+            Set(skill, "_stateMachine", states);
+            return skill;
+        }
+
+        static SimpleUIBar Bar(GameObject parent, string name)
+        {
+            SimpleUIBar bar = Child<SimpleUIBar>(parent, name);
+            Basetk2dSpriteController fill = Child<Basetk2dSpriteController>(bar.gameObject, "fill");
+            Set(fill, "sprite", fill.gameObject.AddComponent<tk2dSlicedSprite>());
+            Set(fill, "width", new FloatMMCV { Max = 100 });
+            Set(fill, "height", new FloatMMCV { Max = 10 });
+            Set(bar, "mainController", fill);
+            return bar;
+        }
+
+        static ShakeHotweenAnimation Shake(GameObject parent, string name)
+        {
+            ShakeHotweenAnimation shake = Child<ShakeHotweenAnimation>(parent, name);
+            shake.Loops = 1;
+            shake.tweenParams = new TweenParamsContainer { duration = 0.1f };
+            return shake;
+        }
+
+        static UnitBonusController Bonus(GameObject parent, string name)
+        {
+            UnitBonusController bonus = Child<UnitBonusController>(parent, name);
+            tk2dTextMesh ghost = Text(bonus.gameObject, "ghost");
+            Set(bonus, "_value", Text(bonus.gameObject, "value"));
+            Set(bonus, "_ghostValue", ghost);
+            Set(bonus, "_ghostAnimator", Clipless(ghost.gameObject));
+            Set(bonus, "_positiveLocalization", "+{0}");
+            Set(bonus, "_negativeLocalization", "-{0}");
+            return bonus;
+        }
+
+        // The overlay that shows the reward a unit carries.
+        static GameObject RewardOverlay(GameObject prefabs)
+        {
+            BBRewardController reward = Child<BBRewardController>(prefabs, "reward");
+            Set(reward, "_icon", Child<tk2dSprite>(reward.gameObject, "icon"));
+            tk2dRewardAnimator animator = reward.gameObject.AddComponent<tk2dRewardAnimator>();
+            Set(animator, "sprite", Child<tk2dSprite>(reward.gameObject, "sprite"));
+            Set(animator, "sprite2", Child<tk2dSprite>(reward.gameObject, "sprite2"));
+            Set(animator, "startParam", new TweenParamsContainer { duration = 0.1f });
+            Set(animator, "middleParam", new TweenParamsContainer { duration = 0.1f });
+            return reward.gameObject;
+        }
+
+        #endregion
+    }
+}
