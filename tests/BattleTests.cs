@@ -9,9 +9,11 @@ using BridaFen.Puzzle.Model;
 using BridaFen.Puzzle.View;
 using GameDataModel;
 using GameDataModel.Models;
+using Game.Start;
 using NUnit.Framework;
 using PredefinedHotween.OneShot;
 using UnityEngine;
+using static Game.Tests.SessionTests;
 
 namespace Game.Tests
 {
@@ -221,7 +223,7 @@ namespace Game.Tests
         // Rounds until done: each time the party is to pick its targets, the player lets the bot pick
         // them. The battle starts as the puzzle battle's Battle state starts it: the players take their
         // battle places, then a battle of the current wave begins.
-        static void Fight(Battle battle, PuzzleBattleDataModel puzzleBattle, Func<bool> done)
+        internal static void Fight(Battle battle, PuzzleBattleDataModel puzzleBattle, Func<bool> done)
         {
             Wait(cb => battle.Manager.GoToBattle(cb));
             Wait(cb => battle.Controller.GoToTargetting(puzzleBattle.CreateBattle(battle.Manager.waveCurrent, 0, 0), cb));
@@ -281,11 +283,6 @@ namespace Game.Tests
 
         #region Session
 
-        static UserProfile Profile
-        {
-            get { return SessionTests.Profile; }
-        }
-
         static void LogIn()
         {
             SessionTests.LogIn();
@@ -293,7 +290,7 @@ namespace Game.Tests
 
         // What the map and the encounter's preparation dialog do: the player picks the event point, the
         // server starts its dungeon event, and the profile keeps which encounter it is and what it holds.
-        static void StartDungeonEvent(string eventPointId, string id)
+        internal static void StartDungeonEvent(string eventPointId, string id)
         {
             Profile.mapLevelState.eventPointId = eventPointId;
             ServerUtilities.PuzzleStartResponse start = null;
@@ -306,7 +303,7 @@ namespace Game.Tests
             Profile.encounterRewards.AddRange(start.rewards);
         }
 
-        static void Wait(Action<Action<Exception>> action)
+        internal static void Wait(Action<Action<Exception>> action)
         {
             bool done = false;
             Exception error = null;
@@ -315,30 +312,11 @@ namespace Game.Tests
             Assert.That(error, Is.Null);
         }
 
-        static void Until(Func<bool> done)
-        {
-            SessionTests.Until(done);
-        }
-
         #endregion
 
         #region The engine's part: the frontend, the dialog scenes and the battle scene
 
-        static void Set(object target, string field, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null)
-                {
-                    f.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
-        }
-
-        static T Child<T>(GameObject parent, string name) where T : Component
+        internal static T Child<T>(GameObject parent, string name) where T : Component
         {
             GameObject go = new GameObject(name);
             go.transform.parent = parent.transform;
@@ -349,7 +327,7 @@ namespace Game.Tests
         static S State<S>(GameObject machine, object controller) where S : MonoBehaviour
         {
             S state = Child<S>(machine, typeof(S).Name);
-            Set(state, "_controller", controller);
+            Boot.Set(state, "_controller", controller);
             return state;
         }
 
@@ -369,7 +347,7 @@ namespace Game.Tests
 
         // The frontend as the boot path makes it: its config with a camera holding the dialog layers and
         // an empty HUD, kept as placeholders outside the scene.
-        static void Frontend()
+        internal static void Frontend()
         {
             GameObject prefabs = new GameObject("-Resources");
             prefabs.SetActive(false);
@@ -396,10 +374,10 @@ namespace Game.Tests
         static DialogLayer Layer(GameObject camera, string name, int index)
         {
             DialogLayer layer = Child<DialogLayer>(camera, name);
-            Set(layer, "_index", index);
-            Set(layer, "_minDepth", 100f * (4 - index));
-            Set(layer, "_maxDepth", 100f * (5 - index));
-            Set(layer, "_capacity", 10);
+            Boot.Set(layer, "_index", index);
+            Boot.Set(layer, "_minDepth", 100f * (4 - index));
+            Boot.Set(layer, "_maxDepth", 100f * (5 - index));
+            Boot.Set(layer, "_capacity", 10);
             return layer;
         }
 
@@ -420,21 +398,21 @@ namespace Game.Tests
             BBVictoryDialogController dialog = root.AddComponent<BBVictoryDialogController>();
             VictoryDialogShieldController shield = Child<VictoryDialogShieldController>(root, "shield");
             VictoryDialogLevelUpController levelUp = Child<VictoryDialogLevelUpController>(root, "levelUp");
-            Set(levelUp, "_levelUpLabel", Text(levelUp.gameObject, "label"));
-            Set(levelUp, "_rewardBundleAnimator", Child<BBRewardBundleAnimator>(levelUp.gameObject, "rewards"));
+            Boot.Set(levelUp, "_levelUpLabel", Text(levelUp.gameObject, "label"));
+            Boot.Set(levelUp, "_rewardBundleAnimator", Child<BBRewardBundleAnimator>(levelUp.gameObject, "rewards"));
             VictoryDialogVictoryController victory = Child<VictoryDialogVictoryController>(root, "victory");
             VictoryDialogStateMachine states = Child<VictoryDialogStateMachine>(root, "states");
             VictoryDialogShieldState shieldState = State<VictoryDialogShieldState>(states.gameObject, dialog);
-            Set(shieldState, "_shield", shield);
+            Boot.Set(shieldState, "_shield", shield);
             VictoryDialogLevelUpState levelUpState = State<VictoryDialogLevelUpState>(states.gameObject, dialog);
-            Set(levelUpState, "_levelUp", levelUp);
+            Boot.Set(levelUpState, "_levelUp", levelUp);
             VictoryDialogVictoryState victoryState = State<VictoryDialogVictoryState>(states.gameObject, dialog);
-            Set(victoryState, "_victory", victory);
-            Set(states, "_states", new VictoryDialogState[] { shieldState, levelUpState, victoryState });
-            Set(dialog, "_stateMachine", states);
-            Set(dialog, "_shield", shield);
-            Set(dialog, "_levelUp", levelUp);
-            Set(dialog, "_victory", victory);
+            Boot.Set(victoryState, "_victory", victory);
+            Boot.Set(states, "_states", new VictoryDialogState[] { shieldState, levelUpState, victoryState });
+            Boot.Set(dialog, "_stateMachine", states);
+            Boot.Set(dialog, "_shield", shield);
+            Boot.Set(dialog, "_levelUp", levelUp);
+            Boot.Set(dialog, "_victory", victory);
             root.SetActive(true);
         }
 
@@ -445,25 +423,25 @@ namespace Game.Tests
             BBDefeatDialogController dialog = root.AddComponent<BBDefeatDialogController>();
             DefeatDialogShieldController shield = Child<DefeatDialogShieldController>(root, "shield");
             DefeatDialogDefeatController defeat = Child<DefeatDialogDefeatController>(root, "defeat");
-            Set(defeat, "_rewardBundle", Child<BBRewardBundleController>(defeat.gameObject, "rewards"));
-            Set(defeat, "_reviveButton", Child<BBCostButton>(defeat.gameObject, "revive"));
-            Set(defeat, "_noReward", new GameObject("noReward"));
+            Boot.Set(defeat, "_rewardBundle", Child<BBRewardBundleController>(defeat.gameObject, "rewards"));
+            Boot.Set(defeat, "_reviveButton", Child<BBCostButton>(defeat.gameObject, "revive"));
+            Boot.Set(defeat, "_noReward", new GameObject("noReward"));
             DefeatDialogStateMachine states = Child<DefeatDialogStateMachine>(root, "states");
             DefeatDialogShieldState shieldState = State<DefeatDialogShieldState>(states.gameObject, dialog);
-            Set(shieldState, "_shield", shield);
+            Boot.Set(shieldState, "_shield", shield);
             DefeatDialogDefeatState defeatState = State<DefeatDialogDefeatState>(states.gameObject, dialog);
-            Set(defeatState, "_defeat", defeat);
-            Set(states, "_states", new DefeatDialogState[] { shieldState, defeatState });
-            Set(dialog, "_stateMachine", states);
-            Set(dialog, "_shield", shield);
-            Set(dialog, "_defeat", defeat);
+            Boot.Set(defeatState, "_defeat", defeat);
+            Boot.Set(states, "_states", new DefeatDialogState[] { shieldState, defeatState });
+            Boot.Set(dialog, "_stateMachine", states);
+            Boot.Set(dialog, "_shield", shield);
+            Boot.Set(dialog, "_defeat", defeat);
             root.SetActive(true);
         }
 
         // The battle part of the puzzle battle scene: the board with its turns, the player manager with
         // the local player and the bot, three unit slots each, the battle controller with its states,
         // and the HUD's items button. Built inactive and activated once wired, as a scene loads.
-        sealed class Battle
+        internal sealed class Battle
         {
             public PuzzleMatrixController Board;
             public PlayerManager Manager;
@@ -474,16 +452,10 @@ namespace Game.Tests
             public BattleResolvingFlowStateMachine Flow;
             public PuzzleBattleSceneController Scene;
             public BBButton AutoTarget;
+            public PuzzleTests.Board Puzzle;
         }
 
-        // The local player's seat at the board.
-        sealed class Seat : ITurnPlayer
-        {
-            public ITurnObject Token { get; set; }
-            public IPuzzleMoveControl Controls { get; set; }
-        }
-
-        static Battle BuildBattle()
+        internal static Battle BuildBattle()
         {
             var battle = new Battle();
             GameObject root = new GameObject("PuzzleBattle");
@@ -494,7 +466,7 @@ namespace Game.Tests
             GameObject prefabs = new GameObject("prefabs");
             prefabs.SetActive(false);
             BaseDamageFX hit = Child<BaseDamageFX>(prefabs, "DefaultDamageVFX");
-            Set(hit, "player", Clipless(hit.gameObject));
+            Boot.Set(hit, "player", Clipless(hit.gameObject));
             Resources.Register("BattleFX/DefaultDamageVFX", hit.gameObject);
 
             // The board and its turns.
@@ -507,95 +479,98 @@ namespace Game.Tests
             puzzle.transform.parent = root.transform;
             battle.Board = puzzle.AddComponent<PuzzleMatrixController>();
             TurnController turn = puzzle.AddComponent<TurnController>();
-            Set(battle.Board, "myModel", model);
-            Set(battle.Board, "myView", view);
-            Set(battle.Board, "_notifier", puzzle.AddComponent<PuzzleMatrixControllerEventNotifier>());
-            Set(battle.Board, "_turn", turn);
-            Set(battle.Board, "_timeBetweenExplosionsCombo", new[] { 0.1f, 0.2f });
-            Set(turn, "myModel", model);
-            Set(turn, "myView", view);
-            Set(turn, "_controller", battle.Board);
-            Set(turn, "_notifier", puzzle.AddComponent<TurnControllerEventNotifier>());
+            Boot.Set(battle.Board, "myModel", model);
+            Boot.Set(battle.Board, "myView", view);
+            Boot.Set(battle.Board, "_notifier", puzzle.AddComponent<PuzzleMatrixControllerEventNotifier>());
+            Boot.Set(battle.Board, "_turn", turn);
+            Boot.Set(battle.Board, "_timeBetweenExplosionsCombo", new[] { 0.1f, 0.2f });
+            Boot.Set(turn, "myModel", model);
+            Boot.Set(turn, "myView", view);
+            Boot.Set(turn, "_controller", battle.Board);
+            Boot.Set(turn, "_notifier", puzzle.AddComponent<TurnControllerEventNotifier>());
 
             // The players.
             battle.Manager = Child<PlayerManager>(root, "players");
             PlayerManagerStateMachine managerStates = Child<PlayerManagerStateMachine>(battle.Manager.gameObject, "states");
-            Set(managerStates, "_states", new PlayerManagerState[] {
+            Boot.Set(managerStates, "_states", new PlayerManagerState[] {
                 State<PlayerManagerIntroState>(managerStates.gameObject, battle.Manager),
                 State<PlayerManagerBattleState>(managerStates.gameObject, battle.Manager),
             });
-            Set(battle.Manager, "_stateMachine", managerStates);
+            Boot.Set(battle.Manager, "_stateMachine", managerStates);
 
             battle.Player = Child<LocalPlayerController>(battle.Manager.gameObject, "player");
-            Set(battle.Player, "unitControllers", Enumerable.Range(0, 3).Select(i => Unit(battle.Player.gameObject, "unit" + i, camera, prefabs)).ToList());
-            Set(battle.Player, "_stateMachine", PlayerStates(battle.Player));
-            Set(battle.Player, "_turnController", turn);
+            Boot.Set(battle.Player, "unitControllers", Enumerable.Range(0, 3).Select(i => Unit(battle.Player.gameObject, "unit" + i, camera, prefabs)).ToList());
+            Boot.Set(battle.Player, "_stateMachine", PlayerStates(battle.Player));
+            Boot.Set(battle.Player, "_turnController", turn);
             battle.AutoTarget = Child<BBButton>(battle.Player.gameObject, "autoTarget");
             battle.AutoTarget.gameObject.AddComponent<tk2dUIItem>();
-            Set(battle.AutoTarget, "_target", battle.Player.gameObject);
-            Set(battle.AutoTarget, "_clickMessage", "AutoTarget");
-            Set(battle.Player, "_autoTarget", battle.AutoTarget);
-            Set(battle.Player, "_inputCatcher", Child<Transform>(battle.Player.gameObject, "inputCatcher").gameObject);
-            Set(battle.Player.gameObject.AddComponent<BattleBotPlayerController>(), "_owner", battle.Player);
+            Boot.Set(battle.AutoTarget, "_target", battle.Player.gameObject);
+            Boot.Set(battle.AutoTarget, "_clickMessage", "AutoTarget");
+            Boot.Set(battle.Player, "_autoTarget", battle.AutoTarget);
+            Boot.Set(battle.Player, "_inputCatcher", Child<Transform>(battle.Player.gameObject, "inputCatcher").gameObject);
+            Boot.Set(battle.Player.gameObject.AddComponent<BattleBotPlayerController>(), "_owner", battle.Player);
 
             battle.Opponent = Child<BotPlayerController>(battle.Manager.gameObject, "opponent");
-            Set(battle.Opponent, "unitControllers", Enumerable.Range(0, 3).Select(i => Unit(battle.Opponent.gameObject, "enemy" + i, camera, prefabs)).ToList());
-            Set(battle.Opponent, "_stateMachine", PlayerStates(battle.Opponent));
-            Set(battle.Opponent, "puzzleMatrixModel", model);
-            Set(battle.Opponent, "_turnController", turn);
+            Boot.Set(battle.Opponent, "unitControllers", Enumerable.Range(0, 3).Select(i => Unit(battle.Opponent.gameObject, "enemy" + i, camera, prefabs)).ToList());
+            Boot.Set(battle.Opponent, "_stateMachine", PlayerStates(battle.Opponent));
+            Boot.Set(battle.Opponent, "puzzleMatrixModel", model);
+            Boot.Set(battle.Opponent, "_turnController", turn);
             BattleBotPlayerController bot = battle.Opponent.gameObject.AddComponent<BattleBotPlayerController>();
-            Set(bot, "_owner", battle.Opponent);
-            Set(battle.Opponent, "_battleBotController", bot);
-            Set(battle.Manager, "_player", battle.Player);
-            Set(battle.Manager, "_opponent", battle.Opponent);
+            Boot.Set(bot, "_owner", battle.Opponent);
+            Boot.Set(battle.Opponent, "_battleBotController", bot);
+            Boot.Set(battle.Manager, "_player", battle.Player);
+            Boot.Set(battle.Manager, "_opponent", battle.Opponent);
 
             // The battle controller and its states; the resolving flow runs under the resolving state.
             battle.Controller = Child<BattleController>(root, "battle");
             battle.States = Child<BattleStateMachine>(battle.Controller.gameObject, "states");
             BattleResolvingState resolving = State<BattleResolvingState>(battle.States.gameObject, battle.Controller);
             battle.Flow = Child<BattleResolvingFlowStateMachine>(resolving.gameObject, "flow");
-            Set(battle.Flow, "_states", new BattleResolvingFlowState[] {
+            Boot.Set(battle.Flow, "_states", new BattleResolvingFlowState[] {
                 State<BattleResolvingFlowIdleState>(battle.Flow.gameObject, resolving),
                 State<BattleResolvingFlowBuffState>(battle.Flow.gameObject, resolving),
                 State<BattleResolvingFlowDebuffState>(battle.Flow.gameObject, resolving),
                 State<BattleResolvingFlowBattleState>(battle.Flow.gameObject, resolving),
             });
-            Set(resolving, "_resolvingFlow", battle.Flow);
-            Set(battle.States, "_states", new BattleState[] {
+            Boot.Set(resolving, "_resolvingFlow", battle.Flow);
+            Boot.Set(battle.States, "_states", new BattleState[] {
                 State<BattleIdleState>(battle.States.gameObject, battle.Controller),
                 State<BattleTargettingState>(battle.States.gameObject, battle.Controller),
                 resolving,
                 State<BattleVictoryState>(battle.States.gameObject, battle.Controller),
                 State<BattleDefeatState>(battle.States.gameObject, battle.Controller),
             });
-            Set(battle.Controller, "_stateMachine", battle.States);
+            Boot.Set(battle.Controller, "_stateMachine", battle.States);
 
             // The HUD's items button, where the rewards units carry fly to.
             BattleHudController hud = Child<BattleHudController>(root, "hud");
             BBButton items = Child<BBButton>(hud.gameObject, "items");
             items.gameObject.AddComponent<tk2dUIItem>();
             items.gameObject.AddComponent<Animation>().AddClip(new AnimationClip { length = 0.1f }, "BouncingScale");
-            Set(hud, "_itemsButton", items);
+            Boot.Set(hud, "_itemsButton", items);
 
             // The scene controller only joins the parts here; it stays inactive, so it does not start
             // a scene of its own.
             GameObject scene = new GameObject("scene");
             scene.SetActive(false);
             battle.Scene = scene.AddComponent<PuzzleBattleSceneController>();
-            Set(battle.Scene, "_battleController", battle.Controller);
-            Set(battle.Scene, "_playerManager", battle.Manager);
-            Set(battle.Scene, "_puzzleController", battle.Board);
-            Set(battle.Scene, "_battleHud", hud);
+            Boot.Set(battle.Scene, "_battleController", battle.Controller);
+            Boot.Set(battle.Scene, "_playerManager", battle.Manager);
+            Boot.Set(battle.Scene, "_puzzleController", battle.Board);
+            Boot.Set(battle.Scene, "_battleHud", hud);
 
             root.SetActive(true);
-            turn.RegisterPlayer(new Seat(), true);
+            // The local player's seat at the board.
+            battle.Puzzle = new PuzzleTests.Board { Model = model, Controller = battle.Board, Turn = turn };
+            turn.RegisterPlayer(battle.Puzzle.Player, true);
+            battle.Board.Notifier.Subscribe(n => battle.Puzzle.Events.Add(n.Type));
             return battle;
         }
 
         static PlayerStateMachine PlayerStates(BasePlayerController player)
         {
             PlayerStateMachine states = Child<PlayerStateMachine>(player.gameObject, "states");
-            Set(states, "_states", new PlayerState[] {
+            Boot.Set(states, "_states", new PlayerState[] {
                 State<PlayerIntroState>(states.gameObject, player),
                 State<PlayerBattleState>(states.gameObject, player),
             });
@@ -613,7 +588,7 @@ namespace Game.Tests
             UnitController unit = go.AddComponent<UnitController>();
 
             UnitStateMachine states = Child<UnitStateMachine>(go, "states");
-            Set(states, "_states", new UnitState[] {
+            Boot.Set(states, "_states", new UnitState[] {
                 State<UnitIntroState>(states.gameObject, unit),
                 State<UnitPuzzleState>(states.gameObject, unit),
                 State<UnitBattleState>(states.gameObject, unit),
@@ -622,38 +597,38 @@ namespace Game.Tests
             });
 
             UnitViewController view = Child<UnitViewController>(go, "view");
-            Set(view, "observableData", data);
-            Set(view, "spriteLoader", Child<RemoteSpriteLoader>(view.gameObject, "pedestal"));
-            Set(view, "_skillController", SkillView(view.gameObject, data));
-            Set(view, "hpBar", Bar(view.gameObject, "hp"));
-            Set(view, "frameShakeAnimator", Shake(view.gameObject, "frame"));
-            Set(view, "characterShakeAnimator", Shake(view.gameObject, "character"));
+            Boot.Set(view, "observableData", data);
+            Boot.Set(view, "spriteLoader", Child<RemoteSpriteLoader>(view.gameObject, "pedestal"));
+            Boot.Set(view, "_skillController", SkillView(view.gameObject, data));
+            Boot.Set(view, "hpBar", Bar(view.gameObject, "hp"));
+            Boot.Set(view, "frameShakeAnimator", Shake(view.gameObject, "frame"));
+            Boot.Set(view, "characterShakeAnimator", Shake(view.gameObject, "character"));
             SingleVFXController vfx = Child<SingleVFXController>(view.gameObject, "vfx");
-            Set(vfx, "target", vfx.transform);
-            Set(vfx, "rootTarget", vfx.transform);
-            Set(view, "vfxController", vfx);
-            Set(view, "rewardOverlay", new GameObjectInstantiator { prefab = RewardOverlay(prefabs), parent = view.transform, oneInstance = true });
-            Set(view, "shieldBar", new GameObjectInstantiator { prefab = Bar(prefabs, "shieldBar").gameObject, parent = view.transform, oneInstance = true });
+            Boot.Set(vfx, "target", vfx.transform);
+            Boot.Set(vfx, "rootTarget", vfx.transform);
+            Boot.Set(view, "vfxController", vfx);
+            Boot.Set(view, "rewardOverlay", new GameObjectInstantiator { prefab = RewardOverlay(prefabs), parent = view.transform, oneInstance = true });
+            Boot.Set(view, "shieldBar", new GameObjectInstantiator { prefab = Bar(prefabs, "shieldBar").gameObject, parent = view.transform, oneInstance = true });
             MidWaveRewardFX flare = Child<MidWaveRewardFX>(prefabs, "flare");
-            Set(flare, "movementParams", new TweenParamsContainer { duration = 0.1f });
-            Set(view, "midWaveFlarePrefab", new GameObjectInstantiator { prefab = flare.gameObject, parent = view.transform });
+            Boot.Set(flare, "movementParams", new TweenParamsContainer { duration = 0.1f });
+            Boot.Set(view, "midWaveFlarePrefab", new GameObjectInstantiator { prefab = flare.gameObject, parent = view.transform });
             TextVFXController damage = Child<TextVFXController>(view.gameObject, "damage");
-            Set(damage, "myCamera", camera);
-            Set(damage, "finalPosition", damage.transform);
-            Set(damage, "defs", Child<TextVFXDefinitions>(view.gameObject, "texts"));
-            Set(view, "_damageFXController", damage);
-            Set(view, "_damageBonus", Bonus(view.gameObject, "damageBonus"));
-            Set(view, "_speedBonus", Bonus(view.gameObject, "speedBonus"));
-            Set(view, "_powerBonus", Bonus(view.gameObject, "powerBonus"));
-            Set(view, "_healthBonus", Bonus(view.gameObject, "healthBonus"));
-            Set(view, "_skillEffectManagerView", Child<UnitSkillEffectManagerView>(view.gameObject, "effects"));
+            Boot.Set(damage, "myCamera", camera);
+            Boot.Set(damage, "finalPosition", damage.transform);
+            Boot.Set(damage, "defs", Child<TextVFXDefinitions>(view.gameObject, "texts"));
+            Boot.Set(view, "_damageFXController", damage);
+            Boot.Set(view, "_damageBonus", Bonus(view.gameObject, "damageBonus"));
+            Boot.Set(view, "_speedBonus", Bonus(view.gameObject, "speedBonus"));
+            Boot.Set(view, "_powerBonus", Bonus(view.gameObject, "powerBonus"));
+            Boot.Set(view, "_healthBonus", Bonus(view.gameObject, "healthBonus"));
+            Boot.Set(view, "_skillEffectManagerView", Child<UnitSkillEffectManagerView>(view.gameObject, "effects"));
 
-            Set(unit, "_model", data);
-            Set(unit, "_view", view);
-            Set(unit, "_notifier", go.AddComponent<UnitCBC>());
-            Set(unit, "_stateMachine", states);
-            Set(unit, "_effectManager", go.AddComponent<UnitSkillEffectManager>());
-            Set(unit, "_shieldManager", go.AddComponent<UnitShieldManager>());
+            Boot.Set(unit, "_model", data);
+            Boot.Set(unit, "_view", view);
+            Boot.Set(unit, "_notifier", go.AddComponent<UnitCBC>());
+            Boot.Set(unit, "_stateMachine", states);
+            Boot.Set(unit, "_effectManager", go.AddComponent<UnitSkillEffectManager>());
+            Boot.Set(unit, "_shieldManager", go.AddComponent<UnitShieldManager>());
 
             GameObject target = new GameObject("target");
             target.transform.parent = go.transform;
@@ -661,32 +636,32 @@ namespace Game.Tests
             target.AddComponent<InputHandlerComponent>();
             Child<MeshRenderer>(target, "marker");
             UnitTargetAnimationController targetAnimation = Child<UnitTargetAnimationController>(prefabs, "targetAnimation");
-            Set(targetAnimation, "_animationPlayer", Clipless(targetAnimation.gameObject));
-            Set(target.AddComponent<UnitTargetController>(), "targetAnimationGameObject", new GameObjectInstantiator { prefab = targetAnimation.gameObject, parent = target.transform, oneInstance = true });
+            Boot.Set(targetAnimation, "_animationPlayer", Clipless(targetAnimation.gameObject));
+            Boot.Set(target.AddComponent<UnitTargetController>(), "targetAnimationGameObject", new GameObjectInstantiator { prefab = targetAnimation.gameObject, parent = target.transform, oneInstance = true });
             UnitHighlightController highlight = Child<UnitHighlightController>(go, "highlight");
             foreach (string layer in new[] { "_bgAnimPlayer", "_rimAnimPlayer", "_skillFrameAnimPlayer", "_healthFrameAnimPlayer" })
-                Set(highlight, layer, Clipless(Child<Transform>(highlight.gameObject, layer).gameObject));
+                Boot.Set(highlight, layer, Clipless(Child<Transform>(highlight.gameObject, layer).gameObject));
             return unit;
         }
 
         static SkillViewController SkillView(GameObject parent, UnitData data)
         {
             SkillViewController skill = Child<SkillViewController>(parent, "skill");
-            Set(skill, "_unitModel", data);
-            Set(skill, "_frame", Child<tk2dSprite>(skill.gameObject, "frame"));
-            Set(skill, "_rarityIcon", Child<tk2dSprite>(skill.gameObject, "rarity"));
-            Set(skill, "_skillCounterBackground", Child<tk2dSprite>(skill.gameObject, "counter"));
-            Set(skill, "_readyIcon", Child<SkillViewReadyIconController>(skill.gameObject, "ready"));
+            Boot.Set(skill, "_unitModel", data);
+            Boot.Set(skill, "_frame", Child<tk2dSprite>(skill.gameObject, "frame"));
+            Boot.Set(skill, "_rarityIcon", Child<tk2dSprite>(skill.gameObject, "rarity"));
+            Boot.Set(skill, "_skillCounterBackground", Child<tk2dSprite>(skill.gameObject, "counter"));
+            Boot.Set(skill, "_readyIcon", Child<SkillViewReadyIconController>(skill.gameObject, "ready"));
             SkillViewStateMachine states = Child<SkillViewStateMachine>(skill.gameObject, "states");
             SkillViewSkillCounterState counter = State<SkillViewSkillCounterState>(states.gameObject, skill);
-            Set(counter, "_skillCounterValue", Child<tk2dTextMesh>(counter.gameObject, "value"));
-            Set(states, "_states", new SkillViewState[] {
+            Boot.Set(counter, "_skillCounterValue", Child<tk2dTextMesh>(counter.gameObject, "value"));
+            Boot.Set(states, "_states", new SkillViewState[] {
                 State<SkillViewHiddenState>(states.gameObject, skill),
                 State<SkillViewRarityState>(states.gameObject, skill),
                 counter,
                 State<SkillViewSkillReadyState>(states.gameObject, skill),
             });
-            Set(skill, "_stateMachine", states);
+            Boot.Set(skill, "_stateMachine", states);
             return skill;
         }
 
@@ -694,10 +669,10 @@ namespace Game.Tests
         {
             SimpleUIBar bar = Child<SimpleUIBar>(parent, name);
             Basetk2dSpriteController fill = Child<Basetk2dSpriteController>(bar.gameObject, "fill");
-            Set(fill, "sprite", fill.gameObject.AddComponent<tk2dSlicedSprite>());
-            Set(fill, "width", new FloatMMCV { Max = 100 });
-            Set(fill, "height", new FloatMMCV { Max = 10 });
-            Set(bar, "mainController", fill);
+            Boot.Set(fill, "sprite", fill.gameObject.AddComponent<tk2dSlicedSprite>());
+            Boot.Set(fill, "width", new FloatMMCV { Max = 100 });
+            Boot.Set(fill, "height", new FloatMMCV { Max = 10 });
+            Boot.Set(bar, "mainController", fill);
             return bar;
         }
 
@@ -713,11 +688,11 @@ namespace Game.Tests
         {
             UnitBonusController bonus = Child<UnitBonusController>(parent, name);
             tk2dTextMesh ghost = Text(bonus.gameObject, "ghost");
-            Set(bonus, "_value", Text(bonus.gameObject, "value"));
-            Set(bonus, "_ghostValue", ghost);
-            Set(bonus, "_ghostAnimator", Clipless(ghost.gameObject));
-            Set(bonus, "_positiveLocalization", "+{0}");
-            Set(bonus, "_negativeLocalization", "-{0}");
+            Boot.Set(bonus, "_value", Text(bonus.gameObject, "value"));
+            Boot.Set(bonus, "_ghostValue", ghost);
+            Boot.Set(bonus, "_ghostAnimator", Clipless(ghost.gameObject));
+            Boot.Set(bonus, "_positiveLocalization", "+{0}");
+            Boot.Set(bonus, "_negativeLocalization", "-{0}");
             return bonus;
         }
 
@@ -725,12 +700,12 @@ namespace Game.Tests
         static GameObject RewardOverlay(GameObject prefabs)
         {
             BBRewardController reward = Child<BBRewardController>(prefabs, "reward");
-            Set(reward, "_icon", Child<tk2dSprite>(reward.gameObject, "icon"));
+            Boot.Set(reward, "_icon", Child<tk2dSprite>(reward.gameObject, "icon"));
             tk2dRewardAnimator animator = reward.gameObject.AddComponent<tk2dRewardAnimator>();
-            Set(animator, "sprite", Child<tk2dSprite>(reward.gameObject, "sprite"));
-            Set(animator, "sprite2", Child<tk2dSprite>(reward.gameObject, "sprite2"));
-            Set(animator, "startParam", new TweenParamsContainer { duration = 0.1f });
-            Set(animator, "middleParam", new TweenParamsContainer { duration = 0.1f });
+            Boot.Set(animator, "sprite", Child<tk2dSprite>(reward.gameObject, "sprite"));
+            Boot.Set(animator, "sprite2", Child<tk2dSprite>(reward.gameObject, "sprite2"));
+            Boot.Set(animator, "startParam", new TweenParamsContainer { duration = 0.1f });
+            Boot.Set(animator, "middleParam", new TweenParamsContainer { duration = 0.1f });
             return reward.gameObject;
         }
 

@@ -10,6 +10,7 @@ using BridaFen.Puzzle.Model.Notifiers;
 using BridaFen.Puzzle.View;
 using GameDataModel;
 using GameDataModel.EnumTypes;
+using Game.Start;
 using NUnit.Framework;
 using UnityEngine;
 
@@ -65,20 +66,6 @@ namespace Game.Tests
                 Directory.Delete(dataPath, true);
         }
 
-        static void Set(object target, string field, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-                if (f != null)
-                {
-                    f.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
-        }
-
         // The puzzle scene as the editor wires it: the controller and its turn controller share the
         // board model and view, each with its notifier set; one player seat takes the first turn.
         internal static Board BuildBoard()
@@ -97,16 +84,16 @@ namespace Game.Tests
             var turnNotifier = root.AddComponent<TurnControllerEventNotifier>();
             board.Controller = root.AddComponent<PuzzleMatrixController>();
             board.Turn = root.AddComponent<TurnController>();
-            Set(board.Controller, "myModel", board.Model);
-            Set(board.Controller, "myView", view);
-            Set(board.Controller, "_notifier", controllerNotifier);
-            Set(board.Controller, "_turn", board.Turn);
-            Set(board.Controller, "_timeBetweenExplosionsCombo", new[] { 0.1f, 0.2f });
-            Set(board.Turn, "myModel", board.Model);
-            Set(board.Turn, "myView", view);
-            Set(board.Turn, "_controller", board.Controller);
-            Set(board.Turn, "_notifier", turnNotifier);
-            Set(board.Turn, "_turnPrefab", new GameObjectInstantiator());
+            Boot.Set(board.Controller, "myModel", board.Model);
+            Boot.Set(board.Controller, "myView", view);
+            Boot.Set(board.Controller, "_notifier", controllerNotifier);
+            Boot.Set(board.Controller, "_turn", board.Turn);
+            Boot.Set(board.Controller, "_timeBetweenExplosionsCombo", new[] { 0.1f, 0.2f });
+            Boot.Set(board.Turn, "myModel", board.Model);
+            Boot.Set(board.Turn, "myView", view);
+            Boot.Set(board.Turn, "_controller", board.Controller);
+            Boot.Set(board.Turn, "_notifier", turnNotifier);
+            Boot.Set(board.Turn, "_turnPrefab", new GameObjectInstantiator());
             root.SetActive(true);
 
             board.Turn.RegisterPlayer(board.Player, true);

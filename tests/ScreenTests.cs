@@ -10,6 +10,7 @@ using LitJson;
 using NUnit.Framework;
 using Tutorial;
 using UnityEngine;
+using static Game.Tests.SessionTests;
 
 namespace Game.Tests
 {
@@ -45,30 +46,6 @@ namespace Game.Tests
             }
         }
 
-        static UserProfile Profile
-        {
-            get { return UserProfileManager.instance.UserProfile; }
-        }
-
-        static void Until(Func<bool> done)
-        {
-            Assert.That(Engine.StepUntil(done, 60f, 0.02f), Is.True, "not done in time");
-        }
-
-        static void Set(object target, string field, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-                if (f != null)
-                {
-                    f.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
-        }
-
         static T Get<T>(object target, string field)
         {
             for (Type t = target.GetType(); t != null; t = t.BaseType)
@@ -78,13 +55,6 @@ namespace Game.Tests
                     return (T)f.GetValue(target);
             }
             throw new MissingFieldException(target.GetType().Name, field);
-        }
-
-        static T Child<T>(GameObject parent, string name) where T : Component
-        {
-            var go = new GameObject(name);
-            go.transform.parent = parent.transform;
-            return go.AddComponent<T>();
         }
 
         [Test]
@@ -152,10 +122,10 @@ namespace Game.Tests
             var requirementPrefab = new GameObject("Requirement");
             requirementPrefab.transform.parent = prefabs.transform;
             var requirement = requirementPrefab.AddComponent<BBEvolutionRequirementController>();
-            Set(requirement, "_name", Child<tk2dTextMesh>(requirementPrefab, "Name"));
-            Set(requirement, "_count", Child<tk2dTextMesh>(requirementPrefab, "Count"));
+            Boot.Set(requirement, "_name", BattleTests.Child<tk2dTextMesh>(requirementPrefab, "Name"));
+            Boot.Set(requirement, "_count", BattleTests.Child<tk2dTextMesh>(requirementPrefab, "Count"));
             var info = new GameObject("EvolutionInfo").AddComponent<BBEvolutionInfoController>();
-            Set(info, "_requirementPrefab", requirementPrefab);
+            Boot.Set(info, "_requirementPrefab", requirementPrefab);
 
             UserCharacter starter = Profile.characterInventory.Values.Single();
             bool ready = false;
@@ -230,12 +200,12 @@ namespace Game.Tests
             var dialog = new GameObject("BBPauseDialog");
             dialog.SetActive(false);
             var pause = dialog.AddComponent<BBPauseOverlay>();
-            var music = Child<tk2dUIScrollbar>(dialog, "Music");
+            var music = BattleTests.Child<tk2dUIScrollbar>(dialog, "Music");
             var musicManager = music.gameObject.AddComponent<SliderMusicManager>();
-            Set(musicManager, "_PauseOverlay", pause);
-            Set(pause, "_musicVolumeSlider", music);
-            Set(pause, "_sfxVolumeSlider", Child<tk2dUIScrollbar>(dialog, "Sfx"));
-            Set(pause, "_quitButton", Child<BBButton>(dialog, "Quit"));
+            Boot.Set(musicManager, "_PauseOverlay", pause);
+            Boot.Set(pause, "_musicVolumeSlider", music);
+            Boot.Set(pause, "_sfxVolumeSlider", BattleTests.Child<tk2dUIScrollbar>(dialog, "Sfx"));
+            Boot.Set(pause, "_quitButton", BattleTests.Child<BBButton>(dialog, "Quit"));
             dialog.SetActive(true);
 
             bool ready = false, resumed = false;

@@ -22,7 +22,7 @@ namespace Game.Tests
     // LCD stand-in.
     public class ServicesTests
     {
-        const BBPieceType W = BBPieceType.TokenWarrior;
+        const BBPieceType Z = BBPieceType.TokenWizard;
         const BBPieceType S = BBPieceType.StoneTokenGuardian;
 
         SessionTests session;
@@ -48,36 +48,39 @@ namespace Game.Tests
         }
 
         [Test]
-        public void PuzzleStatsSampledInPlayGoToTheServerAndTheFileAndComeBackAtTheNextLogin()
+        public void PuzzleStatsSampledInABattleGoToTheServerAndTheFileAndComeBackAtTheNextLogin()
         {
+            BattleTests.Frontend();
             SessionTests.LogIn();
-            PuzzleStatsModule stats = GamePlayStatsController.PuzzleStats;
-            PuzzleTests.Board board = PuzzleTests.BuildBoard();
-            PuzzleTests.Lay(board.Model,
-                new[] { W, W, S },
-                new[] { S, S, W });
-            stats.SetPieceSampler(board.Controller.PlayerStats);
-            stats.SetComboSampler(board.Controller.PlayerCombos);
-            stats.ClearSamples();
-            stats.StartSample();
-            PuzzleTests.StartPlayerTurn(board);
-            PuzzleTests.Move(board, 1, 2, 0, 2);
-            PuzzleTests.EndTurnAndChain(board);
-            stats.FinishSample();
-            Assert.That(stats.PieceSampler.TotalMatches, Is.EqualTo(1));
+            BattleTests.StartDungeonEvent("1", "1");
+            BattleTests.Battle battle = BattleTests.BuildBattle();
+            BattleTests.Wait(cb => battle.Controller.Initialize(battle.Scene, cb));
+            BattleTests.Wait(cb => battle.Manager.Initialize(battle.Scene, WavesController.CreateModel(GameDataModelController.DungeonEvent["1"]), battle.Board, cb));
+            BattleTests.Wait(cb => battle.Manager.GoToIntro(cb));
 
+            // The puzzle: one match of three wizards, which charge no unit of the party (a warrior), then
+            // the battle, won.
+            PuzzleTests.Lay(battle.Puzzle.Model,
+                new[] { Z, Z, S },
+                new[] { S, S, Z });
+            PuzzleTests.StartPlayerTurn(battle.Puzzle);
+            PuzzleTests.Move(battle.Puzzle, 1, 2, 0, 2);
+            PuzzleTests.EndTurnAndChain(battle.Puzzle);
             bool answered = false;
             Action<string, LogType> listen = (text, type) => answered |= text.Contains("Got the response from match result");
             Debug.logged += listen;
             try
             {
-                GamePlayStatsController.SaveStats();
-                SessionTests.Until(() => answered);
+                BattleTests.Fight(battle, new PuzzleBattleDataModel(SessionTests.Profile, battle.Player, battle.Opponent), () => answered);
             }
             finally
             {
                 Debug.logged -= listen;
             }
+            Assert.That(battle.Opponent.remainingUnits, Is.Empty);
+            PuzzleStatsModule stats = GamePlayStatsController.PuzzleStats;
+            Assert.That(stats.CurrentState, Is.EqualTo(SampleTrackerState.Stopped));
+            Assert.That(stats.PieceSampler.TotalMatches, Is.EqualTo(1));
             JsonData saved = JsonMapper.ToObject(new FilePersistentStats().Load());
             Assert.That((string)saved["Puzzle"]["MaxMatchesMade"], Is.EqualTo("3"));
             Assert.That((string)saved["Puzzle"]["MaxCombo"], Is.EqualTo("1"));

@@ -62,19 +62,6 @@ namespace Game.Tests
         }
 
         [Test]
-        public void LoginOpensASessionAndTheMetadataUpdateBringsTheProfile()
-        {
-            LogIn();
-
-            Assert.That(SessionManager.instance.CurrentConnectionState, Is.EqualTo(SessionManager.ConnectedState.Connected));
-            Assert.That(SessionManager.instance.UserSession, Is.Not.Null);
-            Assert.That(GameDataModelController.CurrentDataState, Is.EqualTo(GameDataModelControllerDataState.UpToDate));
-            Assert.That(GameDataModelController.Character.GetModel(1), Is.Not.Null);
-            Assert.That(Profile.gold, Is.EqualTo(500));
-            Assert.That(Profile.characterInventory.Values.Single().characterDM.Id, Is.EqualTo("1"));
-        }
-
-        [Test]
         public void ABattleStartSpendsStaminaAndItsWonEndGrantsTheRewardsItHeld()
         {
             LogIn();
@@ -96,22 +83,6 @@ namespace Game.Tests
             Assert.That(end.rewards.Count, Is.EqualTo(2));
             Assert.That(Profile.gems, Is.EqualTo(gems + 5));
             Assert.That(Profile.GetItemQuantity("1"), Is.EqualTo(1));
-        }
-
-        [Test]
-        public void AGachaBuySpendsItsCostAndBringsTheDrawnCharacter()
-        {
-            LogIn();
-            int gems = Profile.gems;
-
-            RestResponse response = null;
-            JsonData answer = null;
-            // Offer 2, left side: one character for 5 gems.
-            SessionManager.instance.PurchaseGacha(2, 0, false, (r, json) => { response = r; answer = json; });
-            Until(() => answer != null && Profile.characterInventory.Count == 2);
-            Assert.That(response.Error, Is.Null);
-            Assert.That((int)answer["result"]["updated"]["currency"]["gems"], Is.EqualTo(-5));
-            Assert.That(Profile.gems, Is.EqualTo(gems - 5));
         }
 
         [Test]

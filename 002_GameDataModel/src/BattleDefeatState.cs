@@ -108,6 +108,9 @@ public class BattleDefeatState : BattleState
 
 	private void OnGiveUp(Action<PuzzleEndResponse> callback)
 	{
+		GameStats.GamePlayStatsController.PuzzleStats.FinishSample();
+		GameStats.GamePlayStatsController.SaveStats();
+
 		// The call-to-action dialog shows whatever the response. Analytics are logged only for a
 		// non-null response with no error.
 		SendBattleResult( ( PuzzleEndResponse r ) =>

@@ -45,6 +45,9 @@ public class BattleVictoryState : BattleState {
         // Clear VFX in case of long running objects in between battles.
         VFXFactory.ClearUsedVFX();
 
+        GameStats.GamePlayStatsController.PuzzleStats.FinishSample();
+        GameStats.GamePlayStatsController.SaveStats();
+
         // The result is sent only after the dialog's show action fires, so the dialog is already
         // up while the request runs.
         ShowVictoryDialog(() => {

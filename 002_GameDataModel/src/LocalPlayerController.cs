@@ -243,6 +243,9 @@ public class LocalPlayerController : BasePlayerController
 	{
 		var unitReadyCount = 0;
 		var unitCount = 0;
+		GameStats.GamePlayStatsController.PuzzleStats.ClearSampleGenerators();
+		GameStats.GamePlayStatsController.PuzzleStats.SetPieceSampler(pieceStats);
+		GameStats.GamePlayStatsController.PuzzleStats.SetComboSampler(comboController);
 		for (int i=0; i < unitControllers.Count && i < units.Count; i++)
 		{
 			var controller = unitControllers[i];

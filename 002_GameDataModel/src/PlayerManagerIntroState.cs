@@ -69,6 +69,9 @@ public class PlayerManagerIntroState : PlayerManagerState
         {
             yield return null;
         }
+
+        GameStats.GamePlayStatsController.PuzzleStats.ClearSamples();
+        GameStats.GamePlayStatsController.PuzzleStats.StartSample();
             
         if (callback != null)
         {
