@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using BridaFen.Animations.Player;
 using BridaFen.Puzzle.Controller;
 using BridaFen.Puzzle.Controller.Movement;
-using BridaFen.Puzzle.Model;
-using BridaFen.Puzzle.View;
 using GameDataModel;
 using GameDataModel.Models;
 using Game.Start;
@@ -22,39 +19,31 @@ namespace Game.Tests
     // effects on the units until one side has no unit left, and the end is reported to the server.
     public class BattleTests
     {
-        SessionTests session;
+        readonly StartTests game = new StartTests();
 
-        // The server stand-in is started as the session tests start it; the pictures of the units come
-        // from it too.
+        // The game is brought online as the start program brings it; the pictures of the units come
+        // from its server stand-in too.
         [SetUp]
-        public void StartServer()
+        public void StartGame()
         {
-            Engine.Reset();
-            session = new SessionTests();
-            session.StartServer();
-            AppConfig.AssetHost = AppConfig.Server;
+            game.BootOnline();
             Application.levelRequested += LoadDialogScene;
         }
 
         [TearDown]
-        public void StopServer()
+        public void StopGame()
         {
             Application.levelRequested -= LoadDialogScene;
             Engine.Reset();
             // The pictures still being downloaded land before the server closes.
             System.Threading.Thread.Sleep(200);
-            session.StopServer();
+            game.StopGame();
         }
 
         [Test]
         public void APartyWinsAgainstTheWaveOfItsDungeonEventAndTheServerGrantsTheRewards()
         {
-            Frontend();
-            LogIn();
-            StartDungeonEvent("1", "1");
-            Battle battle = BuildBattle();
-            Wait(cb => battle.Controller.Initialize(battle.Scene, cb));
-            Wait(cb => battle.Manager.Initialize(battle.Scene, WavesController.CreateModel(GameDataModelController.DungeonEvent["1"]), battle.Board, cb));
+            Battle battle = DungeonEventBattle();
             Wait(cb => battle.Manager.GoToIntro(cb));
             int gems = Profile.gems;
 
@@ -70,7 +59,6 @@ namespace Game.Tests
         [Test]
         public void AnAttackHitsTheClassItBeatsHarderAndTheClassItLosesToSofterAndGrowsWithTheCombo()
         {
-            LogIn();
             Battle battle = Ready(new[] { Character(1, 100, 40, 30) }, new[] { Character(4, 200, 20, 10), Character(2, 200, 20, 10), Character(3, 200, 20, 10) });
             UnitController warrior = battle.Player.units[0];
 
@@ -88,7 +76,6 @@ namespace Game.Tests
         [Test]
         public void TheHealingSkillOfTheWizardHealsTheWholeTeamAndSpendsItsCharge()
         {
-            LogIn();
             Battle battle = Ready(new[] { Character(2, 100, 40, 30), Character(1, 100, 40, 30) }, new[] { Character(4, 100, 20, 10) });
             UnitController wizard = battle.Player.units[0];
             foreach (UnitController unit in battle.Player.remainingUnits)
@@ -106,7 +93,6 @@ namespace Game.Tests
         [Test]
         public void TheShieldOfTheGuardianTakesTheHitsUntilItBreaks()
         {
-            LogIn();
             Battle battle = Ready(new[] { Character(5, 100, 40, 30) }, new[] { Character(4, 100, 25, 10) });
             UnitController guardian = battle.Player.units[0];
             UnitController rogue = Enemy(battle, 0);
@@ -127,7 +113,6 @@ namespace Game.Tests
         [Test]
         public void APowerBuffRaisesThePowerOfItsTargetByHalfThePowerOfItsCaster()
         {
-            LogIn();
             Battle battle = Ready(new[] { Character(2, 100, 40, 30), Character(1, 100, 30, 30) }, new[] { Character(4, 100, 20, 10) });
 
             Receive(battle.Player.units[1], battle.Player.units[0], 6);
@@ -138,7 +123,6 @@ namespace Game.Tests
         [Test]
         public void TheStunOfTheRangersSkillKeepsItsTargetFromActingForOneTurn()
         {
-            LogIn();
             Battle battle = Ready(new[] { Character(3, 100, 40, 30) }, new[] { Character(4, 200, 20, 10) });
             UnitController ranger = battle.Player.units[0];
             UnitController rogue = Enemy(battle, 0);
@@ -158,7 +142,6 @@ namespace Game.Tests
         [Test]
         public void ACursedUnitTakesHalfAgainAsMuchDamageAndDealsHalf()
         {
-            LogIn();
             Battle battle = Ready(new[] { Character(1, 100, 40, 30), Character(2, 200, 40, 30) }, new[] { Character(4, 200, 20, 10) });
             UnitController rogue = Enemy(battle, 0);
 
@@ -175,7 +158,6 @@ namespace Game.Tests
         [Test]
         public void AManaDrainEmptiesTheSkillChargeOfItsTarget()
         {
-            LogIn();
             Battle battle = Ready(new[] { Character(1, 100, 40, 30) }, new[] { Character(2, 100, 20, 10) });
             UnitController wizard = Enemy(battle, 0);
             wizard.model.MaxSkill();
@@ -190,13 +172,8 @@ namespace Game.Tests
         [Test]
         public void AFallenPartyEndsTheBattleInDefeatAndGivingUpReportsTheLoss()
         {
-            Frontend();
-            LogIn();
-            StartDungeonEvent("1", "1");
+            Battle battle = DungeonEventBattle();
             int gems = Profile.gems;
-            Battle battle = BuildBattle();
-            Wait(cb => battle.Controller.Initialize(battle.Scene, cb));
-            Wait(cb => battle.Manager.Initialize(battle.Scene, WavesController.CreateModel(GameDataModelController.DungeonEvent["1"]), battle.Board, cb));
             // The party is a wounded wizard; the wave's rogue beats wizards, so its bot always strikes.
             Wait(cb => battle.Player.SetupTeam(new[] { Character(2, 100, 10, 30) }, null, () => cb(null)));
             battle.Player.units[0].model.CurrentHP = 20;
@@ -254,9 +231,7 @@ namespace Game.Tests
 
         static void Tick(Action<Action> tick)
         {
-            bool done = false;
-            tick(() => done = true);
-            Until(() => done);
+            Wait(cb => tick(() => cb(null)));
         }
 
         static UnitController Enemy(Battle battle, int index)
@@ -269,8 +244,9 @@ namespace Game.Tests
         static Battle Ready(IList<UserCharacter> party, IList<UserCharacter> wave)
         {
             Battle battle = BuildBattle();
-            Wait(cb => battle.Player.Initialize(battle.Manager, 0, battle.Board.PlayerStats, battle.Board.PlayerCombos, battle.Board.Turn, party, null, cb));
-            Wait(cb => battle.Opponent.Initialize(battle.Manager, 1, battle.Board.OpponentPlayerStats, battle.Board.OpponentPlayerCombos, battle.Board.Turn, wave, null, null, null, cb));
+            PuzzleMatrixController board = battle.Puzzle.Controller;
+            Wait(cb => battle.Player.Initialize(battle.Manager, 0, board.PlayerStats, board.PlayerCombos, board.Turn, party, null, cb));
+            Wait(cb => battle.Opponent.Initialize(battle.Manager, 1, board.OpponentPlayerStats, board.OpponentPlayerCombos, board.Turn, wave, null, null, null, cb));
             return battle;
         }
 
@@ -282,11 +258,6 @@ namespace Game.Tests
         }
 
         #region Session
-
-        static void LogIn()
-        {
-            SessionTests.LogIn();
-        }
 
         // What the map and the encounter's preparation dialog do: the player picks the event point, the
         // server starts its dungeon event, and the profile keeps which encounter it is and what it holds.
@@ -303,6 +274,16 @@ namespace Game.Tests
             Profile.encounterRewards.AddRange(start.rewards);
         }
 
+        // The battle of dungeon event 1 as the puzzle battle scene sets it up, its wave from the game data.
+        internal static Battle DungeonEventBattle()
+        {
+            StartDungeonEvent("1", "1");
+            Battle battle = BuildBattle();
+            Wait(cb => battle.Controller.Initialize(battle.Scene, cb));
+            Wait(cb => battle.Manager.Initialize(battle.Scene, WavesController.CreateModel(GameDataModelController.DungeonEvent["1"]), battle.Puzzle.Controller, cb));
+            return battle;
+        }
+
         internal static void Wait(Action<Action<Exception>> action)
         {
             bool done = false;
@@ -314,7 +295,7 @@ namespace Game.Tests
 
         #endregion
 
-        #region The engine's part: the frontend, the dialog scenes and the battle scene
+        #region The engine's part: the dialog scenes and the battle scene
 
         internal static T Child<T>(GameObject parent, string name) where T : Component
         {
@@ -343,42 +324,6 @@ namespace Game.Tests
             tk2dTextMesh text = Child<tk2dTextMesh>(parent, name);
             text.gameObject.AddComponent<MeshRenderer>();
             return text;
-        }
-
-        // The frontend as the boot path makes it: its config with a camera holding the dialog layers and
-        // an empty HUD, kept as placeholders outside the scene.
-        internal static void Frontend()
-        {
-            GameObject prefabs = new GameObject("-Resources");
-            prefabs.SetActive(false);
-            UnityEngine.Object.DontDestroyOnLoad(prefabs);
-            BBFrontendConfig config = ScriptableObject.CreateInstance<BBFrontendConfig>();
-            BBFrontendCamera layers = Child<BBFrontendCamera>(prefabs, "FrontendCamera");
-            layers.gameObject.AddComponent<Camera>();
-            layers.gameObject.AddComponent<tk2dUIManager>();
-            layers.frontendLayer = Layer(layers.gameObject, "FrontendLayer", 0);
-            layers.hudLayer = Layer(layers.gameObject, "HudLayer", 1);
-            layers.tutorialLayer = Layer(layers.gameObject, "TutorialLayer", 2);
-            layers.loadingLayer = Layer(layers.gameObject, "LoadingLayer", 3);
-            layers.popupLayer = Layer(layers.gameObject, "PopupLayer", 4);
-            config.cameraPrefab = layers.gameObject;
-            config.hudPrefab = Child<HudController>(prefabs, "Hud").gameObject;
-            config.loadingOverlayPrefab = Child<Transform>(prefabs, "LoadingOverlay").gameObject;
-            config.loadingOverlayMessage = Child<tk2dTextMesh>(prefabs, "LoadingOverlayMessage").gameObject;
-            config.solidSplitterPrefab = Child<Transform>(prefabs, "SolidSplitter").gameObject;
-            config.semiTransparentSplitterPrefab = Child<Transform>(prefabs, "SemiTransparentSplitter").gameObject;
-            config.preloadedDialogs = new DialogType[0];
-            BBFrontend.instance.Initialize(config);
-        }
-
-        static DialogLayer Layer(GameObject camera, string name, int index)
-        {
-            DialogLayer layer = Child<DialogLayer>(camera, name);
-            Boot.Set(layer, "_index", index);
-            Boot.Set(layer, "_minDepth", 100f * (4 - index));
-            Boot.Set(layer, "_maxDepth", 100f * (5 - index));
-            Boot.Set(layer, "_capacity", 10);
-            return layer;
         }
 
         // A dialog's scene, built when the game loads it: its root object, named as the scene, holds
@@ -443,7 +388,6 @@ namespace Game.Tests
         // and the HUD's items button. Built inactive and activated once wired, as a scene loads.
         internal sealed class Battle
         {
-            public PuzzleMatrixController Board;
             public PlayerManager Manager;
             public LocalPlayerController Player;
             public BotPlayerController Opponent;
@@ -470,24 +414,10 @@ namespace Game.Tests
             Resources.Register("BattleFX/DefaultDamageVFX", hit.gameObject);
 
             // The board and its turns.
-            PuzzleMatrixModel model = new GameObject("board").AddComponent<PuzzleMatrixModel>();
-            model.Initialize(6, 6, true);
-            GameObject boardView = new GameObject("boardView");
-            boardView.SetActive(false);
-            PuzzleMatrixView view = boardView.AddComponent<PuzzleMatrixView>();
             GameObject puzzle = new GameObject("puzzle");
             puzzle.transform.parent = root.transform;
-            battle.Board = puzzle.AddComponent<PuzzleMatrixController>();
-            TurnController turn = puzzle.AddComponent<TurnController>();
-            Boot.Set(battle.Board, "myModel", model);
-            Boot.Set(battle.Board, "myView", view);
-            Boot.Set(battle.Board, "_notifier", puzzle.AddComponent<PuzzleMatrixControllerEventNotifier>());
-            Boot.Set(battle.Board, "_turn", turn);
-            Boot.Set(battle.Board, "_timeBetweenExplosionsCombo", new[] { 0.1f, 0.2f });
-            Boot.Set(turn, "myModel", model);
-            Boot.Set(turn, "myView", view);
-            Boot.Set(turn, "_controller", battle.Board);
-            Boot.Set(turn, "_notifier", puzzle.AddComponent<TurnControllerEventNotifier>());
+            battle.Puzzle = PuzzleTests.WireBoard(puzzle);
+            TurnController turn = battle.Puzzle.Turn;
 
             // The players.
             battle.Manager = Child<PlayerManager>(root, "players");
@@ -513,7 +443,7 @@ namespace Game.Tests
             battle.Opponent = Child<BotPlayerController>(battle.Manager.gameObject, "opponent");
             Boot.Set(battle.Opponent, "unitControllers", Enumerable.Range(0, 3).Select(i => Unit(battle.Opponent.gameObject, "enemy" + i, camera, prefabs)).ToList());
             Boot.Set(battle.Opponent, "_stateMachine", PlayerStates(battle.Opponent));
-            Boot.Set(battle.Opponent, "puzzleMatrixModel", model);
+            Boot.Set(battle.Opponent, "puzzleMatrixModel", battle.Puzzle.Model);
             Boot.Set(battle.Opponent, "_turnController", turn);
             BattleBotPlayerController bot = battle.Opponent.gameObject.AddComponent<BattleBotPlayerController>();
             Boot.Set(bot, "_owner", battle.Opponent);
@@ -556,14 +486,12 @@ namespace Game.Tests
             battle.Scene = scene.AddComponent<PuzzleBattleSceneController>();
             Boot.Set(battle.Scene, "_battleController", battle.Controller);
             Boot.Set(battle.Scene, "_playerManager", battle.Manager);
-            Boot.Set(battle.Scene, "_puzzleController", battle.Board);
+            Boot.Set(battle.Scene, "_puzzleController", battle.Puzzle.Controller);
             Boot.Set(battle.Scene, "_battleHud", hud);
 
             root.SetActive(true);
             // The local player's seat at the board.
-            battle.Puzzle = new PuzzleTests.Board { Model = model, Controller = battle.Board, Turn = turn };
-            turn.RegisterPlayer(battle.Puzzle.Player, true);
-            battle.Board.Notifier.Subscribe(n => battle.Puzzle.Events.Add(n.Type));
+            PuzzleTests.TakeSeat(battle.Puzzle);
             return battle;
         }
 

@@ -25,7 +25,7 @@ namespace Game.Tests
         public void ResetEngine()
         {
             Engine.Reset();
-            dataPath = Path.Combine(Path.GetTempPath(), "game-data-tests-" + Guid.NewGuid().ToString("N"));
+            dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Application.persistentDataPath = dataPath;
         }
 
@@ -48,13 +48,13 @@ namespace Game.Tests
         }
 
         // What the game does at start: saved data if any, else the bundled default, loaded by frames.
-        static void LoadMetadataByFrames()
+        internal static void LoadMetadataByFrames()
         {
             GameDataModelController.LoadMetadata();
             Assert.That(Engine.StepUntil(() => GameDataModelController.CurrentCacheState == GameDataModelControllerCacheState.Full, 5f), Is.True);
         }
 
-        static List<string> Logged(LogType type, Action action)
+        internal static List<string> Logged(LogType type, Action action)
         {
             var logged = new List<string>();
             Action<string, LogType> record = (text, t) => { if (t == type) logged.Add(text); };
@@ -171,20 +171,6 @@ namespace Game.Tests
                 Assert.That(errors, Has.Some.Contains("DataModuleController.GetModel"));
             }
             Assert.That(GameDataModelController.Character.CachedModelsCount, Is.EqualTo(0));
-        }
-
-        [Test]
-        public void ClassAdvantageGivesTheBonusOrThePenalty()
-        {
-            LoadMetadataByFrames();
-            var advantage = GameDataModelController.ClassAdvantage;
-
-            Assert.That(advantage.GetRPSType(UnitConstants.UnitClass.Warrior, UnitConstants.UnitClass.Rogue), Is.EqualTo(RPSType.Stronger));
-            Assert.That(advantage.GetBonusFactor(UnitConstants.UnitClass.Warrior, UnitConstants.UnitClass.Rogue), Is.EqualTo(0.25f));
-            Assert.That(advantage.GetRPSType(UnitConstants.UnitClass.Rogue, UnitConstants.UnitClass.Warrior), Is.EqualTo(RPSType.Weaker));
-            Assert.That(advantage.GetBonusFactor(UnitConstants.UnitClass.Rogue, UnitConstants.UnitClass.Warrior), Is.EqualTo(-0.25f));
-            Assert.That(advantage.GetBonusFactor(UnitConstants.UnitClass.Warrior, UnitConstants.UnitClass.Wizard), Is.EqualTo(0f));
-            Assert.That(advantage.GetRPSType(UnitConstants.UnitClass.None, UnitConstants.UnitClass.Warrior), Is.EqualTo(RPSType.None));
         }
     }
 }

@@ -15,20 +15,12 @@ namespace Game.Tests
 
         static List<string> RunScript(bool runTests)
         {
-            var logged = new List<string>();
-            System.Action<string, LogType> record = (text, type) => logged.Add(text);
-            Debug.logged += record;
-            try
+            return GameDataTests.Logged(LogType.Log, () =>
             {
                 var script = new GameObject("tests").AddComponent<TestInJsScript>();
                 script.runTests = runTests;
                 Engine.Step(0.1f);
-            }
-            finally
-            {
-                Debug.logged -= record;
-            }
-            return logged;
+            });
         }
 
         [Test]

@@ -1,8 +1,5 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using BridaFen.Puzzle.Controller;
 using BridaFen.Puzzle.Controller.Movement;
 using BridaFen.Puzzle.Model;
@@ -48,27 +45,34 @@ namespace Game.Tests
             }
         }
 
-        string dataPath;
+        readonly GameDataTests data = new GameDataTests();
 
         [SetUp]
         public void ResetEngine()
         {
-            Engine.Reset();
-            dataPath = Path.Combine(Path.GetTempPath(), "puzzle-tests-" + Guid.NewGuid().ToString("N"));
-            Application.persistentDataPath = dataPath;
+            data.ResetEngine();
         }
 
         [TearDown]
         public void RemoveSavedData()
         {
-            Engine.Reset();
-            if (Directory.Exists(dataPath))
-                Directory.Delete(dataPath, true);
+            data.RemoveSavedData();
         }
 
         // The puzzle scene as the editor wires it: the controller and its turn controller share the
         // board model and view, each with its notifier set; one player seat takes the first turn.
         internal static Board BuildBoard()
+        {
+            var root = new GameObject("puzzle");
+            root.SetActive(false);
+            Board board = WireBoard(root);
+            root.SetActive(true);
+            TakeSeat(board);
+            return board;
+        }
+
+        // The board's parts on the given object, still to be activated.
+        internal static Board WireBoard(GameObject root)
         {
             var board = new Board();
             board.Model = new GameObject("board").AddComponent<PuzzleMatrixModel>();
@@ -78,8 +82,6 @@ namespace Game.Tests
             viewObject.SetActive(false);
             var view = viewObject.AddComponent<PuzzleMatrixView>();
 
-            var root = new GameObject("puzzle");
-            root.SetActive(false);
             var controllerNotifier = root.AddComponent<PuzzleMatrixControllerEventNotifier>();
             var turnNotifier = root.AddComponent<TurnControllerEventNotifier>();
             board.Controller = root.AddComponent<PuzzleMatrixController>();
@@ -93,12 +95,14 @@ namespace Game.Tests
             Boot.Set(board.Turn, "myView", view);
             Boot.Set(board.Turn, "_controller", board.Controller);
             Boot.Set(board.Turn, "_notifier", turnNotifier);
-            Boot.Set(board.Turn, "_turnPrefab", new GameObjectInstantiator());
-            root.SetActive(true);
+            return board;
+        }
 
+        // Once the board runs: the player takes its seat and the board's notifications are recorded.
+        internal static void TakeSeat(Board board)
+        {
             board.Turn.RegisterPlayer(board.Player, true);
             board.Controller.Notifier.Subscribe(n => board.Events.Add(n.Type));
-            return board;
         }
 
         // Rows are listed from the bottom row (row 0) up; cells not given are stones, which never
@@ -113,9 +117,7 @@ namespace Game.Tests
 
         static BBPieceType TypeAt(PuzzleMatrixModel model, int row, int col)
         {
-            BBPieceType type = BBPieceType.None;
-            model.ExecuteOnEveryPiece((piece, r, c) => { if (r == row && c == col) type = piece.Type; });
-            return type;
+            return PieceAt(model, row, col).Type;
         }
 
         static PieceActiveModel PieceAt(PuzzleMatrixModel model, int row, int col)
@@ -298,8 +300,7 @@ namespace Game.Tests
         [TestCase(5, true, new[] { BBPieceType.ScrollPrism })]
         public void AMatchOfFourOrFiveLeavesTheSpecialPiecesOfItsPattern(int length, bool onColor, BBPieceType[] special)
         {
-            GameDataModelController.LoadMetadata();
-            Assert.That(Engine.StepUntil(() => GameDataModelController.CurrentCacheState == GameDataModelControllerCacheState.Full, 5f), Is.True);
+            GameDataTests.LoadMetadataByFrames();
             TemporaryGlobalController.LocalUnitClasses.hasWarrior = onColor;
             Board board = BuildBoard();
             BBPieceType[] bottom = Enumerable.Repeat(W, length).ToArray();

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using Billing;
 using Game.Start;
 using GameDataModel.EnumTypes;
@@ -19,42 +17,19 @@ namespace Game.Tests
     // them, since no scene can be loaded.
     public class ScreenTests
     {
-        Boot boot;
-        string dataPath;
+        readonly StartTests game = new StartTests();
 
         [SetUp]
         public void StartGame()
         {
-            Engine.Reset();
-            dataPath = Path.Combine(Path.GetTempPath(), "screen-tests-" + Guid.NewGuid().ToString("N"));
-            boot = new Boot(dataPath);
-            Assert.That(boot.Run(120f), Is.True, "the game did not come online");
+            game.BootOnline();
         }
 
         [TearDown]
         public void StopGame()
         {
-            boot.Dispose();
-            Engine.Reset();
+            game.StopGame();
             Bank.catalog.Clear();
-            try
-            {
-                Directory.Delete(dataPath, true);
-            }
-            catch (IOException)
-            {
-            }
-        }
-
-        static T Get<T>(object target, string field)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-                if (f != null)
-                    return (T)f.GetValue(target);
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
         }
 
         [Test]
@@ -142,7 +117,7 @@ namespace Game.Tests
             // Recipe 1: two of item 7 (warrior A) and one of item 22 (totem A); a new player has none.
             List<BBEvolutionRequirementController.DataModel> needed = update();
             Assert.That(needed.Select(r => r.item.Id + ":" + r.currentCount + "/" + r.totalRequired), Is.EqualTo(new[] { "7:0/2", "22:0/1" }));
-            Assert.That(Get<tk2dTextMesh>(info.requirements.First(), "_count").text, Is.EqualTo("0/2"));
+            Assert.That(info.requirements.First().transform.Find("Count").GetComponent<tk2dTextMesh>().text, Is.EqualTo("0/2"));
             Assert.That(needed.Any(r => r.fulfilled), Is.False);
 
             // The items arrive as the server reports them: deltas in "updated".

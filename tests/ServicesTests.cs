@@ -4,8 +4,8 @@ using System.Linq;
 using Analytics;
 using BridaFen.Common.Singleton;
 using BridaFen.Storage;
+using Game.Start;
 using GameDataModel;
-using GameDataModel.EnumTypes;
 using GameStats;
 using GameStats.Module;
 using GameStats.Persistent;
@@ -17,9 +17,9 @@ using UnityEngine;
 
 namespace Game.Tests
 {
-    // Job 7: the services beside play. Puzzle stats, notifications and the asset downloads run
-    // against the game server stand-in, started as the session tests start it; analytics go to the
-    // LCD stand-in.
+    // Job 7: the services beside play. Puzzle stats are sampled in a battle of the game brought online
+    // as the start program brings it; notifications and the asset downloads run against the game server
+    // stand-in, started as the session tests start it; analytics go to the LCD stand-in.
     public class ServicesTests
     {
         const BBPieceType Z = BBPieceType.TokenWizard;
@@ -41,56 +41,50 @@ namespace Game.Tests
             session.StopServer();
         }
 
-        static void LoadMetadata()
-        {
-            GameDataModelController.LoadMetadata();
-            SessionTests.Until(() => GameDataModelController.CurrentCacheState == GameDataModelControllerCacheState.Full);
-        }
-
         [Test]
         public void PuzzleStatsSampledInABattleGoToTheServerAndTheFileAndComeBackAtTheNextLogin()
         {
-            BattleTests.Frontend();
-            SessionTests.LogIn();
-            BattleTests.StartDungeonEvent("1", "1");
-            BattleTests.Battle battle = BattleTests.BuildBattle();
-            BattleTests.Wait(cb => battle.Controller.Initialize(battle.Scene, cb));
-            BattleTests.Wait(cb => battle.Manager.Initialize(battle.Scene, WavesController.CreateModel(GameDataModelController.DungeonEvent["1"]), battle.Board, cb));
-            BattleTests.Wait(cb => battle.Manager.GoToIntro(cb));
-
-            // The puzzle: one match of three wizards, which charge no unit of the party (a warrior), then
-            // the battle, won.
-            PuzzleTests.Lay(battle.Puzzle.Model,
-                new[] { Z, Z, S },
-                new[] { S, S, Z });
-            PuzzleTests.StartPlayerTurn(battle.Puzzle);
-            PuzzleTests.Move(battle.Puzzle, 1, 2, 0, 2);
-            PuzzleTests.EndTurnAndChain(battle.Puzzle);
-            bool answered = false;
-            Action<string, LogType> listen = (text, type) => answered |= text.Contains("Got the response from match result");
-            Debug.logged += listen;
-            try
+            // The game as the start program brings it online, on a server stand-in of its own.
+            using (Boot boot = new Boot())
             {
-                BattleTests.Fight(battle, new PuzzleBattleDataModel(SessionTests.Profile, battle.Player, battle.Opponent), () => answered);
-            }
-            finally
-            {
-                Debug.logged -= listen;
-            }
-            Assert.That(battle.Opponent.remainingUnits, Is.Empty);
-            PuzzleStatsModule stats = GamePlayStatsController.PuzzleStats;
-            Assert.That(stats.CurrentState, Is.EqualTo(SampleTrackerState.Stopped));
-            Assert.That(stats.PieceSampler.TotalMatches, Is.EqualTo(1));
-            JsonData saved = JsonMapper.ToObject(new FilePersistentStats().Load());
-            Assert.That((string)saved["Puzzle"]["MaxMatchesMade"], Is.EqualTo("3"));
-            Assert.That((string)saved["Puzzle"]["MaxCombo"], Is.EqualTo("1"));
+                Assert.That(boot.Run(120f), Is.True);
+                BattleTests.Battle battle = BattleTests.DungeonEventBattle();
+                BattleTests.Wait(cb => battle.Manager.GoToIntro(cb));
 
-            // A new run of the game: the login's profile brings the stats the server kept.
-            Engine.Reset();
-            SessionTests.LogIn();
-            PuzzleKeyData best = (PuzzleKeyData)GamePlayStatsController.instance.Bests["Puzzle"];
-            Assert.That(best.MaxMatchesMade, Is.EqualTo(3));
-            Assert.That(best.MaxCombo, Is.EqualTo(1));
+                // The puzzle: one match of three wizards, which charge no unit of the party (a warrior), then
+                // the battle, won.
+                PuzzleTests.Lay(battle.Puzzle.Model,
+                    new[] { Z, Z, S },
+                    new[] { S, S, Z });
+                PuzzleTests.StartPlayerTurn(battle.Puzzle);
+                PuzzleTests.Move(battle.Puzzle, 1, 2, 0, 2);
+                PuzzleTests.EndTurnAndChain(battle.Puzzle);
+                bool answered = false;
+                Action<string, LogType> listen = (text, type) => answered |= text.Contains("Got the response from match result");
+                Debug.logged += listen;
+                try
+                {
+                    BattleTests.Fight(battle, new PuzzleBattleDataModel(SessionTests.Profile, battle.Player, battle.Opponent), () => answered);
+                }
+                finally
+                {
+                    Debug.logged -= listen;
+                }
+                Assert.That(battle.Opponent.remainingUnits, Is.Empty);
+                PuzzleStatsModule stats = GamePlayStatsController.PuzzleStats;
+                Assert.That(stats.CurrentState, Is.EqualTo(SampleTrackerState.Stopped));
+                Assert.That(stats.PieceSampler.TotalMatches, Is.EqualTo(1));
+                JsonData saved = JsonMapper.ToObject(new FilePersistentStats().Load());
+                Assert.That((string)saved["Puzzle"]["MaxMatchesMade"], Is.EqualTo("3"));
+                Assert.That((string)saved["Puzzle"]["MaxCombo"], Is.EqualTo("1"));
+
+                // A new run of the game: the login's profile brings the stats the server kept.
+                Engine.Reset();
+                SessionTests.LogIn();
+                PuzzleKeyData best = (PuzzleKeyData)GamePlayStatsController.instance.Bests["Puzzle"];
+                Assert.That(best.MaxMatchesMade, Is.EqualTo(3));
+                Assert.That(best.MaxCombo, Is.EqualTo(1));
+            }
         }
 
         [Test]
@@ -156,7 +150,7 @@ namespace Game.Tests
         [Test]
         public void AnAssetBundleIsDownloadedOnceAndThenServedFromTheCache()
         {
-            LoadMetadata();
+            GameDataTests.LoadMetadataByFrames();
             var model = GameDataModelController.AssetBundle["regions"];
 
             Exception error = null;

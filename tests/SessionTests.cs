@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using GameDataModel;
 using GameDataModel.EnumTypes;
@@ -14,15 +13,13 @@ namespace Game.Tests
     // stand-in, started here on a free port; each answer comes back parsed, a game error as GameError.
     public class SessionTests
     {
+        readonly GameDataTests data = new GameDataTests();
         GameServer.Server server;
-        string dataPath;
 
         [SetUp]
         public void StartServer()
         {
-            Engine.Reset();
-            dataPath = Path.Combine(Path.GetTempPath(), "session-tests-" + Guid.NewGuid().ToString("N"));
-            Application.persistentDataPath = dataPath;
+            data.ResetEngine();
             server = new GameServer.Server().Start();
             AppConfig.Server = server.Url;
         }
@@ -32,13 +29,7 @@ namespace Game.Tests
         {
             Engine.Reset();
             server.Dispose();
-            try
-            {
-                Directory.Delete(dataPath, true);
-            }
-            catch (IOException)
-            {
-            }
+            data.RemoveSavedData();
         }
 
         internal static UserProfile Profile

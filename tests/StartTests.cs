@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using GameDataModel;
 using GameDataModel.EnumTypes;
 using NUnit.Framework;
@@ -13,50 +11,43 @@ namespace Game.Tests
     // loads the profile; at OnlineReady it pushes the map scene.
     public class StartTests
     {
-        string dataPath;
+        readonly GameDataTests data = new GameDataTests();
+        internal Boot boot;
 
+        // The start program's boot, in a fresh data folder, run until the game pushes its next scene.
         [SetUp]
-        public void MakeDataFolder()
+        public void BootOnline()
         {
-            dataPath = Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid().ToString("N"));
+            data.ResetEngine();
+            boot = new Boot();
+            Assert.That(boot.Run(120f), Is.True, "no scene pushed in time");
         }
 
         [TearDown]
-        public void RemoveDataFolder()
+        public void StopGame()
         {
-            Engine.Reset();
-            try
-            {
-                Directory.Delete(dataPath, true);
-            }
-            catch (IOException)
-            {
-            }
+            boot.Dispose();
+            data.RemoveSavedData();
         }
 
         [Test]
         public void TheSplashBootsOnlineAndPushesTheMapScene()
         {
-            using (Boot boot = new Boot(dataPath))
-            {
-                Assert.That(boot.Run(120f), Is.True, "no scene pushed in time");
+            Assert.That(boot.RequestedLevel, Is.EqualTo("BBMapScene"));
+            Assert.That(SceneTransitionManager.CurrentSceneDM._scene, Is.EqualTo(SceneTransitionManager.Scene.BBMapScene));
+            Assert.That(InitializationManager.instance.CurrentState, Is.EqualTo(InitializationManager.State.OnlineReady));
+            Assert.That(BBFrontend.instance.initialized, Is.True);
+            // A fresh data folder is a first launch: the intro played and is remembered.
+            Assert.That(InitializationManager.FirstPlay, Is.True);
+            Assert.That(PlayerPrefs.HasKey("IntroMoviePlayed"), Is.True);
+            Assert.That(SessionManager.instance.CurrentConnectionState, Is.EqualTo(SessionManager.ConnectedState.Connected));
+            Assert.That(GameDataModelController.CurrentDataState, Is.EqualTo(GameDataModelControllerDataState.UpToDate));
+            Assert.That(UserProfileManager.instance.UserProfile, Is.Not.Null);
 
-                Assert.That(boot.RequestedLevel, Is.EqualTo("BBMapScene"));
-                Assert.That(SceneTransitionManager.CurrentSceneDM._scene, Is.EqualTo(SceneTransitionManager.Scene.BBMapScene));
-                Assert.That(InitializationManager.instance.CurrentState, Is.EqualTo(InitializationManager.State.OnlineReady));
-                Assert.That(BBFrontend.instance.initialized, Is.True);
-                // A fresh data folder is a first launch: the intro played and is remembered.
-                Assert.That(InitializationManager.FirstPlay, Is.True);
-                Assert.That(PlayerPrefs.HasKey("IntroMoviePlayed"), Is.True);
-                Assert.That(SessionManager.instance.CurrentConnectionState, Is.EqualTo(SessionManager.ConnectedState.Connected));
-                Assert.That(GameDataModelController.CurrentDataState, Is.EqualTo(GameDataModelControllerDataState.UpToDate));
-                Assert.That(UserProfileManager.instance.UserProfile, Is.Not.Null);
-
-                // Once online, an action asked for at OnlineReady runs at once.
-                bool ran = false;
-                InitializationManager.instance.ExecuteOnState(InitializationManager.State.OnlineReady, () => ran = true);
-                Assert.That(ran, Is.True);
-            }
+            // Once online, an action asked for at OnlineReady runs at once.
+            bool ran = false;
+            InitializationManager.instance.ExecuteOnState(InitializationManager.State.OnlineReady, () => ran = true);
+            Assert.That(ran, Is.True);
         }
     }
 }

@@ -9,7 +9,6 @@ public static class AppConfig
 {
 	public enum EnvironmentType {
 		Development,
-		Staging,
 		Production,
 	}
 

@@ -19,8 +19,6 @@ public class BBFacebookRewardDialogController : DialogController
 		return new DataModel { profile = profile };
 	}
 
-	public new DataModel model { get { return base.model as DataModel; } }
-
 	private void Close()
 	{
 		HeavySingleton<BBFrontend>.instance.PopDialog();

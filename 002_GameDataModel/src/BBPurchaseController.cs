@@ -54,13 +54,7 @@ public static class BBPurchaseController
 			BuyGacha(purchaseModel, onSuccess);
 			break;
 		case BBPurchaseModel.PurchaseType.STORE:
-			Singleton<SessionManager>.instance.StorePurchase(purchaseModel.StoreID, (response, json) => {
-				if (response.Error != null) {
-					HandlePurchaseError(response.Error as ServerUtilities.GameError, () => BuyWithCurrency(purchaseModel, onSuccess), purchaseModel.CancelCallBack);
-					return;
-				}
-				Succeed(purchaseModel, Result(json), onSuccess);
-			});
+			Singleton<SessionManager>.instance.StorePurchase(purchaseModel.StoreID, Answer(purchaseModel, () => BuyWithCurrency(purchaseModel, onSuccess), onSuccess));
 			break;
 		default:
 			Succeed(purchaseModel, null, onSuccess);
@@ -76,13 +70,7 @@ public static class BBPurchaseController
 	{
 		int offerId = purchaseModel.StoreID != 0 ? purchaseModel.StoreID : purchaseModel.GachaID;
 		bool buyWithItem = purchaseModel.CurrencyType == CurrencyType.ITEM;
-		Singleton<SessionManager>.instance.PurchaseGacha(offerId, 0, buyWithItem, (response, json) => {
-			if (response.Error != null) {
-				HandlePurchaseError(response.Error as ServerUtilities.GameError, () => BuyGacha(purchaseModel, onSuccess), purchaseModel.CancelCallBack);
-				return;
-			}
-			Succeed(purchaseModel, Result(json), onSuccess);
-		});
+		Singleton<SessionManager>.instance.PurchaseGacha(offerId, 0, buyWithItem, Answer(purchaseModel, () => BuyGacha(purchaseModel, onSuccess), onSuccess));
 	}
 
 	/// <summary>
@@ -114,8 +102,18 @@ public static class BBPurchaseController
 		}
 	}
 
-	private static JsonData Result(JsonData json)
+	/// <summary>
+	/// The server's answer to a purchase request: an error offers the retry, else the purchase
+	/// goes through with the answer's result.
+	/// </summary>
+	private static Action<RestResponse, JsonData> Answer(BBPurchaseModel purchaseModel, Action retry, Action onSuccess)
 	{
-		return json != null && json.ContainsAndNotNull("result") ? json["result"] : null;
+		return (response, json) => {
+			if (response.Error != null) {
+				HandlePurchaseError(response.Error as ServerUtilities.GameError, retry, purchaseModel.CancelCallBack);
+				return;
+			}
+			Succeed(purchaseModel, json != null && json.ContainsAndNotNull("result") ? json["result"] : null, onSuccess);
+		};
 	}
 }

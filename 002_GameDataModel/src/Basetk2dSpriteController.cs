@@ -19,9 +19,6 @@ public class Basetk2dSpriteController : BaseSpriteSizeController {
 	}
 
 	protected override void updateView(){
-		if(sprite == null)
-			return;
-
 		// Same gating as the setters: width follows enableVertical, height enableHorizontal.
 		tk2dSlicedSprite sliced = sprite as tk2dSlicedSprite;
 		if(sliced != null){

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Text;
 
 /// <summary>
@@ -46,11 +45,11 @@ public class FormMediaType : MediaType
 		return (T)(object)form;
 	}
 
+	/// <summary>
+	/// The answer's text, read as the JSON media type reads it.
+	/// </summary>
 	public object ParseResponseStream(RestResponse response)
 	{
-		using (StreamReader streamReader = new StreamReader(response.Stream, Encoding.GetEncoding(response.CharacterSet)))
-		{
-			return streamReader.ReadToEnd();
-		}
+		return new SignedLitJsonMediaType().ParseResponseStream(response);
 	}
 }

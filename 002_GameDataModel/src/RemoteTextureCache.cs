@@ -29,7 +29,7 @@ public class RemoteTextureCache : HeavySingleton<RemoteTextureCache>
 	}
 
 	private Dictionary<string, Entry> _cache = new Dictionary<string, Entry>();
-	private Dictionary<string, List<Action<Texture2D>>> _loading = new Dictionary<string, List<Action<Texture2D>>>();
+	private HashSet<string> _loading = new HashSet<string>();
 	private LinkedList<Request> _queue = new LinkedList<Request>();
 	private int _lastRequestNumber = 0;
 	private bool _queueRunning = false;
@@ -166,40 +166,20 @@ public class RemoteTextureCache : HeavySingleton<RemoteTextureCache>
 	/// url already loading wait for that load.
 	/// </summary>
 	private IEnumerator load(string url, bool use, Action<Texture2D> callback) {
-		Entry entry;
-		if (!_cache.TryGetValue(url, out entry)) {
-			List<Action<Texture2D>> waiting;
-			if (_loading.TryGetValue(url, out waiting)) {
-				bool done = false;
-				waiting.Add(t => done = true);
-				while (!done) {
+		if (!_cache.ContainsKey(url)) {
+			if (_loading.Contains(url)) {
+				do {
 					yield return null;
-				}
+				} while (_loading.Contains(url));
 			} else {
-				_loading.Add(url, new List<Action<Texture2D>>());
-				byte[] bytes = null;
+				_loading.Add(url);
+				yield return StartCoroutine(downloadAndSave(url, null));
 				string path = cachePath(url);
-				if (File.Exists(path)) {
-					bytes = File.ReadAllBytes(path);
-				} else {
-					WWW www = new WWW(url);
-					yield return www;
-					if (www.error == null) {
-						bytes = www.bytes;
-						save(path, bytes);
-					} else {
-						Log.WarningNoTrace(">>>RemoteTextureCache.load:: {0}: {1}", url, www.error);
-					}
-				}
-				_cache[url] = new Entry { texture = decode(bytes) };
-				List<Action<Texture2D>> others = _loading[url];
+				_cache[url] = new Entry { texture = decode(File.Exists(path) ? File.ReadAllBytes(path) : null) };
 				_loading.Remove(url);
-				foreach (Action<Texture2D> other in others) {
-					other(_cache[url].texture);
-				}
 			}
-			entry = _cache[url];
 		}
+		Entry entry = _cache[url];
 		if (use) {
 			entry.users++;
 		}
@@ -214,7 +194,8 @@ public class RemoteTextureCache : HeavySingleton<RemoteTextureCache>
 			WWW www = new WWW(url);
 			yield return www;
 			if (www.error == null) {
-				save(path, www.bytes);
+				Directory.CreateDirectory(Path.GetDirectoryName(path));
+				File.WriteAllBytes(path, www.bytes);
 			} else {
 				Log.WarningNoTrace(">>>RemoteTextureCache.DownloadAndSave:: {0}: {1}", url, www.error);
 			}
@@ -222,11 +203,6 @@ public class RemoteTextureCache : HeavySingleton<RemoteTextureCache>
 		if (callback != null) {
 			callback();
 		}
-	}
-
-	private static void save(string path, byte[] bytes) {
-		Directory.CreateDirectory(Path.GetDirectoryName(path));
-		File.WriteAllBytes(path, bytes);
 	}
 
 	/// <summary>

@@ -32,7 +32,6 @@ public class RestRequest
 
 	public RestRequest Get() {
 		Method = "GET";
-		Body = null;
 		return this;
 	}
 

@@ -1,23 +1,20 @@
-using System.Collections.Generic;
 using System.IO;
 using BridaFen.Rest;
 
 /// <summary>
-/// The answer to a RestRequest: status, content type and character set, headers, the body as
-/// read (Stream) and as parsed by the media type (Body), and Error: the transport failure or HTTP
-/// error, or a game error set on it later. StatusCode is 0 when no answer came.
+/// The answer to a RestRequest: status, content type and character set, the body as read (Stream)
+/// and as parsed by the media type (Body), and Error: the transport failure or HTTP error, or a
+/// game error set on it later. StatusCode is 0 when no answer came.
 /// </summary>
 public class RestResponse
 {
 	public RestResponse() {
-		Headers = new Dictionary<string, string>(System.StringComparer.OrdinalIgnoreCase);
 	}
 
 	protected RestResponse(RestResponse answer) {
 		StatusCode = answer.StatusCode;
 		ContentType = answer.ContentType;
 		CharacterSet = answer.CharacterSet;
-		Headers = answer.Headers;
 		Stream = answer.Stream;
 		Body = answer.Body;
 		Error = answer.Error;
@@ -26,7 +23,6 @@ public class RestResponse
 	public int StatusCode { get; set; }
 	public string ContentType { get; set; }
 	public string CharacterSet { get; set; }
-	public Dictionary<string, string> Headers { get; set; }
 	public Stream Stream { get; set; }
 	public object Body { get; set; }
 	public RestError Error { get; set; }

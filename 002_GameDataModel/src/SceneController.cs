@@ -22,8 +22,4 @@ public abstract class SceneController : MonoBehaviour
 	public virtual void OnBeginTransitionOut()
 	{
 	}
-
-	public virtual void OnEndTransitionOut()
-	{
-	}
 }

@@ -86,9 +86,6 @@ public class SceneTransitionManager : Singleton<SceneTransitionManager>
 			_sceneController.OnBeginTransitionOut();
 		}
 		yield return StartCoroutine(PlayTransitions(0f, 1f));
-		if (_sceneController != null) {
-			_sceneController.OnEndTransitionOut();
-		}
 
 		// The old scene controller goes with its level; the new one sets itself in its Awake.
 		_sceneController = null;

@@ -15,10 +15,10 @@ using LitJson;
 /// </summary>
 public static class ServerUtilities
 {
-	public const string HEADER_CLIENT_VERSION = "X-Client-Version";
-	public const string HEADER_METADATA_VERSION = "X-Metadata-Version";
-	public const string HEADER_SESSION = "X-Session-Id";
-	public const string HEADER_REQUEST_ID = "X-Request-Id";
+	private const string HEADER_CLIENT_VERSION = "X-Client-Version";
+	private const string HEADER_METADATA_VERSION = "X-Metadata-Version";
+	private const string HEADER_SESSION = "X-Session-Id";
+	private const string HEADER_REQUEST_ID = "X-Request-Id";
 
 	private const string METADATA_INFO_PATH = "/api/metadata/info";
 	private const string METADATA_PATH = "/api/metadata";
@@ -84,21 +84,21 @@ public static class ServerUtilities
 		public List<BaseReward> rewards = new List<BaseReward>();
 
 		public void ParseResponse(JsonData response) {
-			rewards = ParseRewards(response["result"]);
+			JsonData result = response["result"];
+			if (result.ContainsAndNotNull("rewards")) {
+				JsonData list = result["rewards"];
+				for (int i = 0; i < list.Count; i++) {
+					rewards.Add(PuzzleReward.ParsePuzzleReward(list[i]));
+				}
+			}
 		}
 	}
 
 	/// <summary>
-	/// Answer of a battle's end: the rewards the player got.
+	/// Answer of a battle's end: the rewards the player got, in the form of a start's answer.
 	/// </summary>
-	public class PuzzleEndResponse
+	public class PuzzleEndResponse : PuzzleStartResponse
 	{
-		public GameError error;
-		public List<BaseReward> rewards = new List<BaseReward>();
-
-		public void ParseResponse(JsonData response) {
-			rewards = ParseRewards(response["result"]);
-		}
 	}
 
 	/// <summary>
@@ -210,45 +210,29 @@ public static class ServerUtilities
 	/// Version, date and SHA1 of the server's metadata (and game_status, when it has one).
 	/// </summary>
 	public static void GetMetadataInfo(Action<MetadataInfoResponse> callback) {
-		SessionManager.instance.DeNetwork.Server().At(METADATA_INFO_PATH)
-		.Get()
-		.Response<JsonData>((response) => {
-			MetadataInfoResponse info = new MetadataInfoResponse();
-			if (response.Error == null) {
-				response.Error = ParseInGameErrors(response.Resource());
-			}
-			info.error = response.Error as GameError;
-			if (info.error == null) {
-				info.result = response.Resource()["result"];
-			}
-			callback(info);
+		GetResult(METADATA_INFO_PATH, (error, result) => {
+			callback(new MetadataInfoResponse { error = error, result = result });
 		});
 	}
 
 	public static void GetMetadata(Action<MetadataResponse> callback) {
-		SessionManager.instance.DeNetwork.Server().At(METADATA_PATH)
-		.Get()
-		.Response<JsonData>((response) => {
-			MetadataResponse metadata = new MetadataResponse();
-			if (response.Error == null) {
-				response.Error = ParseInGameErrors(response.Resource());
-			}
-			metadata.error = response.Error as GameError;
-			if (metadata.error == null) {
-				metadata.result = (string)response.Resource()["result"]["data"];
-			}
-			callback(metadata);
+		GetResult(METADATA_PATH, (error, result) => {
+			callback(new MetadataResponse { error = error, result = error == null ? (string)result["data"] : null });
 		});
 	}
 
-	private static List<BaseReward> ParseRewards(JsonData result) {
-		List<BaseReward> rewards = new List<BaseReward>();
-		if (result.ContainsAndNotNull("rewards")) {
-			JsonData list = result["rewards"];
-			for (int i = 0; i < list.Count; i++) {
-				rewards.Add(PuzzleReward.ParsePuzzleReward(list[i]));
+	/// <summary>
+	/// Asks the server for that path and hands over the answer's error, or else its result.
+	/// </summary>
+	private static void GetResult(string path, Action<GameError, JsonData> callback) {
+		SessionManager.instance.DeNetwork.Server().At(path)
+		.Get()
+		.Response<JsonData>((response) => {
+			if (response.Error == null) {
+				response.Error = ParseInGameErrors(response.Resource());
 			}
-		}
-		return rewards;
+			GameError error = response.Error as GameError;
+			callback(error, error == null ? response.Resource()["result"] : null);
+		});
 	}
 }

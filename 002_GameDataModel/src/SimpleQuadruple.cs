@@ -8,10 +8,6 @@ public class SimpleQuadruple<First, Second, Third, Fourth>
     public Third third;
     public Fourth fourth;
 
-    public SimpleQuadruple()
-    {
-    }
-
     public SimpleQuadruple(First first, Second second, Third third, Fourth fourth)
     {
         this.first = first;

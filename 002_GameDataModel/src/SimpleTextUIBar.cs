@@ -15,8 +15,6 @@ public class SimpleTextUIBar : SimpleUIBar {
 
     protected override void updateView(){
         base.updateView();
-        if(displayTextMesh != null){
-            displayTextMesh.text = string.Format("{0}/{1}", Mathf.FloorToInt(currentValue), Mathf.FloorToInt(maxValue));
-        }
+        displayTextMesh.text = string.Format("{0}/{1}", Mathf.FloorToInt(currentValue), Mathf.FloorToInt(maxValue));
     }
 }

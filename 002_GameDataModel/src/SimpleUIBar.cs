@@ -19,8 +19,6 @@ public class SimpleUIBar : BaseUIBar {
     }
 
     protected override void updateView(){
-        if(mainController != null){
-            mainController.SetValuesPercent(GetPercentage(), GetPercentage());
-        }
+        mainController.SetValuesPercent(GetPercentage(), GetPercentage());
     }
 }

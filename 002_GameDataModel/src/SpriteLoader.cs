@@ -20,11 +20,6 @@ public abstract class SpriteLoader : MonoBehaviour
 	[SerializeField]
 	protected string _id;
 
-	public Type type {
-		get { return _type; }
-		set { _type = value; }
-	}
-
 	public string id {
 		get { return _id; }
 		set { _id = value; }

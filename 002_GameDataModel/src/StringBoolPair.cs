@@ -6,10 +6,6 @@ using System;
 [Serializable]
 public class StringBoolPair : SimplePair<string, bool>
 {
-    public StringBoolPair()
-    {
-    }
-
     public StringBoolPair(string first, bool second) : base(first, second)
     {
     }

@@ -9,8 +9,7 @@ using System.Text;
 /// </summary>
 public class StringJSONHelper
 {
-    private readonly List<string> keys = new List<string>();
-    private readonly Dictionary<string, string> values = new Dictionary<string, string>();
+    private readonly OrderedDictionary<string, string> values = new OrderedDictionary<string, string>();
 
     /// <summary>
     /// Numbers and booleans are written as JSON literals, null as null, anything else (strings,
@@ -18,7 +17,7 @@ public class StringJSONHelper
     /// </summary>
     public void AddKeyValue(string key, object value)
     {
-        setRaw(key, toJSONValue(value));
+        values[key] = toJSONValue(value);
     }
 
     /// <summary>
@@ -26,7 +25,7 @@ public class StringJSONHelper
     /// </summary>
     public void AddKeyObject(string key, string json)
     {
-        setRaw(key, json);
+        values[key] = json;
     }
 
     public object this[string key]
@@ -36,31 +35,21 @@ public class StringJSONHelper
 
     public void Clear()
     {
-        keys.Clear();
         values.Clear();
     }
 
     public string GetJSON()
     {
         StringBuilder json = new StringBuilder("{");
-        for (int i = 0; i < keys.Count; i++)
+        foreach (KeyValuePair<string, string> pair in values)
         {
-            if (i > 0)
+            if (json.Length > 1)
             {
                 json.Append(',');
             }
-            json.Append(quote(keys[i])).Append(':').Append(values[keys[i]]);
+            json.Append(quote(pair.Key)).Append(':').Append(pair.Value);
         }
         return json.Append('}').ToString();
-    }
-
-    private void setRaw(string key, string json)
-    {
-        if (!values.ContainsKey(key))
-        {
-            keys.Add(key);
-        }
-        values[key] = json;
     }
 
     private static string toJSONValue(object value)

@@ -1,8 +1,4 @@
-using GameDataModel;
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using UnityEngine;
 
 /// <summary>
 /// Shield step view; it holds no data, and UpdateModel exists only so the states share one enter
@@ -17,19 +13,6 @@ public class VictoryDialogShieldController : AbstractViewController<VictoryDialo
 	public static VictoryDialogShieldController.DataModel CreateDataModel()
 	{
 		return new VictoryDialogShieldController.DataModel();
-	}
-
-	public new VictoryDialogShieldController.DataModel model
-	{
-		get
-		{
-			return (VictoryDialogShieldController.DataModel)base.model;
-		}
-	}
-
-	protected override IEnumerator InitializePrimitive()
-	{
-		yield return base.StartCoroutine(base.InitializePrimitive());
 	}
 
 	public void UpdateModel(Action callback = null)

@@ -1,8 +1,4 @@
-using GameDataModel;
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using UnityEngine;
 
 /// <summary>
 /// Victory step view; it holds no data, and UpdateModel exists only so the states share one enter
@@ -17,14 +13,6 @@ public class VictoryDialogVictoryController : AbstractViewController<VictoryDial
 	public static VictoryDialogVictoryController.DataModel CreateDataModel()
 	{
 		return new VictoryDialogVictoryController.DataModel();
-	}
-
-	public new VictoryDialogVictoryController.DataModel model
-	{
-		get
-		{
-			return (VictoryDialogVictoryController.DataModel)base.model;
-		}
 	}
 
 	public void UpdateModel(Action callback = null)

@@ -64,18 +64,9 @@ public abstract class ViewController : MonoBehaviour, IViewController {
 	protected ICollection<T> FetchViewComponents<T>(bool includeInactive) where T : Component {
 		List<T> found = new List<T>();
 		foreach (T component in GetComponentsInChildren<T>(includeInactive)) {
-			if (OwnerOf(component.transform) == this)
+			if (component.GetComponentInParent<ViewController>() == this)
 				found.Add(component);
 		}
 		return found;
-	}
-
-	private static ViewController OwnerOf(Transform t) {
-		for (; t != null; t = t.parent) {
-			ViewController view = t.GetComponent<ViewController>();
-			if (view != null)
-				return view;
-		}
-		return null;
 	}
 }

@@ -1,6 +1,6 @@
 // Stand-in for the platform's in-app billing SDK (its bank), through which IAPManager sells gem packs
-// for money. It answers unpaid: the catalog is empty, the balance is 0 and every purchase fails. Only a
-// host's own call (a test) may fill the catalog, set the balance or let purchases go through.
+// for money. It answers unpaid: every purchase fails; the catalog is empty and the balance is 0. Only a
+// host's own call (a test) may fill the catalog or set the balance.
 using System;
 using System.Collections.Generic;
 
@@ -14,9 +14,6 @@ namespace Billing
         /// <summary>The player's paid currency held by the bank.</summary>
         public static int balance;
 
-        /// <summary>False: no purchase is paid. A host may set it to let purchases succeed.</summary>
-        public static bool purchasesSucceed;
-
         /// <summary>Answers with the catalog, or an error text.</summary>
         public static void GetItems(Action<List<ItemData>, string> callback)
         {
@@ -28,22 +25,10 @@ namespace Billing
             callback(balance, null);
         }
 
-        /// <summary>Answers whether the pack was paid for; a paid pack adds its value to the balance.</summary>
+        /// <summary>Answers whether the pack was paid for: never.</summary>
         public static void Purchase(string sku, Action<bool, string> callback)
         {
-            ItemData item = catalog.Find(i => i.sku == sku);
-            if (item == null)
-            {
-                callback(false, "unknown item " + sku);
-                return;
-            }
-            if (!purchasesSucceed)
-            {
-                callback(false, "payment declined");
-                return;
-            }
-            balance += item.value;
-            callback(true, null);
+            callback(false, catalog.Exists(i => i.sku == sku) ? "payment declined" : "unknown item " + sku);
         }
     }
 }

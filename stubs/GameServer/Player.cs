@@ -78,10 +78,8 @@ namespace GameServer
     public class Player
     {
         public string id;
-        public string userId;
         public string nickname;
         public long createdAt;
-        public string facebookToken;
         public string accessToken;
         public string accessSecret;
         public string session;
@@ -103,11 +101,9 @@ namespace GameServer
         public readonly List<string> history = new List<string>();
         public readonly Dictionary<string, Reward> rewards = new Dictionary<string, Reward>();
         public readonly Dictionary<string, int> dungeonWins = new Dictionary<string, int>();
-        public readonly List<string> invites = new List<string>();
         public long lastDailyReward;
         public int dailyRewardCount;
         public Battle battle;
-        public bool fourthSlot;
         public bool arenaEverWin;
         public int arenaWins;
         public long arenaOwnTs;

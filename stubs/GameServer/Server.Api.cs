@@ -34,25 +34,14 @@ namespace GameServer
                 ["/api/battle-arena/end"] = (p, b) => EndBattle(p, b, "battle-arena"),
                 ["/api/reward/battleArena"] = ArenaRewards,
                 ["/api/reward/daily"] = DailyReward,
-                ["/api/reward/claim"] = (p, b) => Claim(p, new List<string> { Required(b, "rewardId") }),
-                ["/api/reward/multiclaim"] = (p, b) => Claim(p, List(b, "rewardIds")),
+                ["/api/reward/multiclaim"] = Claim,
                 ["/api/gacha/buy"] = Gacha,
                 ["/api/gems"] = (p, b) => throw new GameError(BankError_Disabled, "no bank here: gems are not sold"),
-                ["/api/item"] = UseItem,
-                ["/api/buy/stamina"] = BuyStamina,
-                ["/api/buy/continue"] = BuyContinue,
-                ["/api/buy/fourth-slot"] = BuyFourthSlot,
                 ["/api/store"] = Store,
                 ["/api/settings"] = Settings,
                 ["/api/character/team"] = Team,
                 ["/api/tutorial/update"] = Tutorial,
-                ["/api/checkUserName"] = (p, b) => new JsonObject { ["available"] = !NameTaken(p, Required(b, "username")) },
-                ["/api/setusername"] = SetUserName,
-                ["/api/lcd/login"] = (p, b) => FacebookToken(p, b, "fbToken"),
-                ["/api/lcd/check_user"] = (p, b) => new JsonObject { ["registered"] = p.facebookToken != null },
-                ["/setFBCredentials"] = (p, b) => FacebookToken(p, b, "token"),
-                ["/api/facebook/credentials"] = (p, b) => FacebookToken(p, b, "tokens"),
-                ["/createInvites"] = Invites,
+                ["/api/facebook/credentials"] = (p, b) => { Required(b, "tokens"); return new JsonObject(); },
                 ["/api/character/train"] = Train,
                 ["/api/character/evolve"] = Evolve,
                 ["/api/character/dismiss"] = Dismiss,
@@ -63,12 +52,11 @@ namespace GameServer
         }
 
         /// <summary>A new player: starting gold and gems, full stamina of level 1, and the first character of the data in the team.</summary>
-        Player NewPlayer(string userId)
+        Player NewPlayer()
         {
             Player player = new Player
             {
                 id = NewId("u"),
-                userId = userId,
                 createdAt = Now(),
                 gold = STARTING_GOLD,
                 gems = STARTING_GEMS,
@@ -230,8 +218,9 @@ namespace GameServer
             return changes.Into(new JsonObject { ["rewards"] = Json(today) });
         }
 
-        JsonObject Claim(Player player, List<string> rewardIds)
+        JsonObject Claim(Player player, JsonObject body)
         {
+            List<string> rewardIds = List(body, "rewardIds");
             foreach (string rewardId in rewardIds)
                 if (!player.rewards.ContainsKey(rewardId))
                     throw new GameError(MissingParameterError, "no reward " + rewardId + " to claim");
@@ -276,53 +265,12 @@ namespace GameServer
                 Spend(player, changes, GameData.Int(gacha, "ct"), GameData.Int(gacha, right ? "rc" : "lc"));
             }
 
-            JsonArray drawn = new JsonArray();
             for (int i = 0; i < amount; i++)
             {
                 int pick = random.Next(pool.Sum(p => GameData.Int(p, "w")));
                 JsonObject entry = pool.First(p => (pick -= GameData.Int(p, "w")) < 0);
-                drawn.Add(AddCharacter(player, changes, GameData.Int(entry, "c")).id);
+                AddCharacter(player, changes, GameData.Int(entry, "c"));
             }
-            return changes.Into(new JsonObject { ["characters"] = drawn });
-        }
-
-        JsonObject UseItem(Player player, JsonObject body)
-        {
-            string itemId = Required(body, "itemId");
-            if (player.Items(itemId) < 1)
-                throw new GameError(NotEnoughCurrency, "no item " + itemId);
-            Changes changes = new Changes();
-            AddItem(player, changes, itemId, -1);
-            return changes.Into(new JsonObject());
-        }
-
-        /// <summary>Fills stamina up, for the gem cost of the instant stamina offer.</summary>
-        JsonObject BuyStamina(Player player, JsonObject body)
-        {
-            Changes changes = new Changes();
-            BuyGemOffer(player, changes, "instant_stamina");
-            player.stamina = MaxStamina(player);
-            player.staminaTs = Now();
-            changes.Set("stmn", player.Stamina());
-            return changes.Into(new JsonObject());
-        }
-
-        JsonObject BuyContinue(Player player, JsonObject body)
-        {
-            if (player.battle == null)
-                throw new GameError(UnexpectedError, "no battle to continue");
-            Changes changes = new Changes();
-            BuyGemOffer(player, changes, "instant_continue");
-            return changes.Into(new JsonObject());
-        }
-
-        JsonObject BuyFourthSlot(Player player, JsonObject body)
-        {
-            if (player.fourthSlot)
-                throw new GameError(UnexpectedError, "the fourth slot is bought already");
-            Changes changes = new Changes();
-            BuyGemOffer(player, changes, "fourth_slot_id");
-            player.fourthSlot = true;
             return changes.Into(new JsonObject());
         }
 
@@ -338,14 +286,6 @@ namespace GameServer
             Spend(player, changes, GameData.Int(offer, "p"), GameData.Int(offer, "c"));
             AddItem(player, changes, GameData.Int(offer, "oid").ToString(), GameData.Int(offer, "a"));
             return changes.Into(new JsonObject());
-        }
-
-        void BuyGemOffer(Player player, Changes changes, string constant)
-        {
-            JsonObject offer = data.Find("in_game_gem_store", data.Constant(constant).ToString());
-            if (offer == null)
-                throw new GameError(MetadataValueNotFound, "no gem store offer for " + constant);
-            Spend(player, changes, GEMS, GameData.Int(offer, "gc"));
         }
 
         /// <summary>Currency 1 is gold, 2 gems.</summary>
@@ -383,15 +323,15 @@ namespace GameServer
             return changes.Into(new JsonObject());
         }
 
-        /// <summary>Up to three of the player's own characters, four with the fourth slot.</summary>
+        /// <summary>Up to three of the player's own characters.</summary>
         JsonObject Team(Player player, JsonObject body)
         {
             List<string> team = List(body, "team");
             foreach (string characterId in team)
                 if (player.FindCharacter(characterId) == null)
                     throw new GameError(MissingParameterError, "no character " + characterId);
-            if (team.Count > TEAM_SIZE + (player.fourthSlot ? 1 : 0))
-                throw new GameError(UnexpectedError, "a team holds " + (TEAM_SIZE + (player.fourthSlot ? 1 : 0)) + " characters");
+            if (team.Count > TEAM_SIZE)
+                throw new GameError(UnexpectedError, "a team holds " + TEAM_SIZE + " characters");
             player.team.Clear();
             player.team.AddRange(team);
             Changes changes = new Changes();
@@ -407,36 +347,6 @@ namespace GameServer
             changes.Set("tut_steps", player.tutorialSteps.DeepClone());
             changes.Set("tut_actns", player.tutorialActions.DeepClone());
             return changes.Into(new JsonObject());
-        }
-
-        bool NameTaken(Player player, string name)
-        {
-            return players.Values.Any(other => other != player && other.nickname == name);
-        }
-
-        JsonObject SetUserName(Player player, JsonObject body)
-        {
-            string name = Required(body, "username");
-            if (name.Trim().Length == 0 || NameTaken(player, name))
-                throw new GameError(UnexpectedError, "the name " + name + " can't be taken");
-            player.nickname = name;
-            Changes changes = new Changes();
-            changes.Set("nickname", name);
-            return changes.Into(new JsonObject());
-        }
-
-        JsonObject FacebookToken(Player player, JsonObject body, string key)
-        {
-            player.facebookToken = Required(body, key);
-            return new JsonObject();
-        }
-
-        /// <summary>invitees is one comma-separated string.</summary>
-        JsonObject Invites(Player player, JsonObject body)
-        {
-            string[] invitees = Required(body, "invitees").Split(',', StringSplitOptions.RemoveEmptyEntries);
-            player.invites.AddRange(invitees);
-            return new JsonObject { ["invited"] = invitees.Length };
         }
 
         // ---- characters

@@ -1,8 +1,8 @@
 // Stand-in for the game's server, which is not rebuilt: an HttpListener on 127.0.0.1 on a free port,
 // started in-process by the start program and the tests. It answers only what the client calls: the
 // OAuth steps (temporary token, authorize, token), the login that opens a session and hands over the
-// profile, the metadata (the shipped data_bootstrap.json), the game requests of SessionManager and the
-// asset downloads (asset bundles and images, see Server.Assets.cs).
+// profile, the metadata (the shipped data_bootstrap.json), the requests the game sends through
+// SessionManager and the asset downloads (asset bundles and images, see Server.Assets.cs).
 // Every answer is computed from the request, the in-memory player records and the shipped game data.
 // Game answers are JSON {"result": {..., "user": ...}, "error": null | {"id": <ErrorId>, "message"}};
 // a request without the LCD token gets 401.
@@ -19,7 +19,7 @@ namespace GameServer
 {
     public partial class Server : IDisposable
     {
-        public const string LCD_TOKEN_HEADER = "X-LCD-Token";
+        const string LCD_TOKEN_HEADER = "X-LCD-Token";
         const string SESSION_HEADER = "X-Session-Id";
         const string FORM = "application/x-www-form-urlencoded";
 
@@ -46,10 +46,10 @@ namespace GameServer
         Thread thread;
         int counter;
 
-        /// <summary>dataFile defaults to StreamingAssets/data_bootstrap.json beside the program.</summary>
-        public Server(string dataFile = null)
+        /// <summary>The game data is StreamingAssets/data_bootstrap.json beside the program.</summary>
+        public Server()
         {
-            data = new GameData(dataFile ?? Path.Combine(AppContext.BaseDirectory, "StreamingAssets", "data_bootstrap.json"));
+            data = new GameData(Path.Combine(AppContext.BaseDirectory, "StreamingAssets", "data_bootstrap.json"));
             routes = Routes();
         }
 
@@ -193,7 +193,11 @@ namespace GameServer
 
         static void Write(HttpListenerContext context, int status, string contentType, string text)
         {
-            byte[] bytes = Encoding.UTF8.GetBytes(text);
+            Write(context, status, contentType, Encoding.UTF8.GetBytes(text));
+        }
+
+        static void Write(HttpListenerContext context, int status, string contentType, byte[] bytes)
+        {
             context.Response.StatusCode = status;
             context.Response.ContentType = contentType;
             context.Response.ContentLength64 = bytes.Length;
@@ -228,7 +232,7 @@ namespace GameServer
                 string token = NewId("t");
                 string secret = Guid.NewGuid().ToString("N");
                 temporaryTokens[token] = new[] { secret, null, null };
-                WriteForm(context, 200, "oauth_token=" + token + "&oauth_token_secret=" + secret + "&oauth_callback_confirmed=true");
+                WriteForm(context, 200, "oauth_token=" + token + "&oauth_token_secret=" + secret);
                 return;
             }
             case "/OAuth/authorize":
@@ -243,15 +247,11 @@ namespace GameServer
                     WriteForm(context, 401, "error=unknown_token");
                     return;
                 }
-                Player player;
-                if (!players.TryGetValue(userId, out player))
-                    players[userId] = player = NewPlayer(userId);
-                string facebookToken;
-                if (form.TryGetValue("fb_token", out facebookToken) && facebookToken.Length > 0)
-                    player.facebookToken = facebookToken;
+                if (!players.ContainsKey(userId))
+                    players[userId] = NewPlayer();
                 temporary[1] = userId;
                 temporary[2] = Guid.NewGuid().ToString("N");
-                WriteForm(context, 200, "oauth_token=" + token + "&oauth_verifier=" + temporary[2]);
+                WriteForm(context, 200, "oauth_verifier=" + temporary[2]);
                 return;
             }
             case "/OAuth/req_token":

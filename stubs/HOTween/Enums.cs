@@ -14,14 +14,12 @@ namespace Holoville.HOTween
 
     /// <summary>
     /// How a tween with more than one loop repeats: Restart jumps back to the start, Yoyo plays every other loop
-    /// backwards, YoyoInverse does so with the ease curve inverted, Incremental continues each loop from the end
-    /// of the previous one.
+    /// backwards, YoyoInverse does so with the ease curve inverted.
     /// </summary>
     public enum LoopType
     {
         Restart,
         Yoyo,
-        Incremental,
         YoyoInverse
     }
 

@@ -27,29 +27,22 @@ namespace Holoville.HOTween
             return all.Count;
         }
 
-        /// <summary>Plays the tweens with the given id; returns how many.</summary>
+        /// <summary>Plays the tweens with the given id; returns how many: none, as no tween made here has an id.</summary>
         public static int Play(string id)
         {
-            List<ABSTweenComponent> found = tweens.FindAll(t => t.id == id);
-            foreach (ABSTweenComponent tween in found)
-                tween.Play();
-            return found.Count;
+            return 0;
         }
 
-        /// <summary>Rewinds the tweens with the given id; returns how many.</summary>
+        /// <summary>Rewinds the tweens with the given id; returns how many: none, as no tween made here has an id.</summary>
         public static int Rewind(string id)
         {
-            List<ABSTweenComponent> found = tweens.FindAll(t => t.id == id);
-            foreach (ABSTweenComponent tween in found)
-                tween.Rewind();
-            return found.Count;
+            return 0;
         }
 
         internal static void Add(ABSTweenComponent tween)
         {
             if (it == null)
             {
-                tweens.Clear();
                 GameObject go = new GameObject("HOTween");
                 go.hideFlags = HideFlags.HideInHierarchy;
                 DontDestroyOnLoad(go);

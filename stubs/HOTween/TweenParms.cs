@@ -1,6 +1,6 @@
 // Stand-in for HOTween (Holoville.HOTween.TweenParms, SequenceParms): the chainable parameters of a tween
-// (properties to tween and their end values, ease, delay, loops, id, OnComplete) and of a sequence (loops,
-// OnComplete). A tween copies them when it is made, so a TweenParms can be changed and used again.
+// (properties to tween and their end values, ease, delay, OnComplete) and of a sequence (loops, OnComplete).
+// A tween copies them when it is made, so a TweenParms can be changed and used again.
 using System.Collections.Generic;
 using Holoville.HOTween.Core;
 
@@ -11,9 +11,6 @@ namespace Holoville.HOTween
         internal readonly List<KeyValuePair<string, object>> props = new List<KeyValuePair<string, object>>();
         EaseType easeType = EaseType.EaseOutQuad;
         float delay;
-        int loops = 1;
-        LoopType loopType;
-        string id;
         TweenDelegate.TweenCallback onComplete;
 
         /// <summary>Adds a property or field (public, of the target) to tween to the given value.</summary>
@@ -42,19 +39,6 @@ namespace Holoville.HOTween
             return this;
         }
 
-        public TweenParms Loops(int loops, LoopType loopType)
-        {
-            this.loops = loops;
-            this.loopType = loopType;
-            return this;
-        }
-
-        public TweenParms Id(string id)
-        {
-            this.id = id;
-            return this;
-        }
-
         public TweenParms OnComplete(TweenDelegate.TweenCallback function)
         {
             onComplete = function;
@@ -65,9 +49,6 @@ namespace Holoville.HOTween
         {
             tweener.easeType = easeType;
             tweener.delay = delay;
-            tweener.loops = loops;
-            tweener.loopType = loopType;
-            tweener.id = id;
             tweener.onComplete = onComplete;
         }
     }

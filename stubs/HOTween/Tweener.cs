@@ -80,8 +80,6 @@ namespace Holoville.HOTween
                 share = 1f - Ease(t);
             else
                 share = Ease(1f - t);
-            if (loopType == LoopType.Incremental)
-                share += loop;
             foreach (ABSTweenPlugin plugin in plugins)
                 plugin.Apply(target, share);
         }

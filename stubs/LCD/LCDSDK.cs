@@ -11,9 +11,7 @@ namespace LCD
         {
             public string category;
             public string eventId;
-            public long timeStamp;
             public string payload;
-            public string playerState;
         }
 
         /// <summary>Every event reported, in order.</summary>
@@ -45,9 +43,7 @@ namespace LCD
             {
                 category = category,
                 eventId = eventId,
-                timeStamp = timeStamp,
-                payload = payload,
-                playerState = playerState
+                payload = payload
             });
         }
     }

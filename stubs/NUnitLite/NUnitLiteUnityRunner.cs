@@ -13,13 +13,8 @@ public static class NUnitLiteUnityRunner
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static void RunTests()
     {
-        RunTests(Assembly.GetCallingAssembly());
-    }
-
-    public static void RunTests(Assembly assembly)
-    {
         var runner = new NUnitTestAssemblyRunner(new DefaultTestAssemblyBuilder());
-        runner.Load(assembly, new Dictionary<string, object>());
+        runner.Load(Assembly.GetCallingAssembly(), new Dictionary<string, object>());
         ITestResult result = runner.Run(TestListener.NULL, TestFilter.Empty);
         foreach (ITestResult test in Leaves(result))
             if (test.ResultState.Status == TestStatus.Failed)

@@ -1,14 +1,14 @@
 // Stand-in for the Spine runtime (Spine.AnimationState, TrackEntry): keeps the animation set on each track and
 // advances its time. When an animation's time is up the track raises Complete (a looping one each loop); a
-// non-looping one is cleared on the next update, raising End, as is an animation replaced or cleared. An
-// animation that the state's SkeletonData doesn't hold lasts a fixed default of 1 second.
+// non-looping one is cleared on the next update, raising End, as is an animation replaced or cleared. No
+// skeleton file is read, so every animation lasts 1 second and no Event is raised.
 using System.Collections.Generic;
 
 namespace Spine
 {
     public class AnimationState
     {
-        const float DefaultDuration = 1f;
+        const float AnimationDuration = 1f;
 
         public delegate void StartEndDelegate(AnimationState state, int trackIndex);
 
@@ -39,8 +39,7 @@ namespace Spine
         /// <summary>Plays the named animation on the track from its start, ending the one there before.</summary>
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
-            Animation animation = Data != null && Data.SkeletonData != null ? Data.SkeletonData.FindAnimation(animationName) : null;
-            TrackEntry entry = new TrackEntry(animation ?? new Animation(animationName, DefaultDuration), loop);
+            TrackEntry entry = new TrackEntry(new Animation(animationName), loop);
             ClearTrack(trackIndex);
             while (tracks.Count <= trackIndex)
                 tracks.Add(null);
@@ -66,7 +65,7 @@ namespace Spine
                 if (current == null)
                     continue;
                 float time = current.Time + delta;
-                float endTime = current.Animation.Duration;
+                float endTime = AnimationDuration;
                 current.Time = time;
                 if (current.Loop ? current.lastTime % endTime > time % endTime : current.lastTime < endTime && time >= endTime)
                 {

@@ -1,49 +1,22 @@
-// Stand-in for the Spine runtime (Spine.Skeleton, Slot, SlotData, Bone): a skeleton has one slot per slot of
-// its data, each on a bone at the skeleton's origin (nothing poses the bones here), in white.
-using System.Collections.Generic;
-
+// Stand-in for the Spine runtime (Spine.Skeleton, Slot, Bone): no skeleton file is read, so a skeleton has no
+// slots; Slot and Bone are the shapes the game reads (a slot in white on a bone at the origin).
 namespace Spine
 {
     public class Skeleton
     {
-        readonly List<Slot> slots = new List<Slot>();
-
-        public Skeleton(SkeletonData data)
-        {
-            foreach (SlotData slotData in data.Slots)
-                slots.Add(new Slot(slotData, new Bone()));
-        }
-
         public bool flipX;
         public bool flipY;
 
+        /// <summary>The slot of that name: none here.</summary>
         public Slot FindSlot(string slotName)
         {
-            return slots.Find(s => s.Data.Name == slotName);
+            return null;
         }
-    }
-
-    public class SlotData
-    {
-        public SlotData(string name)
-        {
-            Name = name;
-        }
-
-        public string Name { get; private set; }
     }
 
     public class Slot
     {
-        internal Slot(SlotData data, Bone bone)
-        {
-            Data = data;
-            this.bone = bone;
-        }
-
         public readonly Bone bone;
-
-        public SlotData Data { get; private set; }
 
         public float R { get; set; } = 1f;
 
@@ -56,10 +29,6 @@ namespace Spine
 
     public class Bone
     {
-        internal Bone()
-        {
-        }
-
         public float worldX;
         public float worldY;
         public float worldRotation;

@@ -2,7 +2,7 @@
 // track 0 plays the animation named by AnimationName (loop decides whether it loops; null or empty clears the
 // track; setting the name it already has does nothing). Update advances the state by Time.deltaTime times
 // timeScale; a disabled component doesn't advance. Without a SkeletonDataAsset the state still runs, with no
-// SkeletonData, so every animation lasts the default 1 second (see Spine.AnimationState).
+// SkeletonData. Every animation lasts 1 second (see Spine.AnimationState).
 using UnityEngine;
 
 public class SkeletonAnimation : SkeletonRenderer
@@ -33,9 +33,9 @@ public class SkeletonAnimation : SkeletonRenderer
         }
     }
 
-    public override void Reset()
+    public override void Awake()
     {
-        base.Reset();
+        base.Awake();
         state = new Spine.AnimationState(valid ? skeletonDataAsset.GetAnimationStateData() : new Spine.AnimationStateData(null));
         if (!string.IsNullOrEmpty(_animationName))
             state.SetAnimation(0, _animationName, loop);

@@ -1,32 +1,23 @@
 // Stand-in for the Spine runtime (Spine.SkeletonData, Animation, AnimationStateData): the data of a skeleton
-// is plain here (no skeleton file is read): the animations (name and duration) and slots a caller puts in it.
-using System.Collections.Generic;
-
+// is plain here: no skeleton file is read, so it holds no animations.
 namespace Spine
 {
     public class SkeletonData
     {
-        public List<Animation> Animations { get; } = new List<Animation>();
-
-        public List<SlotData> Slots { get; } = new List<SlotData>();
-
         public Animation FindAnimation(string animationName)
         {
-            return Animations.Find(a => a.Name == animationName);
+            return null;
         }
     }
 
     public class Animation
     {
-        public Animation(string name, float duration)
+        public Animation(string name)
         {
             Name = name;
-            Duration = duration;
         }
 
         public string Name { get; private set; }
-
-        public float Duration { get; set; }
     }
 
     public class AnimationStateData

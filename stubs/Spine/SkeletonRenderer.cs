@@ -1,5 +1,5 @@
 // Stand-in for Spine's Unity runtime (SkeletonRenderer): builds the skeleton of its SkeletonDataAsset on
-// Awake (Reset builds it again, after the asset is changed); valid once it has one. Draws nothing.
+// Awake; valid once it has one. Draws nothing.
 using Spine;
 using UnityEngine;
 
@@ -11,18 +11,11 @@ public class SkeletonRenderer : MonoBehaviour
     [System.NonSerialized]
     public Skeleton skeleton;
 
-    public virtual void Reset()
-    {
-        valid = false;
-        skeleton = null;
-        if (skeletonDataAsset == null)
-            return;
-        skeleton = new Skeleton(skeletonDataAsset.GetSkeletonData(false));
-        valid = true;
-    }
-
     public virtual void Awake()
     {
-        Reset();
+        if (skeletonDataAsset == null)
+            return;
+        skeleton = new Skeleton();
+        valid = true;
     }
 }

@@ -3,7 +3,7 @@
 // makes the named state play for its clip's length, advanced by the frame loop (Engine.Step, after
 // Update) at the state's speed, so isPlaying goes false when its time is up unless it loops. A clip the
 // Animation doesn't hold is made on first use with length 0. AnimationCurve.Evaluate is the engine's
-// Hermite curve.
+// Hermite curve, with the flat tangents that keys made from a time and a value have.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -36,10 +36,6 @@ namespace UnityEngine
     {
         readonly Animation owner;
         internal bool playing;
-
-        AnimationState()
-        {
-        }
 
         internal AnimationState(Animation owner, string name, AnimationClip clip)
         {
@@ -218,20 +214,11 @@ namespace UnityEngine
     {
         public float time;
         public float value;
-        public float inTangent;
-        public float outTangent;
 
-        // Flat tangents, as in the engine.
-        public Keyframe(float time, float value) : this(time, value, 0f, 0f)
-        {
-        }
-
-        public Keyframe(float time, float value, float inTangent, float outTangent)
+        public Keyframe(float time, float value)
         {
             this.time = time;
             this.value = value;
-            this.inTangent = inTangent;
-            this.outTangent = outTangent;
         }
     }
 
@@ -250,7 +237,7 @@ namespace UnityEngine
         }
 
         // Held at the end keys outside their range; between two keys the cubic Hermite spline of their
-        // values and tangents (an infinite tangent holds the earlier value).
+        // values with flat tangents.
         public float Evaluate(float time)
         {
             if (keyframes.Length == 0)
@@ -267,11 +254,8 @@ namespace UnityEngine
             float dt = b.time - a.time;
             if (dt <= 0f)
                 return b.value;
-            if (float.IsInfinity(a.outTangent) || float.IsInfinity(b.inTangent))
-                return a.value;
             float t = (time - a.time) / dt, t2 = t * t, t3 = t2 * t;
-            return (2f * t3 - 3f * t2 + 1f) * a.value + (t3 - 2f * t2 + t) * a.outTangent * dt
-                + (-2f * t3 + 3f * t2) * b.value + (t3 - t2) * b.inTangent * dt;
+            return (2f * t3 - 3f * t2 + 1f) * a.value + (-2f * t3 + 3f * t2) * b.value;
         }
     }
 }

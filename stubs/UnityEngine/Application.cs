@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's application services (UnityEngine.Application, AsyncOperation,
-// RuntimePlatform). There are no scenes: LoadLevel* records the level asked for and raises
-// levelRequested for the host; LoadLevel/LoadLevelAsync destroy at the end of the frame what is not
-// marked DontDestroyOnLoad, as leaving a scene does; the async calls return a done AsyncOperation.
+// RuntimePlatform). There are no scenes: LoadLevel and LoadLevelAdditiveAsync raise levelRequested with
+// the level's name for the host; LoadLevel also destroys at the end of the frame what is not marked
+// DontDestroyOnLoad, as leaving a scene does. The AsyncOperation returned is done at once.
 // OpenURL and Quit only log.
 using System;
 using System.IO;
@@ -53,37 +53,16 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = -1;
 
-        /// <summary>Name of the level last asked for ("" before any).</summary>
-        public static string loadedLevelName { get; private set; } = "";
-
         public static void LoadLevel(string name)
         {
             Engine.unloadPending = true;
-            RecordLevel(name);
-        }
-
-        public static AsyncOperation LoadLevelAsync(string name)
-        {
-            LoadLevel(name);
-            return new AsyncOperation();
-        }
-
-        public static void LoadLevelAdditive(string name)
-        {
-            RecordLevel(name);
+            levelRequested?.Invoke(name);
         }
 
         public static AsyncOperation LoadLevelAdditiveAsync(string name)
         {
-            LoadLevelAdditive(name);
-            return new AsyncOperation();
-        }
-
-        static void RecordLevel(string name)
-        {
-            loadedLevelName = name;
-            Time.timeSinceLevelLoad = 0f;
             levelRequested?.Invoke(name);
+            return new AsyncOperation();
         }
 
         public static void OpenURL(string url)
@@ -100,17 +79,6 @@ namespace UnityEngine
     // Done at once: nothing loads in the background here.
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone
-        {
-            get { return true; }
-        }
-
-        public float progress
-        {
-            get { return 1f; }
-        }
-
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     public enum RuntimePlatform

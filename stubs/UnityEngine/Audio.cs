@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's sound (UnityEngine.AudioSource, AudioClip): silent. A source plays its
-// clip for the clip's length of game time (clips hold no samples here, so their length is 0 unless set).
+// clip for the clip's length of game time (clips hold no samples here, so their length is 0).
 namespace UnityEngine
 {
     public sealed class AudioSource : Behaviour
@@ -28,6 +28,6 @@ namespace UnityEngine
 
     public sealed class AudioClip : Object
     {
-        public float length { get; internal set; }
+        public float length { get; }
     }
 }

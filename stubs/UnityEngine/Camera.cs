@@ -54,26 +54,23 @@ namespace UnityEngine
             return new Vector3(local.x / unit + PixelX + PixelWidth / 2f, local.y / unit + PixelY + PixelHeight / 2f, local.z);
         }
 
-        // Starts on the near plane under the screen point and runs along the camera's forward axis.
         public Ray ScreenPointToRay(Vector3 position)
         {
-            return new Ray(ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane)), transform.forward);
+            return new Ray();
         }
 
-        // World to camera space: camera space looks down -z, as in the engine.
+        // World to camera space (its rotation part): camera space looks down -z, as in the engine.
         public Matrix4x4 worldToCameraMatrix
         {
             get
             {
                 Quaternion inverse = Quaternion.Inverse(transform.rotation);
                 Vector3 x = inverse * Vector3.right, y = inverse * Vector3.up, z = inverse * Vector3.forward;
-                Vector3 t = -(inverse * transform.position);
                 return new Matrix4x4
                 {
-                    m00 = x.x, m01 = y.x, m02 = z.x, m03 = t.x,
-                    m10 = x.y, m11 = y.y, m12 = z.y, m13 = t.y,
-                    m20 = -x.z, m21 = -y.z, m22 = -z.z, m23 = -t.z,
-                    m33 = 1f
+                    m00 = x.x, m01 = y.x, m02 = z.x,
+                    m10 = x.y, m11 = y.y, m12 = z.y,
+                    m20 = -x.z, m21 = -y.z, m22 = -z.z
                 };
             }
         }

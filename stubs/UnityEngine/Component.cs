@@ -82,44 +82,9 @@ namespace UnityEngine
             return owner.GetComponent<T>();
         }
 
-        public Component GetComponent(string type)
-        {
-            return owner.GetComponent(type);
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            return owner.GetComponents(type);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return owner.GetComponents<T>();
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return owner.GetComponentInChildren(type);
-        }
-
         public T GetComponentInChildren<T>()
         {
             return owner.GetComponentInChildren<T>();
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return owner.GetComponentInChildren<T>(includeInactive);
-        }
-
-        public Component[] GetComponentsInChildren(Type type)
-        {
-            return owner.GetComponentsInChildren(type);
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
-            return owner.GetComponentsInChildren(type, includeInactive);
         }
 
         public T[] GetComponentsInChildren<T>()
@@ -132,19 +97,9 @@ namespace UnityEngine
             return owner.GetComponentsInChildren<T>(includeInactive);
         }
 
-        public Component GetComponentInParent(Type type)
-        {
-            return owner.GetComponentInParent(type);
-        }
-
         public T GetComponentInParent<T>()
         {
             return owner.GetComponentInParent<T>();
-        }
-
-        public T[] GetComponentsInParent<T>()
-        {
-            return owner.GetComponentsInParent<T>();
         }
 
         public void SendMessage(string methodName)
@@ -152,59 +107,14 @@ namespace UnityEngine
             owner.SendMessage(methodName);
         }
 
-        public void SendMessage(string methodName, object value)
-        {
-            owner.SendMessage(methodName, value);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            owner.SendMessage(methodName, options);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            owner.SendMessage(methodName, value, options);
-        }
-
         public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
         {
             owner.SendMessageUpwards(methodName, value, options);
         }
 
-        public void SendMessageUpwards(string methodName, SendMessageOptions options)
-        {
-            owner.SendMessageUpwards(methodName, options);
-        }
-
-        public void SendMessageUpwards(string methodName, object value)
-        {
-            owner.SendMessageUpwards(methodName, value);
-        }
-
-        public void SendMessageUpwards(string methodName)
-        {
-            owner.SendMessageUpwards(methodName);
-        }
-
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
         {
             owner.BroadcastMessage(methodName, parameter, options);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter)
-        {
-            owner.BroadcastMessage(methodName, parameter);
-        }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options)
-        {
-            owner.BroadcastMessage(methodName, options);
-        }
-
-        public void BroadcastMessage(string methodName)
-        {
-            owner.BroadcastMessage(methodName);
         }
 
         internal override void OnDestroyed()
@@ -243,8 +153,6 @@ namespace UnityEngine
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal readonly List<Engine.Timer> timers = new List<Engine.Timer>();
 
-        public bool useGUILayout { get; set; } = true;
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null)
@@ -254,7 +162,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
                 return null;
             }
-            Coroutine c = new Coroutine(this, routine, null);
+            Coroutine c = new Coroutine(this, routine);
             coroutines.Add(c);
             c.Advance();
             return c;
@@ -262,36 +170,13 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName)
         {
-            return StartCoroutine(methodName, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            object result = Messages.Call(this, methodName, value);
-            IEnumerator routine = result as IEnumerator;
+            IEnumerator routine = Messages.Call(this, methodName, null) as IEnumerator;
             if (routine == null)
                 return null;
             Coroutine c = StartCoroutine(routine);
             if (c != null)
                 c.methodName = methodName;
             return c;
-        }
-
-        public Coroutine StartCoroutine_Auto(IEnumerator routine)
-        {
-            return StartCoroutine(routine);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in coroutines.Where(c => c.Runs(routine)).ToList())
-                c.Stop();
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-                routine.Stop();
         }
 
         public void StopCoroutine(string methodName)
@@ -308,32 +193,12 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time)
         {
-            timers.Add(new Engine.Timer(methodName, Time.time + time, -1f));
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            timers.Add(new Engine.Timer(methodName, Time.time + time, repeatRate));
-        }
-
-        public void CancelInvoke()
-        {
-            timers.Clear();
+            timers.Add(new Engine.Timer(methodName, Time.time + time));
         }
 
         public void CancelInvoke(string methodName)
         {
             timers.RemoveAll(t => t.method == methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return timers.Count > 0;
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return timers.Any(t => t.method == methodName);
         }
 
         public static void print(object message)

@@ -17,21 +17,13 @@ namespace UnityEngine
         internal sealed class Timer
         {
             internal readonly string method;
-            internal float due;
-            internal readonly float repeat;
+            internal readonly float due;
 
-            internal Timer(string method, float due, float repeat)
+            internal Timer(string method, float due)
             {
                 this.method = method;
                 this.due = due;
-                this.repeat = repeat;
             }
-        }
-
-        /// <summary>Root objects of the scene, in creation order.</summary>
-        public static GameObject[] RootObjects
-        {
-            get { return roots.Where(g => g).ToArray(); }
         }
 
         /// <summary>Runs one frame of the given length.</summary>
@@ -46,9 +38,6 @@ namespace UnityEngine
                     if (result is System.Collections.IEnumerator routine && b && b.gameObject.activeInHierarchy)
                         b.StartCoroutine(routine);
                 }
-            foreach (MonoBehaviour b in Live())
-                if (b && b.started && b.isActiveAndEnabled)
-                    Messages.Call(b, "FixedUpdate", null);
             foreach (MonoBehaviour b in Live())
                 if (b && b.started && b.isActiveAndEnabled)
                     Messages.Call(b, "Update", null);
@@ -130,10 +119,7 @@ namespace UnityEngine
             {
                 if (t.due > Time.time || !b.timers.Contains(t))
                     continue;
-                if (t.repeat > 0f)
-                    t.due += t.repeat;
-                else
-                    b.timers.Remove(t);
+                b.timers.Remove(t);
                 Messages.Call(b, t.method, null);
                 if (!b)
                     return;

@@ -17,17 +17,7 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name) : this(name, true)
-        {
-        }
-
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (Type t in components)
-                AddComponent(t);
-        }
-
-        internal GameObject(string name, bool awake)
+        public GameObject(string name)
         {
             this.name = name;
             transformValue = new Transform();
@@ -82,20 +72,6 @@ namespace UnityEngine
             }
         }
 
-        [Obsolete("use activeSelf or SetActive")]
-        public bool active
-        {
-            get { return activeInHierarchy; }
-            set { SetActive(value); }
-        }
-
-        public bool isStatic { get; set; }
-
-        public GameObject[] Children
-        {
-            get { return transform.children.Select(c => c.gameObject).ToArray(); }
-        }
-
         public void SetActive(bool value)
         {
             if (activeSelfValue == value)
@@ -106,13 +82,6 @@ namespace UnityEngine
             activeSelfValue = value;
             if (activeInHierarchy && !wasActive)
                 Engine.ChangeActive(this, true);
-        }
-
-        public void SetActiveRecursively(bool state)
-        {
-            foreach (Transform t in transform.children.ToList())
-                t.gameObject.SetActiveRecursively(state);
-            SetActive(state);
         }
 
         public Component AddComponent(Type componentType)
@@ -137,7 +106,7 @@ namespace UnityEngine
         internal Component AddComponentUnwoken(Type componentType)
         {
             foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type needed in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+                foreach (Type needed in new[] { r.m_Type0, r.m_Type1 })
                     if (needed != null && GetComponent(needed) == null && !needed.IsAbstract)
                         AddComponentUnwoken(needed);
             Component c = (Component)Activator.CreateInstance(componentType, true);
@@ -195,16 +164,6 @@ namespace UnityEngine
             return (T)(object)GetComponentInChildren(typeof(T));
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        }
-
-        public Component[] GetComponentsInChildren(Type type)
-        {
-            return GetComponentsInChildren(type, false);
-        }
-
         public Component[] GetComponentsInChildren(Type type, bool includeInactive)
         {
             var found = new List<Component>();
@@ -247,14 +206,6 @@ namespace UnityEngine
             return (T)(object)GetComponentInParent(typeof(T));
         }
 
-        public T[] GetComponentsInParent<T>()
-        {
-            var found = new List<T>();
-            for (Transform t = transform; t != null; t = t.parent)
-                found.AddRange(t.gameObject.GetComponents<T>());
-            return found.ToArray();
-        }
-
         public bool CompareTag(string tag)
         {
             return this.tag == tag;
@@ -291,21 +242,6 @@ namespace UnityEngine
                 t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
         }
 
-        public void SendMessageUpwards(string methodName, SendMessageOptions options)
-        {
-            SendMessageUpwards(methodName, null, options);
-        }
-
-        public void SendMessageUpwards(string methodName, object value)
-        {
-            SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessageUpwards(string methodName)
-        {
-            SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
         {
             if (!activeInHierarchy)
@@ -315,19 +251,9 @@ namespace UnityEngine
                 child.gameObject.BroadcastMessage(methodName, parameter, options);
         }
 
-        public void BroadcastMessage(string methodName, object parameter)
-        {
-            BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-        }
-
         public void BroadcastMessage(string methodName, SendMessageOptions options)
         {
             BroadcastMessage(methodName, null, options);
-        }
-
-        public void BroadcastMessage(string methodName)
-        {
-            BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
         }
 
         public static GameObject Find(string name)
@@ -345,21 +271,6 @@ namespace UnityEngine
                 return null;
             }
             return all.OfType<GameObject>().FirstOrDefault(g => g && g.name == name && g.activeInHierarchy);
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return FindGameObjectsWithTag(tag).FirstOrDefault();
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return all.OfType<GameObject>().Where(g => g && g.tag == tag && g.activeInHierarchy).ToArray();
         }
 
         internal override void OnDestroyed()

@@ -17,21 +17,6 @@ namespace UnityEngine
             throw new System.ArgumentException("Index out of bounds.");
         }
 
-        public static Vector3 mousePosition
-        {
-            get { return Vector3.zero; }
-        }
-
-        public static bool GetMouseButtonDown(int button)
-        {
-            return false;
-        }
-
-        public static bool GetMouseButtonUp(int button)
-        {
-            return false;
-        }
-
         public static bool GetKeyUp(KeyCode key)
         {
             return false;
@@ -65,7 +50,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
         Escape = 27
     }
 
@@ -98,12 +82,12 @@ namespace UnityEngine
 
     public struct LocationInfo
     {
-        public float latitude { get; internal set; }
-        public float longitude { get; internal set; }
-        public float altitude { get; internal set; }
-        public float horizontalAccuracy { get; internal set; }
-        public float verticalAccuracy { get; internal set; }
-        public double timestamp { get; internal set; }
+        public float latitude { get; }
+        public float longitude { get; }
+        public float altitude { get; }
+        public float horizontalAccuracy { get; }
+        public float verticalAccuracy { get; }
+        public double timestamp { get; }
     }
 
     public enum LocationServiceStatus

@@ -30,11 +30,6 @@ namespace UnityEngine
 
         public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID()
-        {
-            return id;
-        }
-
         public override string ToString()
         {
             return name + " (" + GetType().FullName + ")";
@@ -73,7 +68,7 @@ namespace UnityEngine
             return Alive(o);
         }
 
-        // Marks the object destroyed at once (DestroyImmediate) or at the end of the frame, or after t seconds.
+        // Destroys the object at the end of the frame, or after t seconds.
         public static void Destroy(Object obj, float t)
         {
             if (!Alive(obj))
@@ -91,16 +86,6 @@ namespace UnityEngine
             Engine.DestroyNow(obj);
         }
 
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            Engine.DestroyNow(obj);
-        }
-
-        public static void DestroyObject(Object obj)
-        {
-            Destroy(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -114,32 +99,12 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            return Cloner.Clone(original, null, null, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Cloner.Clone(original, position, rotation, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Cloner.Clone(original, null, null, parent);
+            return Cloner.Clone(original);
         }
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Cloner.Clone(original, null, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Cloner.Clone(original, position, rotation, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Cloner.Clone(original, null, null, parent);
+            return (T)Cloner.Clone(original);
         }
 
         public static Object FindObjectOfType(Type type)
@@ -175,19 +140,14 @@ namespace UnityEngine
     [Flags]
     public enum HideFlags
     {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSave = 4,
-        NotEditable = 8,
-        HideAndDontSave = 13
+        HideInHierarchy = 1
     }
 
     // Copies a GameObject tree with its components, the way Instantiate does: fields that point into the
     // original tree point into the copy.
     static class Cloner
     {
-        internal static Object Clone(Object original, Vector3? position, Quaternion? rotation, Transform parent)
+        internal static Object Clone(Object original)
         {
             if (original == null)
                 throw new ArgumentException("The Object you want to instantiate is null.");
@@ -201,19 +161,13 @@ namespace UnityEngine
                 if (pair.Key is Component)
                     CopyFields(pair.Key, pair.Value, map);
             copy.name = sourceGo.name + "(Clone)";
-            if (parent != null)
-                copy.transform.SetParent(parent, false);
-            if (position.HasValue)
-                copy.transform.position = position.Value;
-            if (rotation.HasValue)
-                copy.transform.rotation = rotation.Value;
             copy.Wake();
             return (Object)map[original];
         }
 
         static GameObject CloneTree(GameObject source, Dictionary<object, object> map)
         {
-            GameObject go = new GameObject(source.name, false);
+            GameObject go = new GameObject(source.name);
             map[source] = go;
             map[source.transform] = go.transform;
             go.layer = source.layer;

@@ -35,9 +35,9 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
+        public Collider collider { get; }
+        public Vector3 point { get; }
+        public float distance { get; }
 
         public Transform transform
         {

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's saved preferences (UnityEngine.PlayerPrefs): int, float and string
-// values kept in the file playerprefs.json under Application.persistentDataPath, written on every change
+// Stand-in for the Unity engine's saved preferences (UnityEngine.PlayerPrefs): int and string values
+// kept in the file playerprefs.json under Application.persistentDataPath, written on every change
 // and read again whenever that path changes.
 using System.Collections.Generic;
 using System.Globalization;
@@ -13,7 +13,7 @@ namespace UnityEngine
         static Dictionary<string, string[]> values;
         static string loadedFrom;
 
-        // Each entry holds its type ("int", "float" or "string") and its value as invariant text.
+        // Each entry holds its type ("int" or "string") and its value as invariant text.
         static Dictionary<string, string[]> Values
         {
             get
@@ -33,13 +33,13 @@ namespace UnityEngine
         static void Set(string key, string type, string value)
         {
             Values[key] = new[] { type, value };
-            Save();
+            File.WriteAllText(loadedFrom, JsonSerializer.Serialize(values));
         }
 
         static string Get(string key, string type)
         {
             string[] entry;
-            return Values.TryGetValue(key, out entry) && entry.Length == 2 && entry[0] == type ? entry[1] : null;
+            return Values.TryGetValue(key, out entry) && entry[0] == type ? entry[1] : null;
         }
 
         public static void SetInt(string key, int value)
@@ -49,29 +49,8 @@ namespace UnityEngine
 
         public static int GetInt(string key)
         {
-            return GetInt(key, 0);
-        }
-
-        public static int GetInt(string key, int defaultValue)
-        {
             string value = Get(key, "int");
-            return value == null ? defaultValue : int.Parse(value, CultureInfo.InvariantCulture);
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Set(key, "float", value.ToString("R", CultureInfo.InvariantCulture));
-        }
-
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            string value = Get(key, "float");
-            return value == null ? defaultValue : float.Parse(value, CultureInfo.InvariantCulture);
+            return value == null ? 0 : int.Parse(value, CultureInfo.InvariantCulture);
         }
 
         public static void SetString(string key, string value)
@@ -81,35 +60,12 @@ namespace UnityEngine
 
         public static string GetString(string key)
         {
-            return GetString(key, "");
-        }
-
-        public static string GetString(string key, string defaultValue)
-        {
-            return Get(key, "string") ?? defaultValue;
+            return Get(key, "string") ?? "";
         }
 
         public static bool HasKey(string key)
         {
             return Values.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            if (Values.Remove(key))
-                Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
-
-        public static void Save()
-        {
-            Dictionary<string, string[]> current = Values;
-            File.WriteAllText(loadedFrom, JsonSerializer.Serialize(current));
         }
     }
 }

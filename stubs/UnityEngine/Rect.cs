@@ -55,13 +55,13 @@ namespace UnityEngine
         }
     }
 
-    // A 4x4 transformation matrix (row, column).
+    // A 4x4 transformation matrix (row, column); only its rotation and scale part, which MultiplyVector
+    // reads, is kept.
     public struct Matrix4x4
     {
-        public float m00, m01, m02, m03;
-        public float m10, m11, m12, m13;
-        public float m20, m21, m22, m23;
-        public float m30, m31, m32, m33;
+        public float m00, m01, m02;
+        public float m10, m11, m12;
+        public float m20, m21, m22;
 
         // Rotates and scales the direction; the translation does not apply.
         public Vector3 MultiplyVector(Vector3 v)
@@ -71,23 +71,11 @@ namespace UnityEngine
                 m10 * v.x + m11 * v.y + m12 * v.z,
                 m20 * v.x + m21 * v.y + m22 * v.z);
         }
-
-        public Vector3 MultiplyPoint(Vector3 p)
-        {
-            return MultiplyVector(p) + new Vector3(m03, m13, m23);
-        }
     }
 
+    // Rays hit nothing here (there is no physics world), so a ray holds nothing.
     public struct Ray
     {
-        public Ray(Vector3 origin, Vector3 direction)
-        {
-            this.origin = origin;
-            this.direction = direction.normalized;
-        }
-
-        public Vector3 origin { get; set; }
-        public Vector3 direction { get; set; }
     }
 
     // The points p with Dot(normal, p) + distance = 0; the normal points to the inside.

@@ -167,7 +167,6 @@ namespace UnityEngine
 
     public enum SpriteMeshType
     {
-        FullRect,
         Tight
     }
 }

@@ -9,13 +9,10 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
 
-        /// <summary>Host-facing: makes Resources.Load(path) return asset (null removes the entry).</summary>
+        /// <summary>Host-facing: makes Resources.Load(path) return asset.</summary>
         public static void Register(string path, Object asset)
         {
-            if (asset == null)
-                assets.Remove(path);
-            else
-                assets[path] = asset;
+            assets[path] = asset;
         }
 
         public static Object Load(string path)
@@ -41,14 +38,9 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            return (ScriptableObject)Activator.CreateInstance(type, true);
-        }
-
         public static T CreateInstance<T>() where T : ScriptableObject
         {
-            return (T)CreateInstance(typeof(T));
+            return (T)Activator.CreateInstance(typeof(T), true);
         }
     }
 }

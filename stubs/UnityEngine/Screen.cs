@@ -2,8 +2,6 @@
 // SystemInfo): a fixed 1280x720 landscape screen and this machine's description.
 using System;
 using System.Runtime.InteropServices;
-using System.Security.Cryptography;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -33,26 +31,12 @@ namespace UnityEngine
 
     public enum ScreenOrientation
     {
-        Unknown = 0,
-        Portrait = 1,
-        PortraitUpsideDown = 2,
         LandscapeLeft = 3,
-        LandscapeRight = 4,
         AutoRotation = 5
     }
 
     public static class SystemInfo
     {
-        /// <summary>A hash of the machine and user name: the same on every run on this machine.</summary>
-        public static string deviceUniqueIdentifier
-        {
-            get
-            {
-                byte[] hash = SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName));
-                return Convert.ToHexString(hash).ToLowerInvariant();
-            }
-        }
-
         public static string deviceModel
         {
             get { return Environment.MachineName; }

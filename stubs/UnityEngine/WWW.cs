@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's downloads (UnityEngine.WWW, AssetBundle, AssetBundleRequest, Caching):
 // a WWW really fetches its URL: file:// URLs (and plain file paths) are read from disk at once, http://
 // and https:// ones through HttpClient on a background task. A coroutine that yields a WWW waits until
-// it is done. An AssetBundle made from downloaded bytes holds those bytes only: it contains no assets.
+// it is done. An AssetBundle made from downloaded bytes contains no assets.
 using System;
 using System.IO;
 using System.Net.Http;
@@ -38,11 +38,6 @@ namespace UnityEngine
 
         public string url { get; }
 
-        public bool isDone
-        {
-            get { return done; }
-        }
-
         // Null when the download succeeded.
         public string error
         {
@@ -70,7 +65,7 @@ namespace UnityEngine
             get
             {
                 if (bundle == null && done && errorText == null && data != null)
-                    bundle = new AssetBundle(data) { name = url };
+                    bundle = new AssetBundle { name = url };
                 return bundle;
             }
         }
@@ -130,13 +125,6 @@ namespace UnityEngine
 
     public sealed class AssetBundle : Object
     {
-        internal readonly byte[] data;
-
-        internal AssetBundle(byte[] data)
-        {
-            this.data = data;
-        }
-
         // The bundle holds no assets: the request is done with a null asset.
         public AssetBundleRequest LoadAsync(string name, Type type)
         {

@@ -7,7 +7,6 @@ using UnityEngine;
 
 public class tk2dSpriteAnimationFrame
 {
-    public int spriteId;
 }
 
 public class tk2dSpriteAnimationClip

@@ -7,13 +7,9 @@ public class tk2dCameraResolutionOverride
     public enum AutoScaleMode
     {
         None,
-        StretchToFit,
         FitWidth,
         FitHeight,
-        FitVisible,
-        ClosestMultipleOfTwo,
-        PixelPerfect,
-        Fill
+        FitVisible
     }
 
     public AutoScaleMode autoScaleMode = AutoScaleMode.None;

@@ -1,7 +1,7 @@
 // Stand-in for 2D Toolkit's UI input parts (tk2dUIItem, tk2dUIDragItem, tk2dUIManager, tk2dUICamera,
 // tk2dButton). No touches arrive here: an item raises its events (C# events, then the message to its
-// target) when Press/Release/SimulateClick are called, only while it is enabled and the manager's input
-// is on; a press also raises the manager's OnAnyPress.
+// target) when SimulateClick is called, only while it is enabled and the manager's input is on; the
+// press also raises the manager's OnAnyPress.
 using System;
 using UnityEngine;
 
@@ -18,28 +18,21 @@ public class tk2dUIItem : MonoBehaviour
     public event Action OnUp;
     public event Action OnClick;
 
-    bool pressed;
-
-    /// <summary>A touch goes down on the item.</summary>
-    public void Press()
+    /// <summary>
+    /// A touch goes down on the item (down), then lifts over it while it is still enabled (up, click, release).
+    /// </summary>
+    public void SimulateClick()
     {
-        tk2dUIManager manager = tk2dUIManager.Instance;
-        if (!isActiveAndEnabled || pressed || (manager != null && !manager.InputEnabled))
+        tk2dUIManager manager = tk2dUIManager.instance;
+        if (!isActiveAndEnabled || (manager != null && !manager.InputEnabled))
             return;
         if (manager != null)
             manager.RaiseAnyPress();
-        pressed = true;
         if (OnDown != null)
             OnDown();
         Send(SendMessageOnDownMethodName);
-    }
-
-    /// <summary>The touch lifts over the item: up, click, then release.</summary>
-    public void Release()
-    {
-        if (!isActiveAndEnabled || !pressed)
+        if (!isActiveAndEnabled)
             return;
-        pressed = false;
         if (OnUp != null)
             OnUp();
         Send(SendMessageOnUpMethodName);
@@ -47,12 +40,6 @@ public class tk2dUIItem : MonoBehaviour
             OnClick();
         Send(SendMessageOnClickMethodName);
         Send(SendMessageOnReleaseMethodName);
-    }
-
-    public void SimulateClick()
-    {
-        Press();
-        Release();
     }
 
     void Send(string methodName)
@@ -72,13 +59,8 @@ public class tk2dUIDragItem : MonoBehaviour
 
 public class tk2dUIManager : MonoBehaviour
 {
-    static tk2dUIManager instance;
-
     /// <summary>The manager of the scene, or null.</summary>
-    public static tk2dUIManager Instance
-    {
-        get { return instance; }
-    }
+    internal static tk2dUIManager instance;
 
     public bool InputEnabled { get; set; } = true;
 
@@ -118,11 +100,4 @@ public class tk2dButton : MonoBehaviour
     public float pressedWaitTime = 0.3f;
 
     public event ButtonHandlerDelegate ButtonPressedEvent;
-
-    /// <summary>The button is pressed and released.</summary>
-    public void SimulatePress()
-    {
-        if (isActiveAndEnabled && ButtonPressedEvent != null)
-            ButtonPressedEvent(this);
-    }
 }

@@ -21,11 +21,10 @@ public class tk2dUILayout : MonoBehaviour
 public class tk2dUILayoutItem
 {
     public tk2dUILayout layout;
-    public bool fixedSize;
 
     public static tk2dUILayoutItem FixedSizeLayoutItem()
     {
-        return new tk2dUILayoutItem { fixedSize = true };
+        return new tk2dUILayoutItem();
     }
 }
 

@@ -8,7 +8,6 @@ namespace Holoville.HOTween.Core
     {
         internal float duration;
         internal float delay;
-        internal string id;
         internal TweenDelegate.TweenCallback onComplete;
         internal Sequence owner;
         internal bool killed;

@@ -28,9 +28,8 @@ namespace BridaFen.Rest {
 			this.threadPoolManager = threadPoolManager;
 		}
 
-		public RestClient Host(string host) {
+		public void Host(string host) {
 			this.host = host;
-			return this;
 		}
 
 		public void SetDefaultRetries(int retries) {
@@ -81,12 +80,7 @@ namespace BridaFen.Rest {
 					contentType = DEFAULT_CONTENT_TYPE;
 					request.Header("Content-Type", contentType);
 				}
-				string body = request.Body as string;
-				MediaType mediaType;
-				if(body == null && mediaTypes.TryGetValue(contentType, out mediaType)) {
-					body = (string)mediaType.Marshall(request.Body);
-				}
-				handler.Body(body != null ? body : request.Body.ToString());
+				handler.Body(request.Body as string ?? (string)mediaTypes[contentType].Marshall(request.Body));
 			}
 			foreach(KeyValuePair<string, string> header in request.Headers) {
 				handler.Header(header.Key, header.Value);

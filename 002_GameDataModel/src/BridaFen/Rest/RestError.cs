@@ -19,10 +19,6 @@ namespace BridaFen.Rest {
 			get { return _id; }
 		}
 
-		public object cause {
-			get { return _cause; }
-		}
-
 		public virtual string title {
 			get { return _id.ToString(); }
 		}

@@ -22,7 +22,6 @@ namespace BridaFen.Rest {
 		private int retries;
 		private bool highPriority;
 		private volatile bool cancelled;
-		private HttpWebRequest current;
 
 		public WebRequestHandler(ThreadPoolManager threadPoolManager) {
 			this.threadPoolManager = threadPoolManager;
@@ -69,25 +68,17 @@ namespace BridaFen.Rest {
 		}
 
 		/// <summary>
-		/// A cancelled request never calls back.
+		/// A cancelled request is tried no more and never calls back.
 		/// </summary>
 		public void Cancel() {
 			cancelled = true;
-			HttpWebRequest request = current;
-			if(request != null) {
-				request.Abort();
-			}
 		}
 
 		private void Send(string method, Action<object> callback) {
 			RestResponse response = new RestResponse();
-			for(int attempt = 0; ; attempt++) {
-				if(cancelled) {
-					return;
-				}
+			for(int attempt = 0; !cancelled; attempt++) {
 				try {
-					current = Create(method);
-					using(HttpWebResponse webResponse = (HttpWebResponse)current.GetResponse()) {
+					using(HttpWebResponse webResponse = (HttpWebResponse)Create(method).GetResponse()) {
 						Read(webResponse, response);
 					}
 					break;
@@ -102,9 +93,6 @@ namespace BridaFen.Rest {
 					response.Error = new RestError(ErrorId.NetworkError, e);
 					break;
 				} catch(Exception e) {
-					if(cancelled) {
-						return;
-					}
 					if(attempt < retries) {
 						continue;
 					}
@@ -112,7 +100,9 @@ namespace BridaFen.Rest {
 					break;
 				}
 			}
-			callback(response);
+			if(!cancelled) {
+				callback(response);
+			}
 		}
 
 		private HttpWebRequest Create(string method) {
@@ -128,9 +118,6 @@ namespace BridaFen.Rest {
 				switch(header.Key) {
 				case "Content-Type":
 					request.ContentType = header.Value;
-					break;
-				case "Accept":
-					request.Accept = header.Value;
 					break;
 				case "Accept-Encoding":
 					// The handler asks for and unpacks compressed answers itself.
@@ -155,9 +142,6 @@ namespace BridaFen.Rest {
 			response.StatusCode = (int)webResponse.StatusCode;
 			response.ContentType = webResponse.ContentType;
 			response.CharacterSet = string.IsNullOrEmpty(webResponse.CharacterSet) ? "utf-8" : webResponse.CharacterSet;
-			foreach(string key in webResponse.Headers.AllKeys) {
-				response.Headers[key] = webResponse.Headers[key];
-			}
 			MemoryStream stream = new MemoryStream();
 			using(Stream body = webResponse.GetResponseStream()) {
 				body.CopyTo(stream);

@@ -19,7 +19,6 @@ namespace GameDataModel.Models
 		}
 
 		public string KeyName { get { return _keyName; } }
-		public string KeyDescription { get { return _keyDescription; } }
 
 		public string Name { get { return LocalizationManager.instance.Get(_keyName); } }
 		public string Description { get { return LocalizationManager.instance.Get(_keyDescription); } }

@@ -2,11 +2,10 @@ namespace GameDataModel.Models
 {
 	/// <summary>
 	/// Values of a gacha's currency type field (GameBaseGachaModel.CurrencyType): Gem marks the
-	/// premium gachas bought with gems, any other value a gacha bought with gold or a gacha key. The
-	/// numbers follow EnumTypes.CurrencyType.
+	/// premium gachas bought with gems, any other value a gacha bought with gold or a gacha key.
 	/// </summary>
 	public static class GameGachaCurrencyType
 	{
-		public const int Gem = 2;
+		public const int Gem = (int)EnumTypes.CurrencyType.GEMS;
 	}
 }

@@ -12,14 +12,10 @@ namespace GameDataModel.Models
 	{
 		public GameTutorialStepModel(InterfaceJson data) : base(data)
 		{
-			_version = data.Contains(MetaTutorialStepModel.meta_version) ? data.GetObject(MetaTutorialStepModel.meta_version).GetInt : 0;
 			_save = data.Contains(MetaTutorialStepModel.meta_save) ? data.GetObject(MetaTutorialStepModel.meta_save).GetBoolean : false;
 			_groupId = data.Contains(MetaTutorialStepModel.meta_group_id) ? data.GetObject(MetaTutorialStepModel.meta_group_id).GetInt : 0;
 			_setId = data.Contains(MetaTutorialStepModel.meta_set_id) ? data.GetObject(MetaTutorialStepModel.meta_set_id).GetInt : 0;
 		}
-
-		private int _version;
-		public int Version { get { return _version; } }
 
 		private bool _save;
 		public bool Save { get { return _save; } }

@@ -4,30 +4,24 @@ using GameDataModel.Metas;
 namespace GameDataModel.Models
 {
 	/// <summary>
-	/// What a player level gives: the experience it needs, the stamina and reserve limits, and the
-	/// reward bundle granted on reaching it. The record id is the level number.
+	/// What a player level gives: the experience it needs and the stamina and reserve limits. The
+	/// record id is the level number.
 	/// </summary>
 	public class GameUserLevelModel : GameBaseModel
 	{
 		private int _maxStamina;
-		private int _version;
 		private int _exp;
-		private int _rewardBundleId;
 		private int _maxReserve;
 
 		public GameUserLevelModel( InterfaceJson data ) : base( data )
 		{
 			_maxStamina = data.Contains( MetaUserLevelModel.meta_max_stamina ) ? data.GetObject( MetaUserLevelModel.meta_max_stamina ).GetInt : 0;
-			_version = data.Contains( MetaUserLevelModel.meta_version ) ? data.GetObject( MetaUserLevelModel.meta_version ).GetInt : 0;
 			_exp = data.Contains( MetaUserLevelModel.meta_exp ) ? data.GetObject( MetaUserLevelModel.meta_exp ).GetInt : 0;
-			_rewardBundleId = data.Contains( MetaUserLevelModel.meta_reward_bundle_id ) ? data.GetObject( MetaUserLevelModel.meta_reward_bundle_id ).GetInt : 0;
 			_maxReserve = data.Contains( MetaUserLevelModel.meta_max_reserve ) ? data.GetObject( MetaUserLevelModel.meta_max_reserve ).GetInt : 0;
 		}
 
 		public int MaxStamina { get { return _maxStamina; } }
-		public int Version { get { return _version; } }
 		public int Exp { get { return _exp; } }
-		public int RewardBundleId { get { return _rewardBundleId; } }
 		public int MaxReserve { get { return _maxReserve; } }
 
 		/// <summary>

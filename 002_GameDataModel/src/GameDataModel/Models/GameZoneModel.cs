@@ -10,23 +10,17 @@ namespace GameDataModel.Models
 	/// </summary>
 	public class GameZoneModel : GameBaseModel
 	{
-		private int _firstEventPointId;
 		private bool _isEnabled;
-		private int _version;
 		private int _regionId;
 
 		public GameZoneModel( InterfaceJson data ) : base( data )
 		{
-			_firstEventPointId = data.Contains( MetaZoneModel.meta_first_event_point_id ) ? data.GetObject( MetaZoneModel.meta_first_event_point_id ).GetInt : 0;
 			// A missing flag reads as disabled.
 			_isEnabled = data.Contains( MetaZoneModel.meta_is_enabled ) ? data.GetObject( MetaZoneModel.meta_is_enabled ).GetBoolean : false;
-			_version = data.Contains( MetaZoneModel.meta_version ) ? data.GetObject( MetaZoneModel.meta_version ).GetInt : 0;
 			_regionId = data.Contains( MetaZoneModel.meta_region_id ) ? data.GetObject( MetaZoneModel.meta_region_id ).GetInt : 0;
 		}
 
-		public int FirstEventPointId { get { return _firstEventPointId; } }
 		public bool IsEnabled { get { return _isEnabled; } }
-		public int Version { get { return _version; } }
 		public int RegionId { get { return _regionId; } }
 
 		/// <summary>

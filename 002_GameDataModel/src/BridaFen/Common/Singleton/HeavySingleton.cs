@@ -28,17 +28,5 @@ namespace BridaFen.Common.Singleton {
 			// added by code.
 			_instance = this as T;
 		}
-
-		/// <summary>
-		/// Creates the instance now instead of on first access.
-		/// </summary>
-		public static new void Instantiate () {
-			if(_instance == null){
-				_instance = instance;
-			}
-			else{
-				Log.InfoNoTrace(">>>HeavySingleton<{0}>.Instantiate:: Singleton already instantiated", typeof(T));
-			}
-		}
 	}
 }

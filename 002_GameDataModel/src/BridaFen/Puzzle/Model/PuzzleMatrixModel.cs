@@ -40,7 +40,7 @@ namespace BridaFen.Puzzle.Model
 
 		private MatchItemSyncPool _matchPool;
 		private ComplexCoupledMatch _matchProcessor;
-		private List<BasePostMatchProcessor> _postProcessors;
+		private ScrollGenerator _scrollGenerator;
 
 		//========================================================================
 		// Unity Functions
@@ -88,22 +88,13 @@ namespace BridaFen.Puzzle.Model
 			_movementLogic.Add( new SlideMovementLogic( new InsideBoardRule( rows, cols ), new StraightLineRule(), new SingleStepRule( rows, cols, true ) ) );
 			_movementLogic.Add( new SwapMovementLogic( new InsideBoardRule( rows, cols ), new SingleStepRule( rows, cols, false ) ) );
 			_movementLogic.Add( new SwapMovementLogic( new InsideBoardRule( rows, cols ) ) );
-			for( int i = 0; i < _movementLogic.Count; i++ )
-			{
-				_movementLogic[i].SetMatrixReference( _pieces );
-			}
 
 			_matchProcessor = new ComplexCoupledMatch();
 			_matchProcessor.SetMatrixReference( _pieces );
-			_matchProcessor.SetMovementLogic( _movementLogic );
 			_matchProcessor.SetMatchItemPool( _matchPool );
 
-			_postProcessors = new List<BasePostMatchProcessor>();
-			_postProcessors.Add( new ScrollGenerator() );
-			for( int i = 0; i < _postProcessors.Count; i++ )
-			{
-				_postProcessors[i].SetMatrixReference( _pieces );
-			}
+			_scrollGenerator = new ScrollGenerator();
+			_scrollGenerator.SetMatrixReference( _pieces );
 
 			_notifier.RaiseEvent( PuzzleNotificationType.Empty );
 
@@ -287,7 +278,7 @@ namespace BridaFen.Puzzle.Model
 
 			_notifier.RaiseEvent( PuzzleNotificationType.MovingPiece, req, false );
 
-			currentLogic.Move( req );
+			currentLogic.Rearrange( _pieces, req );
 			placePieces();
 
 			ScanForMatches();
@@ -438,7 +429,7 @@ namespace BridaFen.Puzzle.Model
 
 		/// <summary>
 		/// Takes the first match found out of the list. Listeners get ResolvedItem while its pieces
-		/// still hold their kinds; then a post-match processor may turn it into special pieces, or
+		/// still hold their kinds; then the scroll generator may turn it into special pieces, or
 		/// else every piece is emptied. Resolved follows the last match of the list.
 		/// </summary>
 		public void ResolveSingleMatch()
@@ -451,12 +442,7 @@ namespace BridaFen.Puzzle.Model
 
 			_notifier.RaiseEvent( PuzzleNotificationType.ResolvedItem, item );
 
-			bool processed = false;
-			for( int i = 0; i < _postProcessors.Count && !processed; i++ )
-			{
-				processed = _postProcessors[i].ProcessMatch( item );
-			}
-			if( !processed )
+			if( !_scrollGenerator.ProcessMatch( item ) )
 			{
 				for( int i = 0; i < item.PieceCount; i++ )
 				{
@@ -516,12 +502,8 @@ namespace BridaFen.Puzzle.Model
 		/// </summary>
 		private void placePieces()
 		{
-			ExecuteOnEveryPiece( ( piece, row, col ) =>
-			{
-				piece.SetPosition( row, col );
-				piece.SetTemporaryPosition( row, col );
-				_temporaryPieces[row, col] = piece;
-			} );
+			ExecuteOnEveryPiece( ( piece, row, col ) => piece.SetPosition( row, col ) );
+			SaveTemporaryState();
 		}
 
 		/// <summary>
@@ -548,8 +530,7 @@ namespace BridaFen.Puzzle.Model
 		}
 
 		/// <summary>
-		/// Fills from the bottom-left, redrawing a cell that would close a run with the two cells
-		/// left of it or below it.
+		/// Fills from the bottom-left, redrawing a cell that would close a run.
 		/// </summary>
 		private void dealWithoutRuns( BBPieceType[,] types )
 		{
@@ -566,6 +547,10 @@ namespace BridaFen.Puzzle.Model
 			}
 		}
 
+		/// <summary>
+		/// Whether the cell and the two cells left of it or below it are three matchable pieces of
+		/// one kind, the shortest match there is.
+		/// </summary>
 		private static bool closesRun( BBPieceType[,] types, int r, int c )
 		{
 			BBPieceType type = types[r, c];
@@ -576,20 +561,15 @@ namespace BridaFen.Puzzle.Model
 		}
 
 		/// <summary>
-		/// Looks for three matchable pieces of one kind in a line, the shortest match there is.
+		/// Looks for a cell that closes a run; every run has one, its last cell.
 		/// </summary>
 		private static bool hasRun( BBPieceType[,] types )
 		{
-			int rows = types.GetLength( 0 );
-			int cols = types.GetLength( 1 );
-			for( int r = 0; r < rows; r++ )
+			for( int r = 0; r < types.GetLength( 0 ); r++ )
 			{
-				for( int c = 0; c < cols; c++ )
+				for( int c = 0; c < types.GetLength( 1 ); c++ )
 				{
-					BBPieceType type = types[r, c];
-					if( !isMatchable( type ) ) continue;
-					if( c + 2 < cols && types[r, c + 1] == type && types[r, c + 2] == type ) return true;
-					if( r + 2 < rows && types[r + 1, c] == type && types[r + 2, c] == type ) return true;
+					if( closesRun( types, r, c ) ) return true;
 				}
 			}
 			return false;

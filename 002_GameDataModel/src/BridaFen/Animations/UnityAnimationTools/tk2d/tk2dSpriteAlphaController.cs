@@ -7,10 +7,10 @@ namespace BridaFen.Animations.UnityAnimationTools.tk2d
     /// </summary>
     public class tk2dSpriteAlphaController : MonoBehaviour
     {
-        [SerializeField]
-        protected tk2dBaseSprite _sprite = null;
+        private tk2dBaseSprite _sprite;
 
-        protected tk2dBaseSprite sprite
+        // Found on first use, since the intro sets the alpha from its own Awake.
+        private tk2dBaseSprite sprite
         {
             get
             {

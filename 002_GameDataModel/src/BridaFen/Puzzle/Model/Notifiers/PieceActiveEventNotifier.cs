@@ -23,28 +23,12 @@ namespace BridaFen.Puzzle.Model.Notifiers
 		/// </summary>
 		public void RaiseEvent( PieceActiveNotificationType type )
 		{
-			if( myObservable == null )
-			{
-				Log.WarningNoTrace( ">>>PieceActiveEventNotifier.RaiseEvent:: Null Piece Active Model" );
-				return;
-			}
-
-			if( !canRaiseEvent() ) { return; }
-
-			_queue.Enqueue( type );
+			if( canNotify() ) _queue.Enqueue( type );
 		}
 
 		public void RaiseEventNow( PieceActiveNotificationType type )
 		{
-			if( myObservable == null )
-			{
-				Log.WarningNoTrace( ">>>PieceActiveEventNotifier.RaiseEventNow:: Null Piece Active Model" );
-				return;
-			}
-
-			if( !canRaiseEvent() ) { return; }
-
-			deliver( type );
+			if( canNotify() ) deliver( type );
 		}
 
 		void LateUpdate()
@@ -53,6 +37,16 @@ namespace BridaFen.Puzzle.Model.Notifiers
 			{
 				deliver( _queue.Dequeue() );
 			}
+		}
+
+		private bool canNotify()
+		{
+			if( myObservable == null )
+			{
+				Log.WarningNoTrace( ">>>PieceActiveEventNotifier.RaiseEvent:: Null Piece Active Model" );
+				return false;
+			}
+			return canRaiseEvent();
 		}
 
 		private void deliver( PieceActiveNotificationType type )
