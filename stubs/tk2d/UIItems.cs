@@ -1,19 +1,11 @@
 // Stand-in for 2D Toolkit's UI input parts (tk2dUIItem, tk2dUIDragItem, tk2dUIManager, tk2dUICamera,
-// tk2dButton). No touches arrive here: an item raises its events (C# events, then the message to its
-// target) when SimulateClick is called, only while it is enabled and the manager's input is on; the
-// press also raises the manager's OnAnyPress.
+// tk2dButton). No touches arrive here: an item raises its events when SimulateClick is called, only
+// while it is enabled and the manager's input is on; the press also raises the manager's OnAnyPress.
 using System;
 using UnityEngine;
 
 public class tk2dUIItem : MonoBehaviour
 {
-    /// <summary>Receives the messages named below (none when null or empty).</summary>
-    public GameObject sendMessageTarget;
-    public string SendMessageOnDownMethodName = "";
-    public string SendMessageOnUpMethodName = "";
-    public string SendMessageOnClickMethodName = "";
-    public string SendMessageOnReleaseMethodName = "";
-
     public event Action OnDown;
     public event Action OnUp;
     public event Action OnClick;
@@ -30,22 +22,12 @@ public class tk2dUIItem : MonoBehaviour
             manager.RaiseAnyPress();
         if (OnDown != null)
             OnDown();
-        Send(SendMessageOnDownMethodName);
         if (!isActiveAndEnabled)
             return;
         if (OnUp != null)
             OnUp();
-        Send(SendMessageOnUpMethodName);
         if (OnClick != null)
             OnClick();
-        Send(SendMessageOnClickMethodName);
-        Send(SendMessageOnReleaseMethodName);
-    }
-
-    void Send(string methodName)
-    {
-        if (sendMessageTarget != null && !string.IsNullOrEmpty(methodName))
-            sendMessageTarget.SendMessage(methodName, SendMessageOptions.DontRequireReceiver);
     }
 }
 
