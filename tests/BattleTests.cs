@@ -51,9 +51,9 @@ namespace Game.Tests
 
             Assert.That(battle.Controller.state, Is.EqualTo(BattleStateType.Victory));
             Assert.That(battle.Opponent.remainingUnits, Is.Empty);
-            // The first win of dungeon event 1 holds its first-clear bundle: 5 gems and item 1.
+            // The first win of dungeon event 1 holds its first-clear bundle: 5 gems and item 1011, a power boost.
             Assert.That(Profile.gems, Is.EqualTo(gems + 5));
-            Assert.That(Profile.GetItemQuantity("1"), Is.EqualTo(1));
+            Assert.That(Profile.GetItemQuantity("1011"), Is.EqualTo(1));
         }
 
         [Test]

@@ -64,7 +64,7 @@ namespace Game.Tests
             Until(() => start != null && Profile.LocalStaminaCount != stamina);
             Assert.That(start.error, Is.Null);
             Assert.That(Profile.LocalStaminaCount, Is.EqualTo(stamina - 1));
-            // The first win of dungeon event 1 holds its first-clear bundle: 5 gems and item 1.
+            // The first win of dungeon event 1 holds its first-clear bundle: 5 gems and item 1011, a power boost.
             Assert.That(start.rewards.Select(r => r.type), Is.EquivalentTo(new[] { BundleRewardType.GEMS, BundleRewardType.ITEM }));
 
             ServerUtilities.PuzzleEndResponse end = null;
@@ -73,7 +73,7 @@ namespace Game.Tests
             Assert.That(end.error, Is.Null);
             Assert.That(end.rewards.Count, Is.EqualTo(2));
             Assert.That(Profile.gems, Is.EqualTo(gems + 5));
-            Assert.That(Profile.GetItemQuantity("1"), Is.EqualTo(1));
+            Assert.That(Profile.GetItemQuantity("1011"), Is.EqualTo(1));
         }
 
         [Test]
