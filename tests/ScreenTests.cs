@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Billing;
 using Game.Start;
+using GameDataModel;
 using GameDataModel.EnumTypes;
+using GameDataModel.Models;
 using LitJson;
 using NUnit.Framework;
 using Tutorial;
@@ -86,6 +88,39 @@ namespace Game.Tests
             Assert.That(drawnInProfile, Is.True);
             Assert.That(Profile.gold, Is.EqualTo(400));
             Assert.That(Profile.characterInventory.Count, Is.EqualTo(2));
+        }
+
+        [Test]
+        public void AGemStoreEntryTakesItsGemCostAndGivesWhatItSellsAndTooFewGemsChangeNothing()
+        {
+            // A battle start takes a stamina point, for the instant stamina to fill.
+            ServerUtilities.PuzzleStartResponse start = null;
+            SessionManager.instance.DungeonEventPointStart("1", new List<string>(), r => start = r);
+            Until(() => start != null && Profile.LocalStaminaCount == 9);
+            // As the store dialog, the stamina purchase, the boost slot and the defeat dialog buy an
+            // entry, without the confirm dialog.
+            Action<GameInGameGemStoreModel> buy = entry =>
+            {
+                JsonData result = null;
+                BBFrontend.instance.ShowPurchaseConfirmDialog(new BBPurchaseModel(entry.GemCost, json => result = json, null, CurrencyType.GEMS, BBPurchaseModel.PurchaseType.STORE, entry.intId), "", null, false);
+                Until(() => result != null);
+            };
+
+            // The gold store's one pack: 1000 gold for 10 gems. Instant stamina fills it for 5, a
+            // continue costs 5.
+            buy(GameDataModelController.InGameGemStore.GetAllModels().Single(i => i.StoreCategory == PurchaseType.GOLD));
+            Assert.That(new[] { Profile.gems, Profile.gold }, Is.EqualTo(new[] { 10, 1500 }));
+            buy(GameDataModelController.InGameGemStore.GetModel(GameDataModelController.Constant.InstantStamina));
+            Assert.That(new[] { Profile.gems, Profile.LocalStaminaCount }, Is.EqualTo(new[] { 5, 10 }));
+            buy(GameDataModelController.InGameGemStore.GetModel(GameDataModelController.Constant.InstantContinue));
+            Assert.That(Profile.gems, Is.EqualTo(0));
+
+            // The fourth slot costs 20 gems: the server refuses it and nothing changes.
+            RestResponse refused = null;
+            SessionManager.instance.StorePurchase(GameDataModelController.Constant.FourthSlotID, (r, json) => refused = r);
+            Until(() => refused != null);
+            Assert.That(((ServerUtilities.GameError)refused.Error).id, Is.EqualTo(ErrorId.NotEnoughCurrency_Gems));
+            Assert.That(new[] { Profile.gems, Profile.gold, Profile.LocalStaminaCount }, Is.EqualTo(new[] { 0, 1500, 10 }));
         }
 
         [Test]

@@ -57,13 +57,15 @@ namespace Game.Tests
         {
             LogIn();
             int stamina = Profile.LocalStaminaCount;
-            int gems = Profile.gems;
+            int gems = Profile.gems, gold = Profile.gold;
 
             ServerUtilities.PuzzleStartResponse start = null;
-            SessionManager.instance.DungeonEventPointStart("1", new List<string>(), r => start = r);
+            // Two boosts the player doesn't own: each is paid at its store price, 100 gold.
+            SessionManager.instance.DungeonEventPointStart("1", new List<string> { "1011", "1021" }, r => start = r);
             Until(() => start != null && Profile.LocalStaminaCount != stamina);
             Assert.That(start.error, Is.Null);
             Assert.That(Profile.LocalStaminaCount, Is.EqualTo(stamina - 1));
+            Assert.That(Profile.gold, Is.EqualTo(gold - 200));
             // The first win of dungeon event 1 holds its first-clear bundle: 5 gems and item 1011, a power boost.
             Assert.That(start.rewards.Select(r => r.type), Is.EquivalentTo(new[] { BundleRewardType.GEMS, BundleRewardType.ITEM }));
 

@@ -18,6 +18,8 @@ namespace GameServer
         // Reward types (BundleRewardType) and sources (BundleRewardSource) of the game.
         const int GOLD = 1, GEMS = 2, ITEM = 3, CHARACTER = 4, XP = 5;
         const int SOURCE_DUNGEON = 2, SOURCE_DAILY_DUNGEON = 3, SOURCE_DAILY_REWARD = 4, SOURCE_BATTLE_ARENA_OWN = 5;
+        // Object types of the in-game gem store (InGameGemStoreObjectType).
+        const int STORE_GOLD = 1, STORE_INSTANT_STAMINA = 2;
 
         Dictionary<string, Func<Player, JsonObject, JsonObject>> Routes()
         {
@@ -97,6 +99,12 @@ namespace GameServer
             int cost = GameData.Int(record, "s");
             if (player.stamina < cost)
                 throw new GameError(NotEnoughCurrency_Stamina, "stamina " + player.stamina + " < " + cost);
+            // A boost the player owns uses one of them, any other is paid at its store price: the gold the preparation dialog confirmed.
+            List<string> boosts = List(body, "boosts");
+            Changes changes = new Changes();
+            Spend(player, changes, GOLD, boosts.Where(b => player.Items(b) == 0).Sum(b => GameData.Int(data.All("store").FirstOrDefault(s => s["oid"].ToString() == b), "c")));
+            foreach (string boost in boosts.Where(b => player.Items(b) > 0))
+                AddItem(player, changes, boost, -1);
 
             if (player.stamina >= MaxStamina(player))
                 player.staminaTs = Now();
@@ -105,8 +113,6 @@ namespace GameServer
             if (kind == "dungeon-event" && player.dungeonWins[id] == 0 && GameData.Int(record, "f") != 0)
                 bundle = GameData.Int(record, "f");
             player.battle = new Battle { kind = kind, id = id, rewards = Rewards(bundle, source, false) };
-
-            Changes changes = new Changes();
             changes.Set("stmn", player.Stamina());
             return changes.Into(new JsonObject { ["rewards"] = Json(player.battle.rewards) });
         }
@@ -274,17 +280,21 @@ namespace GameServer
             return changes.Into(new JsonObject());
         }
 
-        /// <summary>An enabled store item, paid in its currency.</summary>
+        /// <summary>An in_game_gem_store entry for its gem cost: a gold pack gives its amount of gold, instant stamina fills the stamina; the fourth slot and a continue are only paid.</summary>
         JsonObject Store(Player player, JsonObject body)
         {
-            JsonObject offer = data.Find("store", Required(body, "inStoreId"));
-            if (offer == null)
-                throw new GameError(MetadataValueNotFound, "no store offer " + body["inStoreId"]);
-            if (offer["e"] != null && !(bool)offer["e"] || GameData.Int(offer, "t") != ITEM)
-                throw new GameError(UnexpectedError, "store offer " + body["inStoreId"] + " is not sold");
+            JsonObject entry = data.Find("in_game_gem_store", Required(body, "inStoreId"));
+            if (entry == null)
+                throw new GameError(MetadataValueNotFound, "no in_game_gem_store entry " + body["inStoreId"]);
             Changes changes = new Changes();
-            Spend(player, changes, GameData.Int(offer, "p"), GameData.Int(offer, "c"));
-            AddItem(player, changes, GameData.Int(offer, "oid").ToString(), GameData.Int(offer, "a"));
+            Spend(player, changes, GEMS, GameData.Int(entry, "gc"));
+            if (GameData.Int(entry, "ot") == STORE_GOLD)
+                Grant(player, changes, new Reward { type = GOLD, amount = GameData.Int(entry, "oa") });
+            if (GameData.Int(entry, "ot") == STORE_INSTANT_STAMINA)
+            {
+                player.stamina = MaxStamina(player);
+                changes.Set("stmn", player.Stamina());
+            }
             return changes.Into(new JsonObject());
         }
 
