@@ -134,24 +134,34 @@ namespace Game.Tests
         }
 
         [Test]
-        public void ATutorialStepIsRaisedOnItsUserActionAndFinishingTheLastEndsTheTutorial()
+        public void ATutorialStepIsRaisedOnItsUserActionAndFinishedStepsStayFinishedAtTheNextLogin()
         {
             var raised = new List<TutorialStepType>();
             TutorialMainController.Subscribe(raised.Add);
             Assert.That(TutorialMainController.IsTutorialCompleted, Is.False);
 
-            // Both map steps of the data wait for one entry into the map.
+            // Entering the map raises the welcome step only; the map module finishes it on its click.
             TutorialMainController.RaiseUserAction(UserActionEventType.UAET_EnterMap);
-            Until(() => raised.Count == 2);
-            Assert.That(raised, Is.EqualTo(new[] { TutorialStepType.TST_MAP_Welcome, TutorialStepType.TST_MAP_MoreHeroes }));
-
+            Until(() => raised.Count > 0);
+            Assert.That(raised, Is.EqualTo(new[] { TutorialStepType.TST_MAP_Welcome }));
             TutorialMainController.SetStepState(TutorialStepType.TST_MAP_Welcome, TutorialStepState.Finished);
             Assert.That(TutorialMainController.IsTutorialCompleted, Is.False);
-            Assert.That(TutorialMainController.StepState(TutorialStepType.TST_MAP_MoreHeroes), Is.EqualTo(TutorialStepState.NotStarted));
 
+            // The first won battle raises the next, as its victory state does.
+            TutorialMainController.RaiseUserAction(UserActionEventType.UAET_PlayerVictory);
+            Until(() => raised.Count > 1);
+            Assert.That(raised[1], Is.EqualTo(TutorialStepType.TST_MAP_MoreHeroes));
             TutorialMainController.SetStepState(TutorialStepType.TST_MAP_MoreHeroes, TutorialStepState.Finished);
             Assert.That(TutorialMainController.IsTutorialCompleted, Is.True);
             Assert.That(raised.Last(), Is.EqualTo(TutorialStepType.TST_RESERVED_TutorialFinished));
+            // The server's answer to the save is in the profile.
+            Until(() => Profile.tutorialSteps.Count == 2);
+
+            // A new run of the game: the login brings back the finished steps and the tutorial stays done.
+            Engine.Reset();
+            LogIn();
+            Assert.That(TutorialMainController.instance.Steps.Values.Select(s => s.State), Has.All.EqualTo(TutorialStepState.Finished));
+            Assert.That(TutorialMainController.IsTutorialCompleted, Is.True);
         }
 
         [Test]

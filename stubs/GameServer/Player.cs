@@ -109,8 +109,9 @@ namespace GameServer
         public long arenaOwnTs;
         /// <summary>The puzzle stats the client saved last, as the profile hands them back.</summary>
         public JsonNode stats;
-        public JsonNode tutorialSteps = new JsonArray();
-        public JsonNode tutorialActions = new JsonArray();
+        /// <summary>The state of each tutorial step and the progress of each tutorial action the client saved, by id.</summary>
+        public readonly Dictionary<string, int> tutorialSteps = new Dictionary<string, int>();
+        public readonly Dictionary<string, int> tutorialActions = new Dictionary<string, int>();
 
         public Character FindCharacter(string characterId)
         {
@@ -173,8 +174,8 @@ namespace GameServer
                 ["items"] = userItems,
                 ["battle_arena_log"] = new JsonArray(),
                 ["friends_dungeon"] = null,
-                ["tut_steps"] = tutorialSteps.DeepClone(),
-                ["tut_actns"] = tutorialActions.DeepClone(),
+                ["tut_steps"] = Records(tutorialSteps),
+                ["tut_actns"] = Records(tutorialActions),
             };
         }
 
@@ -194,6 +195,15 @@ namespace GameServer
         public JsonObject Stamina()
         {
             return new JsonObject { ["val"] = stamina, ["last"] = staminaTs };
+        }
+
+        /// <summary>Each id with its state, as the tutorial reads the records of its steps and actions.</summary>
+        public static JsonArray Records(Dictionary<string, int> states)
+        {
+            JsonArray records = new JsonArray();
+            foreach (KeyValuePair<string, int> state in states)
+                records.Add(new JsonObject { ["_id"] = state.Key, ["st"] = state.Value });
+            return records;
         }
 
         public static JsonArray Strings(IEnumerable<string> values)

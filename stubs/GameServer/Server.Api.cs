@@ -339,13 +339,16 @@ namespace GameServer
             return changes.Into(new JsonObject());
         }
 
+        /// <summary>Keeps the state of each step and the progress of each action sent, both objects keyed by id.</summary>
         JsonObject Tutorial(Player player, JsonObject body)
         {
-            player.tutorialSteps = body["steps"] == null ? new JsonArray() : body["steps"].DeepClone();
-            player.tutorialActions = body["actions"] == null ? new JsonArray() : body["actions"].DeepClone();
+            foreach (KeyValuePair<string, JsonNode> step in body["steps"]?.AsObject() ?? new JsonObject())
+                player.tutorialSteps[step.Key] = (int)step.Value;
+            foreach (KeyValuePair<string, JsonNode> action in body["actions"]?.AsObject() ?? new JsonObject())
+                player.tutorialActions[action.Key] = (int)action.Value;
             Changes changes = new Changes();
-            changes.Set("tut_steps", player.tutorialSteps.DeepClone());
-            changes.Set("tut_actns", player.tutorialActions.DeepClone());
+            changes.Set("tut_steps", Player.Records(player.tutorialSteps));
+            changes.Set("tut_actns", Player.Records(player.tutorialActions));
             return changes.Into(new JsonObject());
         }
 
