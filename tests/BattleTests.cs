@@ -313,7 +313,7 @@ namespace Game.Tests
         }
 
         // An animation player with no clips: every animation it is asked for ends at once.
-        static GenericUnityAnimationPlayer Clipless(GameObject go)
+        internal static GenericUnityAnimationPlayer Clipless(GameObject go)
         {
             go.AddComponent<Animation>();
             return go.AddComponent<GenericUnityAnimationPlayer>();

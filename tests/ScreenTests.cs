@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Billing;
 using Game.Start;
+using GameDataModel;
 using GameDataModel.EnumTypes;
 using LitJson;
 using NUnit.Framework;
@@ -30,6 +31,7 @@ namespace Game.Tests
         {
             game.StopGame();
             Bank.catalog.Clear();
+            TimeUtility.SetServerTime(TimeUtility.DeviceTs);
         }
 
         [Test]
@@ -200,6 +202,86 @@ namespace Game.Tests
             Until(() => resumed);
             Assert.That(Profile.userSettings.musicVolume, Is.EqualTo(50));
             Assert.That(Profile.userSettings.sfxVolume, Is.EqualTo(80));
+        }
+
+        [Test]
+        public void AWonArenaIsOwnedUntilItsFirstDefenseLostAndEachDefenseHeldLeavesItsRewardToClaim()
+        {
+            // The arena battle, won as the battle scene reports it.
+            RestResponse started = null;
+            ServerUtilities.PuzzleEndResponse end = null;
+            SessionManager.instance.BattleArenaStart("3", new List<string>(), r => started = r);
+            Until(() => started != null);
+            SessionManager.instance.SendBattleArenaResult(true, new List<int>(), string.Empty, r => end = r);
+            Until(() => end != null && Profile.battleArenaLogs.Count > 0);
+
+            // The arena's map point as the map scene holds it (unlocked from level 1), shown as the
+            // region shows its event points.
+            var point = new GameObject("BattleArena");
+            point.SetActive(false);
+            Func<string, GameObject> part = name => BattleTests.Child<Transform>(point, name).gameObject;
+            var arena = point.AddComponent<BattleArenaController>();
+            var landmark = BattleTests.Child<BattleArenaLandmarkController>(point, "Landmark");
+            foreach (string state in new[] { "locked", "notOwned", "owned", "updated" })
+            {
+                Boot.Set(landmark, "_" + state + "Landmark", part(state));
+                Boot.Set(landmark, "_" + state + "Text", BattleTests.Child<tk2dTextMesh>(point, state + "Text"));
+            }
+            var badges = BattleTests.Child<BattleArenaBadgesController>(point, "Badges");
+            GameObject defenseBadge = part("DefenseBadge"), lostTransition = part("Lost");
+            Boot.Set(badges, "_ownReward", part("OwnBadge"));
+            Boot.Set(badges, "_defenseReward", defenseBadge);
+            var transitions = BattleTests.Child<BattleArenaTransitionAnimationsController>(point, "Transitions");
+            Boot.Set(transitions, "_notOwnedToOwnedContainer", BattleTests.Clipless(part("Won")).gameObject);
+            Boot.Set(transitions, "_ownedToNotOwnedContainer", BattleTests.Clipless(lostTransition).gameObject);
+            Boot.Set(arena, "_eventID", "3");
+            Boot.Set(arena, "_unlockLevel", 1);
+            Boot.Set(arena, "_landmarkController", landmark);
+            Boot.Set(arena, "_badgeController", badges);
+            Boot.Set(arena, "_transitionAnimationsController", transitions);
+            arena.EventPointModel = GameDataModelController.EventPoint.GetModel(3);
+            point.SetActive(true);
+
+            // Lets time pass alike on the server's clock, the game's server time and the frame loop.
+            Action<long> pass = ms =>
+            {
+                game.boot.Server.ClockAhead += ms;
+                TimeUtility.SetServerTime(TimeUtility.ServerTs + ms);
+                Engine.Step(ms / 1000f);
+                Engine.Step(10f);
+            };
+            List<string> crashes = GameDataTests.Logged(LogType.Exception, () =>
+            {
+                arena.DisplaySelf();
+                pass(0);
+                // Owned, its defenses all ahead; the first one (defense record 1) is held.
+                Assert.That(arena.DungeonState, Is.EqualTo(BattleArenaStates.OWNED));
+                Assert.That(Profile.battleArenaLogs.Values.Any(l => TimeUtility.CheckIfEventAlreadyHappened(l.availableAt)), Is.False);
+                Assert.That(defenseBadge.activeSelf, Is.False);
+
+                BattleArenaLogModel first = Profile.battleArenaLogs.Values.OrderBy(l => l.availableAt).First();
+                pass(first.availableAt - TimeUtility.ServerTs + 1000);
+                Assert.That(arena.DungeonState, Is.EqualTo(BattleArenaStates.OWNED));
+                Assert.That(defenseBadge.activeSelf, Is.True);
+
+                // Claiming, as the arena point does on a touch, grants the defense's bundle 2 (5
+                // gems and a power boost) beside the ownership gold, and marks it claimed.
+                int gems = Profile.gems;
+                Dictionary<BundleRewardType, BaseReward> rewards = null;
+                SessionManager.instance.ClaimBattleRewards((r, got) => rewards = got);
+                Until(() => rewards != null && first.claimed);
+                Assert.That(rewards[BundleRewardType.GEMS].source, Is.EqualTo(BundleRewardSource.BATTLE_ARENA_DEFENSE));
+                Assert.That(Profile.gems, Is.EqualTo(gems + 5));
+                Assert.That(Profile.GetItemQuantity("1011"), Is.EqualTo(1));
+
+                // The defenses end with the first lost (record 3 is never held): then the arena is lost.
+                BattleArenaLogModel last = Profile.GetLatestBattleArenaLogLost();
+                Assert.That(last.defended, Is.False);
+                pass(last.availableAt - TimeUtility.ServerTs + 1000);
+                Assert.That(arena.DungeonState, Is.EqualTo(BattleArenaStates.NOT_OWNED));
+                Assert.That(lostTransition.activeSelf, Is.True);
+            });
+            Assert.That(crashes, Is.Empty);
         }
     }
 }

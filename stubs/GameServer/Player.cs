@@ -67,6 +67,20 @@ namespace GameServer
         }
     }
 
+    /// <summary>A defense of the owned arena at its time (ms, also its id): held or lost, and its reward bundle claimed or not.</summary>
+    public class ArenaLog
+    {
+        public long at;
+        public bool won;
+        public bool claimed;
+        public int bundle;
+
+        public JsonObject ToJson()
+        {
+            return new JsonObject { ["_id"] = at, ["win"] = won, ["claimed"] = claimed };
+        }
+    }
+
     /// <summary>A battle started and not ended yet: its kind (the path part before /start) and id.</summary>
     public class Battle
     {
@@ -107,6 +121,7 @@ namespace GameServer
         public bool arenaEverWin;
         public int arenaWins;
         public long arenaOwnTs;
+        public readonly List<ArenaLog> arenaLogs = new List<ArenaLog>();
         /// <summary>The puzzle stats the client saved last, as the profile hands them back.</summary>
         public JsonNode stats;
         public JsonNode tutorialSteps = new JsonArray();
@@ -138,6 +153,9 @@ namespace GameServer
             JsonArray dungeons = new JsonArray();
             foreach (KeyValuePair<string, int> dungeon in dungeonWins)
                 dungeons.Add(new JsonObject { ["id"] = dungeon.Key, ["win"] = dungeon.Value });
+            JsonArray logs = new JsonArray();
+            foreach (ArenaLog log in arenaLogs)
+                logs.Add(log.ToJson());
 
             return new JsonObject
             {
@@ -171,7 +189,7 @@ namespace GameServer
                 ["user_reward"] = userRewards,
                 ["daily_reward"] = new JsonObject { ["last"] = lastDailyReward },
                 ["items"] = userItems,
-                ["battle_arena_log"] = new JsonArray(),
+                ["battle_arena_log"] = logs,
                 ["friends_dungeon"] = null,
                 ["tut_steps"] = tutorialSteps.DeepClone(),
                 ["tut_actns"] = tutorialActions.DeepClone(),

@@ -17,7 +17,7 @@ namespace GameServer
 
         // Reward types (BundleRewardType) and sources (BundleRewardSource) of the game.
         const int GOLD = 1, GEMS = 2, ITEM = 3, CHARACTER = 4, XP = 5;
-        const int SOURCE_DUNGEON = 2, SOURCE_DAILY_DUNGEON = 3, SOURCE_DAILY_REWARD = 4, SOURCE_BATTLE_ARENA_OWN = 5;
+        const int SOURCE_DUNGEON = 2, SOURCE_DAILY_DUNGEON = 3, SOURCE_DAILY_REWARD = 4, SOURCE_BATTLE_ARENA_OWN = 5, SOURCE_BATTLE_ARENA_DEFENSE = 6;
 
         Dictionary<string, Func<Player, JsonObject, JsonObject>> Routes()
         {
@@ -138,9 +138,27 @@ namespace GameServer
                     changes.Set("battle_arena_ever_win", true);
                     changes.Set("battle_arena_total_win", player.arenaWins);
                     changes.Set("battle_arena_own_ts", player.arenaOwnTs);
+                    Defenses(player, changes);
                 }
             }
             return changes.Into(new JsonObject { ["rewards"] = Json(granted) });
+        }
+
+        /// <summary>A won arena's defenses, one per battle_arena_defense record in id order (the last one repeating): each defense_interval minutes after the one before, held with its win_probability percent, up to the first lost.</summary>
+        void Defenses(Player player, Changes changes)
+        {
+            foreach (ArenaLog old in player.arenaLogs)
+                changes.Delete("battle_arena_log", old.at.ToString());
+            player.arenaLogs.Clear();
+            List<JsonObject> records = data.All("battle_arena_defense").OrderBy(d => GameData.Int(d, "id")).ToList();
+            ArenaLog log = new ArenaLog { at = player.arenaOwnTs, won = true };
+            while (log.won)
+            {
+                JsonObject record = records[Math.Min(player.arenaLogs.Count, records.Count - 1)];
+                log = new ArenaLog { at = log.at + GameData.Int(record, "d") * 60000L, won = random.Next(100) < GameData.Int(record, "w"), bundle = GameData.Int(record, "r") };
+                player.arenaLogs.Add(log);
+                changes.Add("battle_arena_log", log.ToJson());
+            }
         }
 
         /// <summary>The event's win count; its first win also unlocks the next event (next order in the dungeon, else the first of the next dungeon).</summary>
@@ -163,13 +181,14 @@ namespace GameServer
             return history;
         }
 
-        /// <summary>The ownership bundle once for every generation period since the arena was won or last harvested.</summary>
+        /// <summary>While the arena is not lost, the ownership bundle once for every generation period since it was won or last harvested; and the bundle of each defense held and not claimed yet.</summary>
         JsonObject ArenaRewards(Player player, JsonObject body)
         {
             List<Reward> rewards = new List<Reward>();
             Changes changes = new Changes();
             int period = data.Constant("battle_arena_ownership_generation_rate") * 60000;
-            long periods = player.arenaEverWin && period > 0 ? (Now() - player.arenaOwnTs) / period : 0;
+            bool lost = player.arenaLogs.Any(l => !l.won && l.at <= Now());
+            long periods = player.arenaEverWin && !lost && period > 0 ? (Now() - player.arenaOwnTs) / period : 0;
             if (periods > 0)
             {
                 rewards = Rewards(data.Constant("battle_arena_ownership_reward_bundle"), SOURCE_BATTLE_ARENA_OWN, false);
@@ -180,6 +199,16 @@ namespace GameServer
                 }
                 player.arenaOwnTs += periods * period;
                 changes.Set("battle_arena_own_ts", player.arenaOwnTs);
+            }
+            foreach (ArenaLog log in player.arenaLogs.Where(l => l.won && !l.claimed && l.at <= Now()))
+            {
+                foreach (Reward reward in Rewards(log.bundle, SOURCE_BATTLE_ARENA_DEFENSE, false))
+                {
+                    Grant(player, changes, reward);
+                    rewards.Add(reward);
+                }
+                log.claimed = true;
+                changes.Add("battle_arena_log", log.ToJson());
             }
             return changes.Into(new JsonObject { ["rewards"] = Json(rewards) });
         }

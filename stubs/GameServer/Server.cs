@@ -56,6 +56,9 @@ namespace GameServer
         /// <summary>http://127.0.0.1:port, without a trailing slash.</summary>
         public string Url { get; private set; }
 
+        /// <summary>Milliseconds the server's clock runs ahead of the machine's; a host moves it on to let game time pass.</summary>
+        public long ClockAhead { get; set; }
+
         public Server Start()
         {
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -215,9 +218,9 @@ namespace GameServer
             return prefix + Interlocked.Increment(ref counter);
         }
 
-        static long Now()
+        long Now()
         {
-            return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+            return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + ClockAhead;
         }
 
         // ---- OAuth 1.0a with PLAINTEXT signatures; the token secret part of the signature is checked.
