@@ -274,13 +274,19 @@ namespace Game.Tests
             Profile.encounterRewards.AddRange(start.rewards);
         }
 
-        // The battle of dungeon event 1 as the puzzle battle scene sets it up, its wave from the game data.
+        // The battle of dungeon event 1 as the puzzle battle scene sets it up.
         internal static Battle DungeonEventBattle()
         {
             StartDungeonEvent("1", "1");
+            return DungeonEventBattle("1");
+        }
+
+        // The battle of a started dungeon event as the puzzle battle scene sets it up, its wave from the game data.
+        internal static Battle DungeonEventBattle(string id)
+        {
             Battle battle = BuildBattle();
             Wait(cb => battle.Controller.Initialize(battle.Scene, cb));
-            Wait(cb => battle.Manager.Initialize(battle.Scene, WavesController.CreateModel(GameDataModelController.DungeonEvent["1"]), battle.Puzzle.Controller, cb));
+            Wait(cb => battle.Manager.Initialize(battle.Scene, WavesController.CreateModel(GameDataModelController.DungeonEvent[id]), battle.Puzzle.Controller, cb));
             return battle;
         }
 
@@ -328,7 +334,7 @@ namespace Game.Tests
 
         // A dialog's scene, built when the game loads it: its root object, named as the scene, holds
         // the dialog's controller with its views and states.
-        static void LoadDialogScene(string level)
+        internal static void LoadDialogScene(string level)
         {
             if (level == DialogType.BBVictoryDialog.ToString())
                 VictoryDialogScene(level);
@@ -346,6 +352,10 @@ namespace Game.Tests
             Boot.Set(levelUp, "_levelUpLabel", Text(levelUp.gameObject, "label"));
             Boot.Set(levelUp, "_rewardBundleAnimator", Child<BBRewardBundleAnimator>(levelUp.gameObject, "rewards"));
             VictoryDialogVictoryController victory = Child<VictoryDialogVictoryController>(root, "victory");
+            BBButton proceed = Child<BBButton>(victory.gameObject, "continue");
+            proceed.gameObject.AddComponent<tk2dUIItem>();
+            Boot.Set(proceed, "_target", victory.gameObject);
+            Boot.Set(proceed, "_clickMessage", "Continue");
             VictoryDialogStateMachine states = Child<VictoryDialogStateMachine>(root, "states");
             VictoryDialogShieldState shieldState = State<VictoryDialogShieldState>(states.gameObject, dialog);
             Boot.Set(shieldState, "_shield", shield);

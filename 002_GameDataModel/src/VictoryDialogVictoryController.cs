@@ -1,8 +1,9 @@
 using System;
+using BridaFen.Common.Singleton;
 
 /// <summary>
 /// Victory step view; it holds no data, and UpdateModel exists only so the states share one enter
-/// sequence.
+/// sequence. Its continue button closes the dialog.
 /// </summary>
 public class VictoryDialogVictoryController : AbstractViewController<VictoryDialogVictoryController.DataModel>
 {
@@ -21,5 +22,10 @@ public class VictoryDialogVictoryController : AbstractViewController<VictoryDial
 		{
 			callback();
 		}
+	}
+
+	private void Continue()
+	{
+		HeavySingleton<BBFrontend>.instance.PopDialog(null);
 	}
 }

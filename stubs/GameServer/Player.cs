@@ -122,6 +122,8 @@ namespace GameServer
         public int arenaWins;
         public long arenaOwnTs;
         public readonly List<ArenaLog> arenaLogs = new List<ArenaLog>();
+        /// <summary>Where on the map the player is: the event point of the last dungeon event started, its zone and region.</summary>
+        public string regionId, zoneId, eventPointId;
         /// <summary>The puzzle stats the client saved last, as the profile hands them back.</summary>
         public JsonNode stats;
         /// <summary>The state of each tutorial step and the progress of each tutorial action the client saved, by id.</summary>
@@ -185,7 +187,7 @@ namespace GameServer
                 ["character_history"] = Strings(history),
                 ["map_level_history"] = new JsonArray(),
                 ["dungeon_history"] = dungeons,
-                ["map_level_state"] = null,
+                ["map_level_state"] = new JsonObject { ["zid"] = zoneId, ["rid"] = regionId, ["eid"] = eventPointId },
                 ["session_tokens"] = new JsonObject { ["oauth_token"] = accessToken, ["oauth_token_secret"] = accessSecret },
                 ["user_reward"] = userRewards,
                 ["daily_reward"] = new JsonObject { ["last"] = lastDailyReward },

@@ -53,7 +53,7 @@ namespace GameServer
             };
         }
 
-        /// <summary>A new player: starting gold and gems, full stamina of level 1, and the first character of the data in the team.</summary>
+        /// <summary>A new player: starting gold and gems, full stamina of level 1, the first character of the data in the team, and the first region of the data, its first zone and event point on the map.</summary>
         Player NewPlayer()
         {
             Player player = new Player
@@ -76,6 +76,13 @@ namespace GameServer
             JsonObject firstEvent = data.All("dungeon_event").OrderBy(e => GameData.Int(e, "d")).ThenBy(e => GameData.Int(e, "e")).FirstOrDefault();
             if (firstEvent != null)
                 player.dungeonWins[firstEvent["id"].ToString()] = 0;
+            JsonObject region = data.All("region").FirstOrDefault();
+            if (region != null)
+            {
+                player.regionId = region["id"].ToString();
+                player.zoneId = region["f"].ToString();
+                player.eventPointId = data.Find("zone", player.zoneId)["f"].ToString();
+            }
             return player;
         }
 
@@ -114,6 +121,14 @@ namespace GameServer
                 bundle = GameData.Int(record, "f");
             player.battle = new Battle { kind = kind, id = id, rewards = Rewards(bundle, source, false) };
             changes.Set("stmn", player.Stamina());
+            if (kind == "dungeon-event")
+            {
+                // A dungeon event's dungeon is its event point.
+                player.eventPointId = GameData.Int(record, "d").ToString();
+                player.zoneId = data.Find("event_point", player.eventPointId)["z"].ToString();
+                player.regionId = data.Find("zone", player.zoneId)["r"].ToString();
+                changes.Set("map_level_state", new JsonObject { ["event_point_id"] = player.eventPointId, ["rid"] = player.regionId, ["zid"] = player.zoneId });
+            }
             return changes.Into(new JsonObject { ["rewards"] = Json(player.battle.rewards) });
         }
 

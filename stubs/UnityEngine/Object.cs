@@ -144,7 +144,7 @@ namespace UnityEngine
     }
 
     // Copies a GameObject tree with its components, the way Instantiate does: fields that point into the
-    // original tree point into the copy.
+    // original tree point into the copy; the tree's transforms are rebuilt, not copied.
     static class Cloner
     {
         internal static Object Clone(Object original)
@@ -158,8 +158,11 @@ namespace UnityEngine
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject copy = CloneTree(sourceGo, map);
             foreach (var pair in map.ToList())
-                if (pair.Key is Component)
+                if (pair.Key is Component && !(pair.Key is Transform))
                     CopyFields(pair.Key, pair.Value, map);
+            // The copy is at the scene's root, where the original is in the world.
+            copy.transform.localPosition = sourceGo.transform.position;
+            copy.transform.localRotation = sourceGo.transform.rotation;
             copy.name = sourceGo.name + "(Clone)";
             copy.Wake();
             return (Object)map[original];
