@@ -183,9 +183,9 @@ namespace Game.Tests
             battle.States.OnStateChange += (state, data) => states.Add(state.type);
             battle.Flow.OnStateChange += (state, data) => phases.Add(state.type);
 
-            Fight(battle, new PuzzleBattleDataModel(Profile, battle.Player, battle.Opponent), () => DefeatDialog() != null);
+            Fight(battle, new PuzzleBattleDataModel(Profile, battle.Player, battle.Opponent), () => Shown<BBDefeatDialogController>() != null);
             ServerUtilities.PuzzleEndResponse end = null;
-            DefeatDialog().GiveUp(r => end = r);
+            Shown<BBDefeatDialogController>().GiveUp(r => end = r);
             Until(() => end != null);
 
             // The wizard falls to the rogue in the first round.
@@ -212,9 +212,10 @@ namespace Game.Tests
             });
         }
 
-        static BBDefeatDialogController DefeatDialog()
+        // The view of type T that is shown, or null.
+        internal static T Shown<T>() where T : ViewController
         {
-            return UnityEngine.Object.FindObjectsOfType<BBDefeatDialogController>().FirstOrDefault(d => d.state == ViewState.Shown);
+            return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(d => d.state == ViewState.Shown);
         }
 
         static void Execute(Battle battle, BattleCommand command)
@@ -305,9 +306,7 @@ namespace Game.Tests
 
         internal static T Child<T>(GameObject parent, string name) where T : Component
         {
-            GameObject go = new GameObject(name);
-            go.transform.parent = parent.transform;
-            return go.AddComponent<T>();
+            return Boot.Part<T>(parent, name);
         }
 
         // A state of a machine, on its own object: states show their object only while active.

@@ -47,7 +47,7 @@ namespace Game.Tests
 
             points["1"].OnTouchAsync();
             BBMultipleEncounterPreparationDialogController dialog = null;
-            Until(() => (dialog = Shown()) != null);
+            Until(() => (dialog = Shown<BBMultipleEncounterPreparationDialogController>()) != null);
             dialog.transform.Find("fight").GetComponent<tk2dUIItem>().SimulateClick();
             Until(() => levels.Contains("BBPuzzleBattle"));
             Assert.That(Profile.LocalStaminaCount, Is.EqualTo(stamina - 1));
@@ -58,22 +58,17 @@ namespace Game.Tests
             SceneTransitionManager.readyToTransitionIn = true;
             Wait(cb => battle.Manager.GoToIntro(cb));
             VictoryDialogVictoryController victory = null;
-            Fight(battle, new PuzzleBattleDataModel(Profile, battle.Player, battle.Opponent), () => (victory = Object.FindObjectOfType<VictoryDialogVictoryController>()) != null && victory.state == ViewState.Shown);
+            Fight(battle, new PuzzleBattleDataModel(Profile, battle.Player, battle.Opponent), () => (victory = Shown<VictoryDialogVictoryController>()) != null);
             victory.transform.Find("continue").GetComponent<tk2dUIItem>().SimulateClick();
             Until(() => levels.Last() == "BBMapScene");
 
             // Back on the map, the event point's dialog opens again on the event the win opened.
             MapScene();
-            Until(() => (dialog = Shown()) != null);
+            Until(() => (dialog = Shown<BBMultipleEncounterPreparationDialogController>()) != null);
             Assert.That(dialog.model.encounters.Select(e => ((GameDungeonEventModel)e.data).Id + ":" + e.timesCompleted), Is.EqualTo(new[] { "2:0", "1:1" }));
             Assert.That(((GameDungeonEventModel)dialog.model.selectedEncounter.data).Id, Is.EqualTo("2"));
             Assert.That(dialog.transform.Find("fight").GetComponent<BBCostButton>().buttonEnabled, Is.True);
             Assert.That(Profile.LocalStaminaCount, Is.EqualTo(stamina - 1));
-        }
-
-        static BBMultipleEncounterPreparationDialogController Shown()
-        {
-            return Object.FindObjectsOfType<BBMultipleEncounterPreparationDialogController>().FirstOrDefault(d => d.state == ViewState.Shown);
         }
 
         // The preparation dialog's scene: the deck with its item prefab, the encounter list with its
