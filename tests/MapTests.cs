@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Game.Start;
@@ -13,6 +14,7 @@ namespace Game.Tests
     // Job 6: the map. From the start, the map scene's objects are built as the scene holds them; a
     // tap on an event point opens its encounters' preparation dialog, whose Fight starts the dungeon
     // event on the server and pushes the battle; the won battle's victory dialog goes back to the map.
+    // The arena's point opens the battle against the arena's holder, and a win makes it the player's.
     public class MapTests
     {
         readonly StartTests game = new StartTests();
@@ -22,6 +24,7 @@ namespace Game.Tests
         public void StartGame()
         {
             game.BootOnline();
+            levels.Clear();
             Application.levelRequested += levels.Add;
             Application.levelRequested += LoadDialogScene;
             Application.levelRequested += PreparationDialogScene;
@@ -41,7 +44,7 @@ namespace Game.Tests
         [Test]
         public void ATapOnTheFirstEventPointLeadsThroughItsPreparationDialogToTheBattleAndAWinBackToTheMapWithTheNextEventOpen()
         {
-            Dictionary<string, DungeonController> points = MapScene();
+            var points = MapScene();
             Until(() => BBFrontend.instance.hud.currentLayout == HudController.Layout.Map);
             int stamina = Profile.LocalStaminaCount;
 
@@ -71,37 +74,94 @@ namespace Game.Tests
             Assert.That(Profile.LocalStaminaCount, Is.EqualTo(stamina - 1));
         }
 
+        [Test]
+        public void TheArenaHeldByAnOpponentIsFoughtForFromItsPointAndOwnedOnceWon()
+        {
+            // A new player at the arena's unlock level holds no arena: its holder's log is past and lost.
+            Profile.stats.level = 5;
+            var arena = (BattleArenaController)MapScene()["3"];
+            Until(() => BBFrontend.instance.hud.currentLayout == HudController.Layout.Map);
+            Assert.That(arena.DungeonState, Is.EqualTo(BattleArenaStates.NOT_OWNED));
+            BattleArenaLogModel holder = Profile.GetLatestBattleArenaLogLost();
+            Assert.That(new object[] { holder.defended, holder.opponentId, holder.dropPatternId, holder.battleBotId, holder.puzzleBotId }, Is.EqualTo(new object[] { false, "1", 1, 1, 1 }));
+            int stamina = Profile.LocalStaminaCount;
+
+            // A touch opens the holder's encounter; Fight spends the arena's stamina and pushes the battle.
+            arena.OnTouchAsync();
+            BBSingleEncounterPreparationDialogController dialog = null;
+            Until(() => (dialog = Shown<BBSingleEncounterPreparationDialogController>()) != null);
+            Assert.That(dialog.model.enemyParty, Is.EqualTo(GameDataModelController.EnemyParty["1"].UserCharacters));
+            dialog.transform.Find("fight").GetComponent<tk2dUIItem>().SimulateClick();
+            Until(() => levels.Contains("BBPuzzleBattle"));
+            Assert.That(Profile.LocalStaminaCount, Is.EqualTo(stamina - 2));
+
+            // The battle's one wave is the holder's party with the log's bots, as the battle scene loads it.
+            Battle battle = BuildBattle();
+            SceneTransitionManager.readyToTransitionIn = true;
+            Wait(cb => battle.Controller.Initialize(battle.Scene, cb));
+            Wait(cb => battle.Manager.Initialize(battle.Scene, WavesController.CreateModel(Profile.GetLatestBattleArenaLogLost()), battle.Puzzle.Controller, cb));
+            Assert.That(battle.Manager.waveCount, Is.EqualTo(1));
+            Assert.That(battle.Manager.wavesController.currentPuzzleBot.Id + battle.Manager.wavesController.currentBattleBot.Id, Is.EqualTo("11"));
+            Wait(cb => battle.Manager.GoToIntro(cb));
+            VictoryDialogVictoryController victory = null;
+            Fight(battle, new PuzzleBattleDataModel(Profile, battle.Player, battle.Opponent), () => (victory = Shown<VictoryDialogVictoryController>()) != null);
+            victory.transform.Find("continue").GetComponent<tk2dUIItem>().SimulateClick();
+            Until(() => levels.Last() == "BBMapScene");
+
+            // Won, the arena is the player's on the map again, its defenses ahead.
+            arena = (BattleArenaController)MapScene()["3"];
+            Until(() => arena.DungeonState == BattleArenaStates.OWNED);
+            Assert.That(Profile.battleArenaLogs.Values.Any(l => !TimeUtility.CheckIfEventAlreadyHappened(l.availableAt)), Is.True);
+        }
+
         // The preparation dialog's scene: the deck with its item prefab, the encounter list with its
         // item prefab, the selected encounter's info beside one slot per boost, and the Fight button.
         static void PreparationDialogScene(string level)
         {
-            if (level != DialogType.BBMultipleEncounterPreparationDialog.ToString())
+            bool single = level == DialogType.BBSingleEncounterPreparationDialog.ToString();
+            if (!single && level != DialogType.BBMultipleEncounterPreparationDialog.ToString())
                 return;
             GameObject root = new GameObject(level);
             root.SetActive(false);
-            var dialog = root.AddComponent<BBMultipleEncounterPreparationDialogController>();
+            BBBasePreparationDialogController dialog = single ? root.AddComponent<BBSingleEncounterPreparationDialogController>() : (BBBasePreparationDialogController)root.AddComponent<BBMultipleEncounterPreparationDialogController>();
             var prefabs = new GameObject("prefabs");
             prefabs.SetActive(false);
             Boot.Set(dialog, "_buttonGroup", root.AddComponent<BBButtonGroupHandler>());
 
             var deck = Child<BBDeckPanelController>(root, "deck");
             Boot.Set(deck, "_layout", deck.gameObject.AddComponent<tk2dUILayoutContainerSizer>());
-            var deckItem = Child<BBDeckItemController>(prefabs, "deckItem");
-            Boot.Set(deckItem, "_layout", deckItem.gameObject.AddComponent<tk2dUILayout>());
-            var portrait = Child<BBCharacterPortraitController>(deckItem.gameObject, "portrait");
-            Boot.Set(portrait, "_portrait", Child<RemoteSpriteLoader>(portrait.gameObject, "picture"));
-            Boot.Set(deckItem, "_portrait", portrait);
-            Boot.Set(deck, "_deckItemPrefab", deckItem.gameObject);
+            // A character's item: its layout and its portrait.
+            GameObject Item<T>() where T : Component
+            {
+                var item = Child<T>(prefabs, typeof(T).Name);
+                Boot.Set(item, "_layout", item.gameObject.AddComponent<tk2dUILayout>());
+                var portrait = Child<BBCharacterPortraitController>(item.gameObject, "portrait");
+                Boot.Set(portrait, "_portrait", Child<RemoteSpriteLoader>(portrait.gameObject, "picture"));
+                Boot.Set(item, "_portrait", portrait);
+                return item.gameObject;
+            }
+            Boot.Set(deck, "_deckItemPrefab", Item<BBDeckItemController>());
             Boot.Set(dialog, "_userDeckPanel", deck);
 
-            var encounters = Child<BBEncounterPanelController>(root, "encounters");
-            var scroll = encounters.gameObject.AddComponent<tk2dUIScrollableArea>();
-            scroll.ContentLayoutContainer = Child<tk2dUILayoutContainerSizer>(encounters.gameObject, "container");
-            Boot.Set(encounters, "_layout", scroll);
-            Boot.Set(encounters, "_encounterContainer", scroll.ContentLayoutContainer.gameObject);
-            Boot.Set(encounters, "_hackEncounterSize", 100f);
-            Boot.Set(encounters, "_encounterPrefab", EncounterInfo(prefabs).gameObject);
-            Boot.Set(dialog, "_encounterPanel", encounters);
+            if (single)
+            {
+                // The arena's holder: its party.
+                var enemies = Child<BBPartyController>(root, "enemies");
+                Boot.Set(enemies, "_layout", enemies.gameObject.AddComponent<tk2dUILayoutContainerSizer>());
+                Boot.Set(enemies, "_deckItemPrefab", Item<BBPartyItemController>());
+                Boot.Set(dialog, "_enemyParty", enemies);
+            }
+            else
+            {
+                var encounters = Child<BBEncounterPanelController>(root, "encounters");
+                var scroll = encounters.gameObject.AddComponent<tk2dUIScrollableArea>();
+                scroll.ContentLayoutContainer = Child<tk2dUILayoutContainerSizer>(encounters.gameObject, "container");
+                Boot.Set(encounters, "_layout", scroll);
+                Boot.Set(encounters, "_encounterContainer", scroll.ContentLayoutContainer.gameObject);
+                Boot.Set(encounters, "_hackEncounterSize", 100f);
+                Boot.Set(encounters, "_encounterPrefab", EncounterInfo(prefabs).gameObject);
+                Boot.Set(dialog, "_encounterPanel", encounters);
+            }
             Boot.Set(dialog, "_encountersTitle", Child<tk2dTextMesh>(root, "title"));
 
             var encounterAndBoosts = Child<BBEncounterAndBoostPanelController>(root, "encounterAndBoosts");
@@ -117,6 +177,8 @@ namespace Game.Tests
                 Boot.Set(slot, "_boostDisplay", display);
                 return slot;
             }).ToArray());
+            Boot.Set(boosts, "_selectedBoostDetailsContainer", new GameObject("selected"));
+            Boot.Set(boosts, "_defaultDetailsContainer", new GameObject("default"));
             Boot.Set(encounterAndBoosts, "_newBoostSelectorPanel", boosts);
             Boot.Set(dialog, "_encounterAndBoostPanel", encounterAndBoosts);
 
@@ -136,8 +198,9 @@ namespace Game.Tests
         }
 
         // The map scene of region 1: the region's controller with its camera and map, whose events
-        // controller holds a dungeon landmark for each event point of the data's first zone.
-        static Dictionary<string, DungeonController> MapScene()
+        // controller holds a dungeon landmark for each event point of the data's first zone and the
+        // arena's point.
+        static Dictionary<string, MapEventPointController> MapScene()
         {
             GameObject root = new GameObject("BBMapScene");
             root.SetActive(false);
@@ -158,7 +221,7 @@ namespace Game.Tests
             Boot.Set(map, "_regionAnimationsController", map.gameObject.AddComponent<MapAnimationsController>());
             Boot.Set(region, "_map", map.gameObject);
 
-            var points = new Dictionary<string, DungeonController>();
+            var points = new Dictionary<string, MapEventPointController> { ["3"] = ArenaPoint(events.gameObject) };
             foreach (string id in new[] { "1", "2" })
             {
                 DungeonController point = Child<DungeonController>(events.gameObject, "point" + id);
@@ -178,6 +241,31 @@ namespace Game.Tests
             }
             root.SetActive(true);
             return points;
+        }
+
+        // The arena's map point: its landmark with a view and a text for each state, its reward badges
+        // and its transitions from won and lost.
+        internal static BattleArenaController ArenaPoint(GameObject parent)
+        {
+            var arena = Child<BattleArenaController>(parent, "point3");
+            arena.EventID = "3";
+            Func<string, GameObject> part = name => Child<Transform>(arena.gameObject, name).gameObject;
+            var landmark = Child<BattleArenaLandmarkController>(arena.gameObject, "Landmark");
+            foreach (string state in new[] { "locked", "notOwned", "owned", "updated" })
+            {
+                Boot.Set(landmark, "_" + state + "Landmark", part(state));
+                Boot.Set(landmark, "_" + state + "Text", Child<tk2dTextMesh>(arena.gameObject, state + "Text"));
+            }
+            var badges = Child<BattleArenaBadgesController>(arena.gameObject, "Badges");
+            Boot.Set(badges, "_ownReward", part("OwnBadge"));
+            Boot.Set(badges, "_defenseReward", part("DefenseBadge"));
+            var transitions = Child<BattleArenaTransitionAnimationsController>(arena.gameObject, "Transitions");
+            Boot.Set(transitions, "_notOwnedToOwnedContainer", Clipless(part("Won")).gameObject);
+            Boot.Set(transitions, "_ownedToNotOwnedContainer", Clipless(part("Lost")).gameObject);
+            Boot.Set(arena, "_landmarkController", landmark);
+            Boot.Set(arena, "_badgeController", badges);
+            Boot.Set(arena, "_transitionAnimationsController", transitions);
+            return arena;
         }
     }
 }

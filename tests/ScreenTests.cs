@@ -261,28 +261,11 @@ namespace Game.Tests
 
             // The arena's map point as the map scene holds it (unlocked from level 1), shown as the
             // region shows its event points.
-            var point = new GameObject("BattleArena");
+            var point = new GameObject("map");
             point.SetActive(false);
-            Func<string, GameObject> part = name => BattleTests.Child<Transform>(point, name).gameObject;
-            var arena = point.AddComponent<BattleArenaController>();
-            var landmark = BattleTests.Child<BattleArenaLandmarkController>(point, "Landmark");
-            foreach (string state in new[] { "locked", "notOwned", "owned", "updated" })
-            {
-                Boot.Set(landmark, "_" + state + "Landmark", part(state));
-                Boot.Set(landmark, "_" + state + "Text", BattleTests.Child<tk2dTextMesh>(point, state + "Text"));
-            }
-            var badges = BattleTests.Child<BattleArenaBadgesController>(point, "Badges");
-            GameObject defenseBadge = part("DefenseBadge"), lostTransition = part("Lost");
-            Boot.Set(badges, "_ownReward", part("OwnBadge"));
-            Boot.Set(badges, "_defenseReward", defenseBadge);
-            var transitions = BattleTests.Child<BattleArenaTransitionAnimationsController>(point, "Transitions");
-            Boot.Set(transitions, "_notOwnedToOwnedContainer", BattleTests.Clipless(part("Won")).gameObject);
-            Boot.Set(transitions, "_ownedToNotOwnedContainer", BattleTests.Clipless(lostTransition).gameObject);
-            Boot.Set(arena, "_eventID", "3");
+            var arena = MapTests.ArenaPoint(point);
+            GameObject defenseBadge = arena.transform.Find("DefenseBadge").gameObject, lostTransition = arena.transform.Find("Lost").gameObject;
             Boot.Set(arena, "_unlockLevel", 1);
-            Boot.Set(arena, "_landmarkController", landmark);
-            Boot.Set(arena, "_badgeController", badges);
-            Boot.Set(arena, "_transitionAnimationsController", transitions);
             arena.EventPointModel = GameDataModelController.EventPoint.GetModel(3);
             point.SetActive(true);
 
@@ -320,7 +303,7 @@ namespace Game.Tests
 
                 // The defenses end with the first lost (record 3 is never held): then the arena is lost.
                 BattleArenaLogModel last = Profile.GetLatestBattleArenaLogLost();
-                Assert.That(last.defended, Is.False);
+                Assert.That(new object[] { last.defended, last.opponentId }, Is.EqualTo(new object[] { false, "1" }));
                 pass(last.availableAt - TimeUtility.ServerTs + 1000);
                 Assert.That(arena.DungeonState, Is.EqualTo(BattleArenaStates.NOT_OWNED));
                 Assert.That(lostTransition.activeSelf, Is.True);

@@ -108,12 +108,12 @@ public class WavesController {
 
         public override GamePuzzleBotModel GetPuzzleBot (int index)
         {
-            return GameDataModelController.PuzzleBot[GameDataModelController.EnemyParty[_model.opponentId].PuzzleBotId];
+            return GameDataModelController.PuzzleBot[_model.puzzleBotId.Value];
         }
 
         public override GameBattleBotModel GetBattleBot (int index)
         {
-            return GameDataModelController.BattleBot[GameDataModelController.EnemyParty[_model.opponentId].BattleBotId];
+            return GameDataModelController.BattleBot[_model.battleBotId.Value];
         }
 
         public override string GetBackgroundImgId (int index)

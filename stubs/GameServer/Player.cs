@@ -67,17 +67,28 @@ namespace GameServer
         }
     }
 
-    /// <summary>A defense of the owned arena at its time (ms, also its id): held or lost, and its reward bundle claimed or not.</summary>
+    /// <summary>A defense of the owned arena at its time (ms, also its id): held or lost, and its reward bundle claimed or not.
+    /// A lost one names the arena's holder: its enemy party, drop pattern and bots.</summary>
     public class ArenaLog
     {
         public long at;
         public bool won;
         public bool claimed;
         public int bundle;
+        public string opponent;
+        public int drop, battleBot, puzzleBot;
 
         public JsonObject ToJson()
         {
-            return new JsonObject { ["_id"] = at, ["win"] = won, ["claimed"] = claimed };
+            JsonObject json = new JsonObject { ["_id"] = at, ["win"] = won, ["claimed"] = claimed };
+            if (opponent != null)
+            {
+                json["uid"] = opponent;
+                json["drop"] = drop;
+                json["battle"] = battleBot;
+                json["puzzle"] = puzzleBot;
+            }
+            return json;
         }
     }
 

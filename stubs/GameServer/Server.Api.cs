@@ -73,6 +73,8 @@ namespace GameServer
                 character.isNew = false;
                 player.team.Add(character.id);
             }
+            // Until the player takes the arena, it is held by an opponent since the player came.
+            player.arenaLogs.Add(Holder(player, new ArenaLog { at = player.createdAt }));
             JsonObject firstEvent = data.All("dungeon_event").OrderBy(e => GameData.Int(e, "d")).ThenBy(e => GameData.Int(e, "e")).FirstOrDefault();
             if (firstEvent != null)
                 player.dungeonWins[firstEvent["id"].ToString()] = 0;
@@ -177,9 +179,25 @@ namespace GameServer
             {
                 JsonObject record = records[Math.Min(player.arenaLogs.Count, records.Count - 1)];
                 log = new ArenaLog { at = log.at + GameData.Int(record, "d") * 60000L, won = random.Next(100) < GameData.Int(record, "w"), bundle = GameData.Int(record, "r") };
+                if (!log.won)
+                    Holder(player, log);
                 player.arenaLogs.Add(log);
                 changes.Add("battle_arena_log", log.ToJson());
             }
+        }
+
+        /// <summary>Names the arena's holder in a lost log: an entry of the enemy party pool of the battle_arena_opponent record whose power range holds the team's power.</summary>
+        ArenaLog Holder(Player player, ArenaLog log)
+        {
+            int power = player.team.Sum(id => (int)player.FindCharacter(id).ToJson(data)["pow"]);
+            JsonObject opponent = data.All("battle_arena_opponent").OrderBy(o => GameData.Int(o, "mi")).Last(o => GameData.Int(o, "mi") <= power);
+            List<JsonObject> pool = data.All("enemy_party_pool").Where(e => GameData.Int(e, "p") == GameData.Int(opponent, "e")).ToList();
+            JsonObject entry = pool[random.Next(pool.Count)];
+            log.opponent = entry["e"].ToString();
+            log.drop = GameData.Int(entry, "dp");
+            log.battleBot = GameData.Int(entry, "bb");
+            log.puzzleBot = GameData.Int(entry, "pb");
+            return log;
         }
 
         /// <summary>The event's win count; its first win also unlocks the next event (next order in the dungeon, else the first of the next dungeon).</summary>
