@@ -22,6 +22,7 @@ namespace Game.Tests
         public void StartGame()
         {
             game.BootOnline();
+            levels.Clear();
             Application.levelRequested += levels.Add;
             Application.levelRequested += LoadDialogScene;
             Application.levelRequested += PreparationDialogScene;
@@ -69,6 +70,29 @@ namespace Game.Tests
             Assert.That(((GameDungeonEventModel)dialog.model.selectedEncounter.data).Id, Is.EqualTo("2"));
             Assert.That(dialog.transform.Find("fight").GetComponent<BBCostButton>().buttonEnabled, Is.True);
             Assert.That(Profile.LocalStaminaCount, Is.EqualTo(stamina - 1));
+        }
+
+        [Test]
+        public void ALevel5TapOnTheDailyDungeonPointListsTodaysDailyDungeonWhoseFightPushesTheBattle()
+        {
+            // A player at level 5, where the daily dungeon point unlocks.
+            DailyDungeonController point = null;
+            Profile.stats.level = 5;
+            MapScene(events => point = DailyDungeonPoint(events));
+            Until(() => BBFrontend.instance.hud.currentLayout == HudController.Layout.Map);
+            int stamina = Profile.LocalStaminaCount;
+
+            // Today's daily dungeon: the data's day 1 is Sunday.
+            point.OnTouchAsync();
+            BBMultipleEncounterPreparationDialogController dialog = null;
+            Until(() => (dialog = Shown<BBMultipleEncounterPreparationDialogController>()) != null);
+            Assert.That(dialog.model.encounters.Select(e => ((GameDailyDungeonModel)e.data).Day), Is.EqualTo(new[] { (int)System.DateTime.UtcNow.DayOfWeek + 1 }));
+            var today = (GameDailyDungeonModel)dialog.model.selectedEncounter.data;
+            dialog.transform.Find("fight").GetComponent<tk2dUIItem>().SimulateClick();
+            Until(() => levels.Contains("BBPuzzleBattle"));
+            Assert.That(Profile.LocalStaminaCount, Is.EqualTo(stamina - today.StaminaCost));
+            Assert.That(Profile.mapLevelState.type, Is.EqualTo(MapLevelState.Type.DailyDungeon));
+            Assert.That(Profile.mapLevelState.DungeonEventId, Is.EqualTo(today.Id));
         }
 
         // The preparation dialog's scene: the deck with its item prefab, the encounter list with its
@@ -136,8 +160,9 @@ namespace Game.Tests
         }
 
         // The map scene of region 1: the region's controller with its camera and map, whose events
-        // controller holds a dungeon landmark for each event point of the data's first zone.
-        static Dictionary<string, DungeonController> MapScene()
+        // controller holds a dungeon landmark for each dungeon of the data's first zone, and what
+        // more a test puts under it.
+        static Dictionary<string, DungeonController> MapScene(System.Action<GameObject> more = null)
         {
             GameObject root = new GameObject("BBMapScene");
             root.SetActive(false);
@@ -176,8 +201,26 @@ namespace Game.Tests
                 Boot.Set(point, "_transitionAnimationsController", transitions);
                 points[id] = point;
             }
+            more?.Invoke(events.gameObject);
             root.SetActive(true);
             return points;
+        }
+
+        // The daily dungeon landmark on the data's daily dungeon point, with its timer and each
+        // state's landmark and name.
+        static DailyDungeonController DailyDungeonPoint(GameObject events)
+        {
+            var point = Child<DailyDungeonController>(events, "dailyDungeon");
+            point.EventID = GameDataModelController.EventPoint.GetAllModels().First(e => e.EventType == GameDataModel.EnumTypes.BattleType.DAILY_DUNGEON).Id;
+            Boot.Set(point, "_eventRemainingTimeText", Child<tk2dTextMesh>(point.gameObject, "time"));
+            var landmark = Child<DailyDungeonLandmarkController>(point.gameObject, "landmark");
+            foreach (string state in new[] { "locked", "unlocked", "updated" })
+            {
+                Boot.Set(landmark, "_" + state + "Landmark", new GameObject(state));
+                Boot.Set(landmark, "_" + state + "Text", Child<tk2dTextMesh>(landmark.gameObject, state + "Text"));
+            }
+            Boot.Set(point, "_landmarkController", landmark);
+            return point;
         }
     }
 }
