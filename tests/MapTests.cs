@@ -114,6 +114,28 @@ namespace Game.Tests
             Assert.That(Profile.battleArenaLogs.Values.Any(l => !TimeUtility.CheckIfEventAlreadyHappened(l.availableAt)), Is.True);
         }
 
+        [Test]
+        public void ALevel5TapOnTheDailyDungeonPointListsTodaysDailyDungeonWhoseFightPushesTheBattle()
+        {
+            // A player at level 5, where the daily dungeon point unlocks.
+            Profile.stats.level = 5;
+            var point = (DailyDungeonController)MapScene()["4"];
+            Until(() => BBFrontend.instance.hud.currentLayout == HudController.Layout.Map);
+            int stamina = Profile.LocalStaminaCount;
+
+            // Today's daily dungeon: the data's day 1 is Sunday.
+            point.OnTouchAsync();
+            BBMultipleEncounterPreparationDialogController dialog = null;
+            Until(() => (dialog = Shown<BBMultipleEncounterPreparationDialogController>()) != null);
+            Assert.That(dialog.model.encounters.Select(e => ((GameDailyDungeonModel)e.data).Day), Is.EqualTo(new[] { (int)DateTime.UtcNow.DayOfWeek + 1 }));
+            var today = (GameDailyDungeonModel)dialog.model.selectedEncounter.data;
+            dialog.transform.Find("fight").GetComponent<tk2dUIItem>().SimulateClick();
+            Until(() => levels.Contains("BBPuzzleBattle"));
+            Assert.That(Profile.LocalStaminaCount, Is.EqualTo(stamina - today.StaminaCost));
+            Assert.That(Profile.mapLevelState.type, Is.EqualTo(MapLevelState.Type.DailyDungeon));
+            Assert.That(Profile.mapLevelState.DungeonEventId, Is.EqualTo(today.Id));
+        }
+
         // The preparation dialog's scene: the deck with its item prefab, the encounter list with its
         // item prefab, the selected encounter's info beside one slot per boost, and the Fight button.
         static void PreparationDialogScene(string level)
@@ -198,8 +220,8 @@ namespace Game.Tests
         }
 
         // The map scene of region 1: the region's controller with its camera and map, whose events
-        // controller holds a dungeon landmark for each event point of the data's first zone and the
-        // arena's point.
+        // controller holds a dungeon landmark for each event point of the data's first zone, the
+        // arena's point and the daily dungeon's.
         static Dictionary<string, MapEventPointController> MapScene()
         {
             GameObject root = new GameObject("BBMapScene");
@@ -221,7 +243,7 @@ namespace Game.Tests
             Boot.Set(map, "_regionAnimationsController", map.gameObject.AddComponent<MapAnimationsController>());
             Boot.Set(region, "_map", map.gameObject);
 
-            var points = new Dictionary<string, MapEventPointController> { ["3"] = ArenaPoint(events.gameObject) };
+            var points = new Dictionary<string, MapEventPointController> { ["3"] = ArenaPoint(events.gameObject), ["4"] = DailyDungeonPoint(events.gameObject) };
             foreach (string id in new[] { "1", "2" })
             {
                 DungeonController point = Child<DungeonController>(events.gameObject, "point" + id);
@@ -266,6 +288,23 @@ namespace Game.Tests
             Boot.Set(arena, "_badgeController", badges);
             Boot.Set(arena, "_transitionAnimationsController", transitions);
             return arena;
+        }
+
+        // The daily dungeon's map point (the data's point 4), with its timer and each
+        // state's landmark and name.
+        static DailyDungeonController DailyDungeonPoint(GameObject events)
+        {
+            var point = Child<DailyDungeonController>(events, "dailyDungeon");
+            point.EventID = "4";
+            Boot.Set(point, "_eventRemainingTimeText", Child<tk2dTextMesh>(point.gameObject, "time"));
+            var landmark = Child<DailyDungeonLandmarkController>(point.gameObject, "landmark");
+            foreach (string state in new[] { "locked", "unlocked", "updated" })
+            {
+                Boot.Set(landmark, "_" + state + "Landmark", new GameObject(state));
+                Boot.Set(landmark, "_" + state + "Text", Child<tk2dTextMesh>(landmark.gameObject, state + "Text"));
+            }
+            Boot.Set(point, "_landmarkController", landmark);
+            return point;
         }
     }
 }
