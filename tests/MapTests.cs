@@ -14,7 +14,8 @@ namespace Game.Tests
     // Job 6: the map. From the start, the map scene's objects are built as the scene holds them; a
     // tap on an event point opens its encounters' preparation dialog, whose Fight starts the dungeon
     // event on the server and pushes the battle; the won battle's victory dialog goes back to the map.
-    // The arena's point opens the battle against the arena's holder, and a win makes it the player's.
+    // The arena's point opens the battle against the arena's holder, and a win makes it the player's;
+    // the daily dungeon's point opens today's daily dungeon.
     public class MapTests
     {
         readonly StartTests game = new StartTests();
@@ -137,7 +138,8 @@ namespace Game.Tests
         }
 
         // The preparation dialog's scene: the deck with its item prefab, the encounter list with its
-        // item prefab, the selected encounter's info beside one slot per boost, and the Fight button.
+        // item prefab (for a single encounter, the enemy party with its own), the selected encounter's
+        // info beside one slot per boost, and the Fight button.
         static void PreparationDialogScene(string level)
         {
             bool single = level == DialogType.BBSingleEncounterPreparationDialog.ToString();
