@@ -40,19 +40,20 @@ public class AnimationQueue : MonoBehaviour
 		{
 			_animationsList.Clear();
 			
-			if (_cb != null)
-				_cb();
-			// Cleared after the call, so a callback that starts a new queue gets its own callback
-			// overwritten here.
+			// Cleared before the call, so a callback that starts a new queue keeps its own callback.
+			System.Action cb = _cb;
 			_cb = null;
+			if (cb != null)
+				cb();
 		}
 		else
 		{
-			// The index is advanced after StartAnimation, so an animation that completes
-			// synchronously re-enters Next with the same index and starts again.
-			_animationsList[_animationIndex].SetCallback(Next);
-			_animationsList[_animationIndex].StartAnimation();
+			// The index is advanced before StartAnimation, so an animation that completes
+			// synchronously re-enters Next with the following index.
+			QueueableAnimation animation = _animationsList[_animationIndex];
 			_animationIndex++;
+			animation.SetCallback(Next);
+			animation.StartAnimation();
 		}
 	}
 }
