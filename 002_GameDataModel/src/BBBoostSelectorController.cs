@@ -264,22 +264,22 @@ public class BBBoostSelectorController : AbstractViewController<BBBoostSelectorC
 	}
 	
 	private bool InsertBoostAt(GameItemModel boost, int slotIndex) {
-		BBSelectorBoostSlot boostSlot = _selectionSlots.Where(s => s.boostModel != null && s.boostModel.Id == boost.Id).First();
+		BBSelectorBoostSlot boostSlot = Array.Find(_selectionSlots, s => s.boostModel != null && s.boostModel.Id == boost.Id);
 		
 		if(boostSlot == null) {
 			return false;
 		}
 		
-		// The store price is charged only when the owned quantity is below the count of copies
-		// already selected before this one. Owning 2 with 2 already picked does not charge; a
-		// third pick with 1 owned and 2 picked does. A boost with no quantity entry is always
-		// charged.
+		// The store price is charged only when the owned quantity does not exceed the count of
+		// copies already selected before this one. Owning 2 with 1 already picked does not
+		// charge; a third pick with 2 owned and 2 picked does. A boost with no quantity entry is
+		// always charged.
 		selectedBoosts[slotIndex] = boost;
 		
 		// Check # of boost availables
 		int boostQuantity;
 		bool hasQuantity = model.profile.itemsQuantity.TryGetValue(boost.Id, out boostQuantity);
-		if(!hasQuantity || boostQuantity < _boostCount[boost.Id]) {
+		if(!hasQuantity || boostQuantity <= _boostCount[boost.Id]) {
 			GameStoreModel boostStoreModel = GameDataModelController.Store.GetModelByObjectId(boost.intId);
 			boostTotalCost += boostStoreModel.Cost;
 		}
@@ -310,8 +310,8 @@ public class BBBoostSelectorController : AbstractViewController<BBBoostSelectorC
 				
 				int boostQuantity;
 				bool hasQuantity = model.profile.itemsQuantity.TryGetValue(boost.Id, out boostQuantity);
-				// Uses the count from before the decrement, the same test as InsertBoostAt, so a
-				// refund matches what that copy cost.
+				// Uses the count from before the decrement, which includes this copy, so a refund
+				// matches what InsertBoostAt charged for it.
 				if(!hasQuantity || boostQuantity < _boostCount[boost.Id]) {
 					GameStoreModel boostStoreModel = GameDataModelController.Store.GetModelByObjectId(boost.intId);
 					boostTotalCost -= boostStoreModel.Cost;
