@@ -235,7 +235,7 @@ public class BBCharacterInfoPanelController : AbstractViewController<BBCharacter
 
         // Only ever switched on here; it stays visible on a later update to a character that can
         // still evolve.
-        if (_maximumEvolution != null && model.character.characterDM.EvolutionRecipe == null)
+        if (_maximumEvolution != null && model.character != null && model.character.characterDM.EvolutionRecipe == null)
         {
             _maximumEvolution.gameObject.SetActive(true);
         }
