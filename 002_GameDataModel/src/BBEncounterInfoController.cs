@@ -80,6 +80,8 @@ public class BBEncounterInfoController : AbstractViewController<BBEncounterInfoC
 
 	private bool _highlighted;
 
+	private GameObject _enemyFace;
+
 	[SerializeField]
 	GameObject _selectedContainer;
 
@@ -437,7 +439,11 @@ public class BBEncounterInfoController : AbstractViewController<BBEncounterInfoC
 		// load face
 		if(_loadEnemyFaces) {
 			// load face for Wave Dungeons only
-			GameObject _currBestEnemyFace = Instantiate(_facePrefab) as GameObject;
+			if (_enemyFace == null)
+			{
+				_enemyFace = Instantiate(_facePrefab) as GameObject;
+			}
+			GameObject _currBestEnemyFace = _enemyFace;
 			RemoteSpriteLoader _portrait = _currBestEnemyFace.GetComponent<RemoteSpriteLoader>();
 
 			// This assumes data is a GameDungeonEventModel. Any other data with _loadEnemyFaces
