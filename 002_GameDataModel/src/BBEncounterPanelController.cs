@@ -77,10 +77,9 @@ public class BBEncounterPanelController : AbstractViewController<BBEncounterPane
 			
 			_selectedEncounter = encounter;
 			
-			if (_selectedEncounter != null)
+			if (selectedItem != null)
 			{
-				// selectedItem is null when the model has no live controller yet, which would
-				// throw here.
+				// selectedItem is null when the model has no live controller yet.
 				selectedItem.selected = true;
 			}
 		}
@@ -128,7 +127,7 @@ public class BBEncounterPanelController : AbstractViewController<BBEncounterPane
 
 				_highlightedEncounter = value;
 
-				if (_highlightedEncounter != null)
+				if (highlightedItem != null)
 				{
 					highlightedItem.highlighted = true;
 				}
@@ -217,6 +216,7 @@ public class BBEncounterPanelController : AbstractViewController<BBEncounterPane
 	IEnumerator UpdateModelCoroutine(Action<BBEncounterPanelController> callback = null)
 	{
 		yield return StartCoroutine(ClearEncountersCoroutine());
+		_firstEncounter = null;
 		
 		int showableEncountersCount = 0;
 		int encounterCount = model.encounters != null ? model.encounters.Count : 0;
