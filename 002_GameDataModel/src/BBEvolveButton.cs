@@ -10,6 +10,8 @@ public class BBEvolveButton : MonoBehaviour {
 	[SerializeField] GameObject readyToEvoCountContainer;
 	[SerializeField] tk2dTextMesh readyToEvoLabel;
 
+	private UserProfile observedProfile;
+
 	void Start() {
 		// 初期化完了後に始める。
 		InitializationManager.instance.ExecuteOnState(InitializationManager.State.OnlineReady, delegate() {
@@ -24,8 +26,16 @@ public class BBEvolveButton : MonoBehaviour {
 	}
 	
 	private void StartObservation() {
-		// The handler is never removed, so the profile keeps a reference to this button.
-		UserProfileManager.instance.UserProfile.notifyEvolvableChange += onUpdate;
+		// The handler is removed in OnDestroy, so the profile drops its reference to this button.
+		observedProfile = UserProfileManager.instance.UserProfile;
+		observedProfile.notifyEvolvableChange += onUpdate;
+	}
+
+	void OnDestroy() {
+		if (observedProfile != null) {
+			observedProfile.notifyEvolvableChange -= onUpdate;
+			observedProfile = null;
+		}
 	}
 
 	private void onUpdate() {
