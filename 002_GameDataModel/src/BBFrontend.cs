@@ -282,6 +282,7 @@ public class BBFrontend : HeavySingleton<BBFrontend>, IInputController
         }
         else
         {
+            _inputEnabledCachedValue = enabled;
             inputManager.InputEnabled = enabled;
         }
     }
@@ -364,7 +365,7 @@ public class BBFrontend : HeavySingleton<BBFrontend>, IInputController
             // The player's last requested input state is restored only now, after every loading
             // request has been cleared, because it was cached while the overlay forced input off.
             SetInputEnabled(_inputEnabledCachedValue);
-            _inputEnabledCachedValue = true;
+            _inputEnabledCachedValue = inputManager.InputEnabled;
             loadingOverlay.SetActive(false);
             // Resets the counter so that extra ClearLoadingPopup calls, which can drive it below
             // zero, do not swallow the next ShowLoadingPopup.
