@@ -13,6 +13,8 @@ public class BBGachaButton : MonoBehaviour
     [SerializeField]
     private tk2dTextMesh keyCountLabel;
 
+    private UserProfile observedProfile;
+
     #region Component
     private void Start()
     {
@@ -22,6 +24,14 @@ public class BBGachaButton : MonoBehaviour
         {
             InitializeGachaButton();
         });
+    }
+
+    private void OnDestroy()
+    {
+        if (observedProfile != null)
+        {
+            observedProfile.notifyItemChange -= onUpdate;
+        }
     }
     #endregion Component
 
@@ -34,9 +44,10 @@ public class BBGachaButton : MonoBehaviour
 
     private void StartObservation()
     {
-        // The handler is never removed, so the profile keeps a reference to this button after it
-        // is destroyed.
-        Singleton<UserProfileManager>.instance.UserProfile.notifyItemChange += onUpdate;
+        // The handler is removed in OnDestroy, so the profile does not keep a reference to this
+        // button after it is destroyed.
+        observedProfile = Singleton<UserProfileManager>.instance.UserProfile;
+        observedProfile.notifyItemChange += onUpdate;
     }
     #endregion Initialization and Observation
 
