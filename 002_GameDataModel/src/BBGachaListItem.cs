@@ -12,6 +12,11 @@ public class BBGachaListItem : AbstractViewController<BBGachaListItem.DataModel>
     /// </summary>
     private static bool CLICK_LOCKED = false;
 
+    /// <summary>
+    /// クリックロック中に最後に確認されたフレーム
+    /// </summary>
+    private static int CLICK_LOCK_FRAME = 0;
+
     [SerializeField]
     private tk2dUILayout _layout;
     [SerializeField]
@@ -219,6 +224,18 @@ public class BBGachaListItem : AbstractViewController<BBGachaListItem.DataModel>
     }
 
     /// <summary>
+    /// クリックロック中であることを毎フレーム記録するコルーチン
+    /// </summary>
+    private System.Collections.IEnumerator clickLockHeartbeat()
+    {
+        while (CLICK_LOCKED)
+        {
+            CLICK_LOCK_FRAME = Time.frameCount;
+            yield return null;
+        }
+    }
+
+    /// <summary>
     /// クリックが動いたかの戻り値が無い用
     /// </summary>
     public void Click()
@@ -233,10 +250,11 @@ public class BBGachaListItem : AbstractViewController<BBGachaListItem.DataModel>
     public void ClickAsync(Action callback)
     {
         //クリックロック判定
-        if (model.clickedAction != null && CLICK_LOCKED == false)
+        if (model.clickedAction != null && (CLICK_LOCKED == false || Time.frameCount - CLICK_LOCK_FRAME > 1))
         {
             //このアイテムでのクリックロックを開始
             StartCoroutine(clickLocker());
+            StartCoroutine(clickLockHeartbeat());
             //呼出し先に返却。
             model.clickedAction(this, callback);
         }
