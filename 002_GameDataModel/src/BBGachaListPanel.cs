@@ -179,6 +179,7 @@ public class BBGachaListPanel : AbstractViewController<BBGachaListPanel.DataMode
         yield return StartCoroutine(ClearGachasCoroutine());
         int showableGachasCount = 0;
         int gachaReadyCount = 0;
+        _firstGacha = null;
 
         int gachaCount = model.gachaModels != null ? model.gachaModels.Count : 0;
         float size = 0;
@@ -201,7 +202,7 @@ public class BBGachaListPanel : AbstractViewController<BBGachaListPanel.DataMode
                 if (showableGachasCount == 0)
                 {
                     // Records the first listed model so SelectFirstGacha can pick it; with an
-                    // empty list this keeps its earlier value.
+                    // empty list it stays null.
                     _firstGacha = model.gachaModels[currentGachaIndex];
                 }
 
