@@ -112,8 +112,11 @@ public class BBNewBoostsSelectorController : AbstractViewController<BBNewBoostsS
 
                 slot.highlighted = !slot.highlighted;
                 this.UpdateBoostDescription(slot as BBSelectorBoostSlot);
-                // This throws if the model was created without onBoostClickedAction.
-                model.onBoostClickedAction.Invoke();
+                // The callback is optional, so the model may have been created without onBoostClickedAction.
+                if (model.onBoostClickedAction != null)
+                {
+                    model.onBoostClickedAction.Invoke();
+                }
             };
 
             _selectionSlots[i].DisplayBoost(this, boost);
