@@ -81,7 +81,7 @@ public class BBPartyController : AbstractViewController<BBPartyController.DataMo
 		{
 			// The old item is reset before the field changes, because selectedItem looks up the
 			// item through the current field.
-			if (this._selectedCharacter != null)
+			if (this.selectedItem != null)
 			{
 				this.selectedItem.highlighted = false;
 				this.selectedItem.transform.SetScale(_unHighlightedScale.x, _unHighlightedScale.y, _unHighlightedScale.z);
@@ -349,9 +349,9 @@ public class BBPartyController : AbstractViewController<BBPartyController.DataMo
 				}
 			});
 		}
-		// Compared with the map size, which grows only for kept items, so this wait can end before
-		// items that are still hiding have been removed.
-		while (itemReadyCount < this._items.Count)
+		// Compared with the number of items being updated, so this wait covers kept items and
+		// items that are still hiding before removal.
+		while (itemReadyCount < controllers.Count)
 		{
 			yield return null;
 		}
