@@ -85,9 +85,9 @@ public class BBPauseOverlay : DialogController {
 
     public void Quit ()
     {
-        // Stops the handler before quitting; if quitAction is null, the handler that was started
-        // is left running.
-        if (_buttonGroup.StartHandler() && model.quitAction != null) {
+        // Stops the handler before quitting; if quitAction is null, the handler is not
+        // started.
+        if (model.quitAction != null && _buttonGroup.StartHandler()) {
             _buttonGroup.StopHandler();
             model.quitAction();
         }
