@@ -118,7 +118,7 @@ public class BBPuzzleCharacterInfoCombos : AbstractViewController<BBPuzzleCharac
 		var speedDone = false;
 		if(_speed != null)
 		{
-			_speed.model.value = Mathf.FloorToInt(model.unit.model.CurrentSpeed*(1+comboFactor));
+			_speed.model.value = Mathf.FloorToInt(model.unit.model.CurrentSpeed);
 			_speed.model.versusValue = Mathf.FloorToInt(model.unit.model.model.speed);
 			if(_speed.model.versusValue.HasValue && _speed.model.value > _speed.model.versusValue.Value)
 			{
@@ -136,7 +136,7 @@ public class BBPuzzleCharacterInfoCombos : AbstractViewController<BBPuzzleCharac
 		var powerDone = false;
 		if(_power != null)
 		{
-			_power.model.value = Mathf.FloorToInt(model.unit.model.CurrentPower);
+			_power.model.value = Mathf.FloorToInt(model.unit.model.CurrentPower*(1+comboFactor));
 			_power.model.versusValue = Mathf.FloorToInt(model.unit.model.model.power);
 			if(_power.model.versusValue.HasValue && _power.model.value > _power.model.versusValue.Value)
 			{
