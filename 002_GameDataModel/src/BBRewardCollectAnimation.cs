@@ -159,7 +159,7 @@ public class BBRewardCollectAnimation : AbstractViewController<BBRewardCollectAn
 			// Destroy unnecesary items
 
 			for( int i = _quantity ; i < previousQuantity ; ++i ) {
-				Destroy(_rewardParticles[i]);
+				Destroy(_rewardParticles[i].gameObject);
 			}
 			// Shrinks the array so its length always equals _quantity. ShowPrimitive iterates the
 			// array but waits on _quantity, so the two must agree.
