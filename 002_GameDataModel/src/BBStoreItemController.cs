@@ -220,11 +220,11 @@ public class BBStoreItemController : AbstractViewController<BBStoreItemControlle
         }
 
         if (this._dealContainer != null) {
-            this._dealContainer.SetActive(this.model.style != null && this.model.style.QuantityVisible);
+            this._dealContainer.SetActive(this.model.style != null && this.model.style.DealVisible);
         }
 
         if (this._dealBackground != null) {
-            this._dealBackground.gameObject.SetActive(false);
+            this._dealBackground.gameObject.SetActive(this.model.style != null && this.model.style.DealVisible);
             if (this._dealBackground.gameObject.activeSelf) {
                 Color color;
                 if (!HexColorConverter.TryParseColor(this.model.style.DealBackgroundColor, out color)) {
@@ -247,7 +247,7 @@ public class BBStoreItemController : AbstractViewController<BBStoreItemControlle
         }
 
         if (this._badgeContainer != null) {
-            this._badgeContainer.SetActive(this.model.style != null && this.model.style.QuantityVisible);
+            this._badgeContainer.SetActive(this.model.style != null && this.model.style.BadgeVisible);
         }
 
         if (this._badgeIcon != null) {
