@@ -89,8 +89,8 @@ public class BBUILevelProgressController : MonoBehaviour
 			nextLevelExp = currentLevelExp;
 
 		// Fraction of the way through the current level, e.g. level threshold 100, next 200 and XP
-		// 150 gives 0.5. At max level both thresholds are equal, so the divisor is zero.
-		float diff = (float)(xp - currentLevelExp) / (float)(nextLevelExp - currentLevelExp);
+		// 150 gives 0.5. At max level both thresholds are equal, so the bar is shown full.
+		float diff = nextLevelExp == currentLevelExp ? 1f : (float)(xp - currentLevelExp) / (float)(nextLevelExp - currentLevelExp);
 
 		clippingVector.x = 1f;
 		clippingVector.y = diff;
