@@ -103,8 +103,6 @@ public class BBVictoryDialogController : DialogController
     bool victoryDone = false;
     _victory.Hide(() => victoryDone = true, animate);
     
-    victoryDone = true;
-    
     while (!shieldDone || !levelUpDone || !victoryDone)
     {
       yield return null;
