@@ -408,6 +408,8 @@ public class BasePlayerController : MonoBehaviour
         {
             unit.HideBonuses();
         }
+
+        if (callback != null) callback();
     }
 
     #region Notification Handlers
