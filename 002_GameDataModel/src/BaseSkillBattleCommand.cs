@@ -469,6 +469,7 @@ public abstract class BaseSkillBattleCommand : BattleCommand
 
         // For each target, reach, apply effects and retreat
         int unitTargetEffectSentCount = 0;
+        int unitTargetEffectIssuedCount = 0;
         UnitController previousTarget = null;
         // Targets are visited in the dictionary's enumeration order. The first one visited is
         // reached from the caster's position, and each later one is reached from the previous
@@ -512,6 +513,7 @@ public abstract class BaseSkillBattleCommand : BattleCommand
                     // The killing blow is awaited, so its count is raised right here. The continue
                     // skips the normal ReceiveSkill for this target.
                     ++unitTargetEffectSentCount;
+                    ++unitTargetEffectIssuedCount;
 
                     if (error != null)
                     {
@@ -523,6 +525,7 @@ public abstract class BaseSkillBattleCommand : BattleCommand
 
             {
                 // Send skill effect
+                ++unitTargetEffectIssuedCount;
                 ReceiveSkill(target, effects, (e) =>
                 {
                     if (e != null)
@@ -560,7 +563,7 @@ public abstract class BaseSkillBattleCommand : BattleCommand
         }
 
         // Wait for all units to have send response
-        while (unitTargetEffectSentCount < unitTargetEffects.Count)
+        while (unitTargetEffectSentCount < unitTargetEffectIssuedCount)
         {
             yield return null;
         }
