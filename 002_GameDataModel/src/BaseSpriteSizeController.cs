@@ -15,19 +15,18 @@ public abstract class BaseSpriteSizeController : MonoBehaviour {
 	protected bool enableVertical = true;
 	
 	/// <summary>
-	/// Height is gated by enableHorizontal and width by enableVertical, the reverse of what the
-	/// names suggest.
+	/// Height is gated by enableVertical and width by enableHorizontal.
 	/// </summary>
 	public void SetHeightPercent(float percent){
-		if(!enableHorizontal)
+		if(!enableVertical)
 			return;	
-		// The percent scales only the span between min and max, with no min added; for min 10, max
-		// 30 and percent 0.5, the height is 10.
-		SetHeight(percent * height.MinMaxDiff);
+		// The percent maps onto the span between min and max; for min 10, max
+		// 30 and percent 0.5, the height is 20.
+		SetHeight(height.Min + percent * height.MinMaxDiff);
 	}
 	
 	public void SetHeight(float height){
-		if(!enableHorizontal)
+		if(!enableVertical)
 			return;		
 		// An unchanged value skips updateView.
 		if(this.height.Current != height){
@@ -53,13 +52,13 @@ public abstract class BaseSpriteSizeController : MonoBehaviour {
 	}
 	
 	public void SetWidthPercent(float percent){
-		if(!enableVertical)
+		if(!enableHorizontal)
 			return;
-		SetWidth(percent * width.MinMaxDiff);
+		SetWidth(width.Min + percent * width.MinMaxDiff);
 	}
 	
 	public void SetWidth(float width){
-		if(!enableVertical)
+		if(!enableHorizontal)
 			return;
 		if(this.width.Current != width){
 			this.width.Current = width;
@@ -87,11 +86,11 @@ public abstract class BaseSpriteSizeController : MonoBehaviour {
 	/// Unlike the single setters, these always call updateView, even when nothing changed.
 	/// </summary>
 	public void SetValuesPercent(float width, float height){		
-		if(enableVertical && this.height.Current != height * this.height.MinMaxDiff){
-			this.height.Current = height * this.height.MinMaxDiff;
+		if(enableVertical && this.height.Current != this.height.Min + height * this.height.MinMaxDiff){
+			this.height.Current = this.height.Min + height * this.height.MinMaxDiff;
 		}
-		if(enableHorizontal && this.width.Current != width * this.width.MinMaxDiff){
-			this.width.Current = width * this.width.MinMaxDiff;
+		if(enableHorizontal && this.width.Current != this.width.Min + width * this.width.MinMaxDiff){
+			this.width.Current = this.width.Min + width * this.width.MinMaxDiff;
 		}
 		updateView();
 	}
