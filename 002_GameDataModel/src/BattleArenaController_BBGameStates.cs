@@ -534,6 +534,10 @@ public class BattleArenaController : MapEventPointController
 		{
 			timeSinceOwnTheCastle -= timeSinceLostTheCastle;
 		}
+		else
+		{
+			timeSinceOwnTheCastle = 0;
+		}
 
 		// Only whole periods count: 3000 s at 1800 s per period gives 1 times the bundle's gold.
 		int rewardMultiplier = Mathf.FloorToInt(timeSinceOwnTheCastle / _generationRateInSeconds);
