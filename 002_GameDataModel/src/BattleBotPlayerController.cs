@@ -74,7 +74,7 @@ public class BattleBotPlayerController : MonoBehaviour
 			}
 			
 			// evaluate impact of attack on opponent unit
-			_highestTargetScore = 0;
+			_highestTargetScore = int.MinValue;
 			foreach (UnitController targetUnit in opponent.remainingUnits)
 			{
 				_evaluateTarget(sourceUnit, targetUnit, damageBonusFactor);
@@ -177,8 +177,8 @@ public class BattleBotPlayerController : MonoBehaviour
 		// 1 point against the attack.
 		botCommand.skill = _evaluateOffensiveSkillSelection(botCommand, damageBonusFactor);
 
-		// The best score starts at 0 for each unit, so a negative total such as Weaker (-2) plus 1
-		// = -1 is never kept. Ties are all kept.
+		// The best score starts at the lowest int for each unit, so a negative total such as
+		// Weaker (-2) plus 1 = -1 can still be kept. Ties are all kept.
 		if (botCommand.totalScore >= _highestTargetScore)
 		{
 			if (_bestCommands == null)
@@ -210,9 +210,14 @@ public class BattleBotPlayerController : MonoBehaviour
 				CommandInfo.target = _owner.remainingUnits.OrderByDescending(unit => unit.model.CurrentHPPercentage).Last();
 				break;
 			case TargetType.OneButCaster:
-				// Last picks the lowest-HP-percentage unit at or after the caster in this order,
-				// which can be the caster itself.
-				CommandInfo.target = _owner.remainingUnits.OrderByDescending(unit => unit.model.CurrentHPPercentage).SkipWhile(unit => unit != sourceUnit).Last();
+				// Picks the lowest-HP-percentage unit other than the caster.
+				foreach (UnitController candidate in _owner.remainingUnits.OrderByDescending(unit => unit.model.CurrentHPPercentage))
+				{
+					if (candidate != sourceUnit)
+					{
+						CommandInfo.target = candidate;
+					}
+				}
 				break;
 			case TargetType.All:
 				CommandInfo.target = _owner.remainingUnits.First();
@@ -230,7 +235,7 @@ public class BattleBotPlayerController : MonoBehaviour
 			CommandInfo.skill = sourceUnit.model.MainSkill;
 		}
 
-		if (CommandInfo.totalScore >= _highestTargetScore)
+		if (CommandInfo.target != null && CommandInfo.totalScore >= _highestTargetScore)
 		{
 			if (_bestCommands == null)
 			{
