@@ -61,8 +61,8 @@ public class BattleDataModel
 		{
 			// Fallback for units missing from the table, placed near int.MaxValue so they sort
 			// after every ranked unit. Example: unit index 2 of player index 0 gives int.MaxValue
-			// - (2 - 10) = int.MaxValue + 8, which overflows in unchecked arithmetic.
-			initiative = int.MaxValue - (unit.index - ((unit.player.index + 1) * 10));
+			// - (2 + 10), which stays within range.
+			initiative = int.MaxValue - (unit.index + ((unit.player.index + 1) * 10));
 		}
 
 		return initiative;
