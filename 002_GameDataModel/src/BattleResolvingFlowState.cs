@@ -143,8 +143,8 @@ public abstract class BattleResolvingFlowState : BaseSimpleState<BattleResolving
                 if (callback != null) {
                     callback(error);
                 }
-                // On an error, the end action tick and the clearing of _currentAction are both
-                // skipped.
+                // On an error, the end action tick is skipped.
+                _currentAction = null;
                 yield break;
             }
         }
