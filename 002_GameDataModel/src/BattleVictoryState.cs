@@ -17,6 +17,7 @@ public class BattleVictoryState : BattleState {
 
     private ServerUtilities.PuzzleEndResponse _response;
     private bool _requestDone;
+    private bool _responseStored;
 
     [SerializeField]
     private string _dungeonEventVictoryTitleLocalization;
@@ -76,9 +77,10 @@ public class BattleVictoryState : BattleState {
     }
 
     private IEnumerator SendBattleResultCoroutine(Action<ServerUtilities.PuzzleEndResponse> callback) {
-        // _requestDone is shared with OnWaitOnResultActionCoroutine, so a resend sets it false
+        // _responseStored is shared with OnWaitOnResultActionCoroutine, so a resend sets it false
         // again and makes the dialog wait for the new response.
         _requestDone = false;
+        _responseStored = false;
 
         ServerUtilities.PuzzleEndResponse response = null;
 
@@ -121,6 +123,7 @@ public class BattleVictoryState : BattleState {
         }
 
         if (callback != null) { callback(response); }
+        _responseStored = true;
     }
 
     private void OnWaitOnResultAction(System.Action<ServerUtilities.PuzzleEndResponse, Action> callback) {
@@ -131,7 +134,7 @@ public class BattleVictoryState : BattleState {
     /// Hands the dialog the latest response, plus SendBattleResult as the way to resend it.
     /// </summary>
     private IEnumerator OnWaitOnResultActionCoroutine(System.Action<ServerUtilities.PuzzleEndResponse, System.Action> callback) {
-        while (!_requestDone) {
+        while (!_responseStored) {
             yield return null;
         }
 
