@@ -17,8 +17,8 @@ public class BoostDisplayController : MonoBehaviour
 
     public void PlayBoostAnimation()
     {
-        // boostType is never cleared, so a second call appends the same boosts again and the
-        // animation shows duplicates.
+        // boostType is cleared first, so each call shows only the currently selected boosts.
+        boostType.Clear();
         getTheBoostsPleaseOMGWFT();
         
 		GameObject newInstance = Instantiate(animationPrefab) as GameObject;
