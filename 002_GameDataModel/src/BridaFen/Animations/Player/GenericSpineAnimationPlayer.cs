@@ -10,6 +10,7 @@ namespace BridaFen.Animations.Player
     public class GenericSpineAnimationPlayer : BaseGenericAnimatorPlayer<SkeletonAnimation>
     {
         bool looping;
+        Spine.AnimationState.CompleteDelegate pendingComplete;
         [UnityEngine.SerializeField]
         bool preload = false;
         void Start() {
@@ -70,6 +71,7 @@ namespace BridaFen.Animations.Player
                     callOnComplete();
             };
             myPlayer.state.Complete += completeAction;
+            pendingComplete = completeAction;
             myPlayer.loop = looping;
             // Setting the name is what starts playback, so loop must be set beforehand.
             myPlayer.AnimationName = name;
@@ -104,6 +106,11 @@ namespace BridaFen.Animations.Player
         }
         void clear()
         {
+            if (pendingComplete != null)
+            {
+                myPlayer.state.Complete -= pendingComplete;
+                pendingComplete = null;
+            }
             myPlayer.AnimationName = null;
         }
         public override void SetTimeScale(float time)
