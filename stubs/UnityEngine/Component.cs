@@ -185,6 +185,11 @@ namespace UnityEngine
                 c.Stop();
         }
 
+        public void StopCoroutine(Coroutine routine)
+        {
+            routine.Stop();
+        }
+
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in coroutines.ToList())

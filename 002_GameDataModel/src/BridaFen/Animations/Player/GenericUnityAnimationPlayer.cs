@@ -12,6 +12,7 @@ namespace BridaFen.Animations.Player
     public class GenericUnityAnimationPlayer : BaseGenericAnimatorPlayer<Animation>
     {
         protected AnimationState currentState;
+        private Coroutine waitRoutine;
         protected override bool checkExistanceAnimation(string name)
         {
             // Enumerating the component yields one AnimationState per clip.
@@ -56,7 +57,9 @@ namespace BridaFen.Animations.Player
             }
             // Polling coroutine; Unity stops coroutines if this GameObject is deactivated, and
             // then no callback fires.
-            StartCoroutine(waitForAnimation(loop, callback));
+            if (waitRoutine != null)
+                StopCoroutine(waitRoutine);
+            waitRoutine = StartCoroutine(waitForAnimation(loop, callback));
         }
 
         IEnumerator waitForAnimation(bool loop, Action callback) {
