@@ -256,23 +256,25 @@ namespace BridaFen.Common.ObjectPool
 		/// </summary>
 		public PoolType GetObject(){
 			if(CheckReady()){
-				ObjectPoolWrap<PoolType> toReturn = getFirstAvailable();
-				if(toReturn == null){
-					return null;
+				ObjectPoolWrap<PoolType> toReturn;
+				lock(myListLock){
+					toReturn = getFirstAvailable();
+					if(toReturn == null){
+						return null;
+					}
+					toReturn.InUse = true;
+					// currentInUse goes up only on a successful get and down only on an accepted
+					// return.
+					currentInUse++;
 				}
 				
 				// The subclass hook runs before the user action, so the action sees the element
 				// already prepared by the pool type.
-				toReturn.InUse = true;
 				processAskedObject(toReturn.ContainedObject);
 				
 				if(onGetAction != null){
 					onGetAction(toReturn.ContainedObject);
 				}
-
-				// currentInUse goes up only on a successful get and down only on an accepted
-				// return.
-				currentInUse++;
 
 				return toReturn.ContainedObject;
 			}
@@ -372,9 +374,11 @@ namespace BridaFen.Common.ObjectPool
 			// the modulo scan covers the new element next time.
 			if(autoIncreasePool){
 				Debug.Log(">>>ObjectPool<"+typeof(PoolType).Name+">.getFirstAvailable:: Increasing capacity since all elements are in Use => "+(capacity+1));
-				capacity++;
-				currentOverLimit++;
-				return addElement(true);
+				lock(myListLock){
+					capacity++;
+					currentOverLimit++;
+					return addElement(false);
+				}
 			}
 			else{
 				Debug.LogError(">>>ObjectPool<"+typeof(PoolType).Name+">.getFirstAvailable:: No available objects in the pool.");
