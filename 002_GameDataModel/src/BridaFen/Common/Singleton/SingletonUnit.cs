@@ -24,7 +24,7 @@ namespace BridaFen.Common.Singleton{
 			get{
 				// Unity's == also reports a destroyed component as null, so a destroyed singleton
 				// is recreated on the next access.
-				if(_instance == null){
+				if((_instance as UnityEngine.Object) == null){
 					// AddComponent runs the constructor, which already assigns _instance. The cast
 					// result then assigns the same component again.
 					_instance = SingletonManager.CreateSingleGameObject("-"+typeof(T).Name).AddComponent(typeof(T)) as T;
