@@ -100,7 +100,7 @@ namespace BridaFen.FiniteStateMachine.Simple
 					return;
 				}
 				// The caller's callback runs before data is reset, so it can still read data.
-				gameObject.SetActive(false);
+				if(_toggleGameObject) gameObject.SetActive(false);
 				if(callback != null) callback(null);
 				this.data = default(D);
 				transitioning = false;
