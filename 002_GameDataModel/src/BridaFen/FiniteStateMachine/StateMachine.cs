@@ -279,13 +279,14 @@ namespace BridaFen.FiniteStateMachine
 					
 					// Wait until transition finishes
 					do yield return null; while(!finished && exitException == null);
-					// On failure the coroutine stops with _transition still set and the rest of
-					// the queue left in place. ProcessQueue will not restart, so later GoTo calls
-					// only enqueue.
+					// On failure the coroutine clears _transition and restarts the worker for the
+					// rest of the queue.
 					if(exitException != null) {
 						if(_transition.callback != null) _transition.callback(exitException);
 						_processing = false;
+						_transition = null;
 						Debug.LogException(exitException);
+						ProcessQueue();
 						yield break;
 					}
 				} else if(_sharedTransitionOutAction != null) {
@@ -302,7 +303,9 @@ namespace BridaFen.FiniteStateMachine
 					if(exitException != null) {
 						if(_transition.callback != null) _transition.callback(exitException);
 						_processing = false;
+						_transition = null;
 						Debug.LogException(exitException);
+						ProcessQueue();
 						yield break;
 					}
 				} else {
@@ -328,7 +331,9 @@ namespace BridaFen.FiniteStateMachine
 					if(enterException != null) {
 						if(_transition.callback != null) _transition.callback(enterException);
 						_processing = false;
+						_transition = null;
 						Debug.LogException(enterException);
+						ProcessQueue();
 						yield break;
 					}
 				} else if(_sharedTransitionInAction != null) {
@@ -345,7 +350,9 @@ namespace BridaFen.FiniteStateMachine
 					if(enterException != null) {
 						if(_transition.callback != null) _transition.callback(enterException);
 						_processing = false;
+						_transition = null;
 						Debug.LogException(enterException);
+						ProcessQueue();
 						yield break;
 					}
 				} else {
@@ -361,8 +368,10 @@ namespace BridaFen.FiniteStateMachine
 
 				_transition = null;
 				// Waits one frame between queued transitions so each completed state is seen for
-				// at least a frame.
+				// at least a frame. A GoTo during that frame starts a worker of its own, which
+				// then takes the queue over.
 				yield return null;
+				if(_transition != null) yield break;
 			}
 			
 			_processing = false;
