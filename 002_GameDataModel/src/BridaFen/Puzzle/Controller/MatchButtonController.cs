@@ -26,6 +26,26 @@ namespace BridaFen.Puzzle.Controller
 			_button.text = "-";
 		}
 
+		private void OnEnable()
+		{
+			if (!_registered && _token != null && _token.State == TurnState.Active)
+			{
+				TouchInputManager.instance.onFirstTouch += onFirstTouch;
+				TouchInputManager.instance.onTouchEnd += onTouchEnd;
+				_registered = true;
+			}
+		}
+
+		private void OnDisable()
+		{
+			if (_registered)
+			{
+				TouchInputManager.instance.onFirstTouch -= onFirstTouch;
+				TouchInputManager.instance.onTouchEnd -= onTouchEnd;
+				_registered = false;
+			}
+		}
+
 		/// <summary>
 		/// Setting a token subscribes to its notifier but never unsubscribes from a previous one,
 		/// so each new token adds another subscription.
@@ -94,7 +114,7 @@ namespace BridaFen.Puzzle.Controller
 				enableButton(true);
 				// The flag keeps the touch handlers from being added twice when the token goes
 				// Active repeatedly.
-				if (!_registered)
+				if (!_registered && isActiveAndEnabled)
 				{
 					TouchInputManager.instance.onFirstTouch += onFirstTouch;
 					TouchInputManager.instance.onTouchEnd += onTouchEnd;
