@@ -66,7 +66,13 @@ namespace BridaFen.Puzzle.Controller.Movement
 			set {
 				_token = value;
 				if (_token != null) {
-					_token.Notifier.Subscribe(onTokenNotify);
+					ITurnObject subscribedToken = _token;
+					// Only the current token reaches a live controller; stale or post-destroy notifications are dropped.
+					_token.Notifier.Subscribe(notification => {
+						if (this != null && subscribedToken == _token) {
+							onTokenNotify(notification);
+						}
+					});
 				}
 			}
 
