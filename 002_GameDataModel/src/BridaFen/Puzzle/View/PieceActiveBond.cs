@@ -136,6 +136,7 @@ namespace BridaFen.Puzzle.View
 			 || modelA.isMatch == false )
 			{
 				returnToPool();
+				return;
 			}
 			
 			if( modelB == null
