@@ -111,6 +111,12 @@ namespace BridaFen.Puzzle.View
 		
 		private void doFadeIn()
 		{
+			if(_currentTween != null)
+			{
+				_currentTween.Kill();
+				_currentTween = null;
+			}
+			
 			// Snaps to the origin values first so the tween always starts from the same pose.
 			localScale = _originScale;
 			localRotation = _originRotation;
@@ -157,6 +163,12 @@ namespace BridaFen.Puzzle.View
 			
 			_isVisible = false;
 			_hideCallback = callback;
+			
+			if(_currentTween != null)
+			{
+				_currentTween.Kill();
+				_currentTween = null;
+			}
 			
 			localScale = _targetScale;
 			localRotation = _targetRotation;
