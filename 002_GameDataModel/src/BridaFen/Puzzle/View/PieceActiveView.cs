@@ -38,13 +38,11 @@ namespace BridaFen.Puzzle.View
 #region Monobehaviour Cycle
 	
 		/// <summary>
-		/// base.Start runs SetModel and UpdateView before the missing controllers are looked up.
+		/// base.Start runs SetModel and UpdateView, so it is called after the missing controllers are looked up.
 		/// Any controller that is still unassigned at that point would cause a null reference.
 		/// </summary>
 		protected override void Start()
 		{
-			base.Start();
-			
 			if (this.fadeIn == null)
 			{
 				Log.WarningNoTrace(">>>PieceActiveView.Awake:: No Fade In Controller assigned, Finding a Controller");
@@ -81,6 +79,8 @@ namespace BridaFen.Puzzle.View
 				explosionView = gameObject.FindComponent<PieceActiveExplosionViewController>();
 			}
 			
+			base.Start();
+			
 			this.UpdateView();
 		}
 	
@@ -89,11 +89,14 @@ namespace BridaFen.Puzzle.View
 #region Public Properties
 		
 		/// <summary>
-		/// Every SetModel call adds another subscription to the model notifier, even when the same
-		/// model is set again.
+		/// Each SetModel call removes the subscription to the previous model notifier before
+		/// subscribing to the new one.
 		/// </summary>
 		public override void SetModel (PieceActiveModel model)
 		{
+			if (myModel != null)
+				myModel.Notifier.Unsubscribe(onNotified);
+			
 			base.SetModel (model);
 		
 			myModel.Notifier.Subscribe(onNotified);
