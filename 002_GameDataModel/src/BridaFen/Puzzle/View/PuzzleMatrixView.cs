@@ -117,9 +117,9 @@ namespace BridaFen.Puzzle.View
 				this._rows = myModel.Rows;
 				this._cols  = myModel.Cols;
 				this._zero = new Vector3( -this._width/2f, -this._height/2f, 0f );
-				// Cell size comes from width/rows and height/cols, while CalculatePosition uses x
-				// per column and y per row; e.g. width 6 over 3 rows gives x size 2.
-				this._size = new Vector3( this._width/( this._rows * 1f ), this._height/( this._cols * 1f ), 0f );
+				// Cell size comes from width/cols and height/rows, matching CalculatePosition's x
+				// per column and y per row; e.g. width 6 over 3 cols gives x size 2.
+				this._size = new Vector3( this._width/( this._cols * 1f ), this._height/( this._rows * 1f ), 0f );
 							
 				// Bounds start at the opposite extremes so the first cell always replaces them.
 				float min_x = float.MaxValue;
