@@ -33,6 +33,7 @@ namespace BridaFen.Utils.FPS {
 			FPSMeter.instance.onFPSReset -= onFPSReset;
 
 			// On destroy, the partly filled current buffer is written synchronously.
+			Array.Clear(_currentBuffer, index, BUFFER_LIMIT - index);
 			_writeLogBuffer = _currentBuffer;
 			string logString = generateLog();
 			FileStorage.AppendAutoFile(filePrefix + FPS_LOG, logString, false);
@@ -51,6 +52,7 @@ namespace BridaFen.Utils.FPS {
 		}
 
 		void onFPSReset() {
+			Array.Clear(_currentBuffer, index, BUFFER_LIMIT - index);
 			_writeLogBuffer = _currentBuffer;
 			switchBuffer();
 			index = 0;
