@@ -31,6 +31,9 @@ namespace BridaFen.Utils.FPS {
         }
 
         void Update() {
+            if (Time.deltaTime <= 0f) {
+                return;
+            }
             _interval -= Time.deltaTime;
             // Averages per-frame rates, not frames over elapsed time. Frames of 0.01 s and 0.03 s
             // give (100+33.3)/2 = 66.7, where 2 frames over 0.04 s would give 50.
