@@ -156,9 +156,10 @@ namespace BridaFen.Utils
                 item.transform.localPosition = fillingPosition + itemPosition;
             }
 
-            // Right filling begins at x = length even on the Y axis, and there it is stacked
-            // upward instead of past the last item.
-            fillingPosition = new Vector3(length, 0f, 0f);
+            // Right or bottom filling begins where the content ends and is stacked past the last item.
+            fillingPosition = contentLayout == tk2dUIScrollableArea.Axes.YAxis
+                ? new Vector3(0f, -length, 0f)
+                : new Vector3(length, 0f, 0f);
 
             foreach (GameObject item in rightFillingObjects)
             {
@@ -174,7 +175,7 @@ namespace BridaFen.Utils
                 }
                 else if (contentLayout == tk2dUIScrollableArea.Axes.YAxis)
                 {
-                    fillingPosition += new Vector3(0f, height, 0f);
+                    fillingPosition += new Vector3(0f, -height, 0f);
                 }
             }
         }
