@@ -105,13 +105,13 @@ namespace DebugTools.GUI
         }
 
         /// <summary>
-        /// Sizes become fractions of the screen, but offsets stay in pixels. Values under 1 are
-        /// divided by 100 first, so 0.5 on a 1000-pixel width gives 5 pixels.
+        /// Sizes become fractions of the screen, but offsets stay in pixels. Values over 1 are
+        /// read as percentages and divided by 100 first, so 50 on a 1000-pixel width gives 500 pixels.
         /// </summary>
         public static Rect PositionScaled(float x, float y, float xOffset, float yOffset, AnchorType type)
         {
-            if (x < 1) x = x / 100;
-            if (y < 1) y = y / 100;
+            if (x > 1) x = x / 100;
+            if (y > 1) y = y / 100;
 
             x = Screen.width * x;
             y = Screen.height * y;
