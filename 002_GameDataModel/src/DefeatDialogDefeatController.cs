@@ -127,6 +127,14 @@ public class DefeatDialogDefeatController : AbstractViewController<DefeatDialogD
 			}
 		}
 		// Every call replaces the bundle's whole list; nothing from earlier calls is kept.
+		if (this._rewardBundle == null)
+		{
+			if (callback != null)
+			{
+				callback();
+			}
+			return;
+		}
 		this._rewardBundle.model.rewards = list;
 		this._rewardBundle.UpdateModel(delegate(BBRewardBundleController c)
 		{
