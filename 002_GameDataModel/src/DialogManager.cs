@@ -229,6 +229,11 @@ public class DialogManager : HeavySingleton<DialogManager>
 		// One more frame passes after the prefab arrives before it is instantiated.
 		yield return null;
 
+		if (!_activeDialogs.Contains(dialog))
+		{
+			yield break;
+		}
+
 		PushDialog(dialog, dialog.cacheItem.prefab, model, callback);
 	}
 
@@ -336,7 +341,7 @@ public class DialogManager : HeavySingleton<DialogManager>
 	{
 		foreach (var dialog in _activeDialogs)
 		{
-			if (dialog.controller.GetType() == type)
+			if (dialog.controller != null && dialog.controller.GetType() == type)
 			{
 				return true;
 			}
@@ -358,6 +363,18 @@ public class DialogManager : HeavySingleton<DialogManager>
 		// the second call.
 		if (_activeDialogs.Remove(dialog))
 		{
+			if (dialog.controller == null)
+			{
+				Destroy(dialog.root);
+				dialog.Dispose();
+				_inputController.SetInputEnabled(true);
+				if (callback != null)
+				{
+					callback(null);
+				}
+				return;
+			}
+
 			_inputController.SetInputEnabled(false);
 
 			dialog.controller.Hide(
