@@ -45,7 +45,7 @@ public class EventSendMessageCBC : MonoBehaviour, BaseECB
 
     public void RaiseEvent()
     {
-        foreach (var item in targets)
+        foreach (var item in targets.ToArray())
         {
             // Entries failing CanCallback are skipped but stay in the list.
             if (SendMessageCBC.CanCallback(item.target, item.function))
@@ -57,7 +57,7 @@ public class EventSendMessageCBC : MonoBehaviour, BaseECB
 
     public void RaiseEvent(object param)
     {
-        foreach (var item in targets)
+        foreach (var item in targets.ToArray())
         {
             if (SendMessageCBC.CanCallback(item.target, item.function))
             {
