@@ -40,20 +40,24 @@ public class GachaDoorPedestalsLoader : MonoBehaviour
         getGachaParty(poolID, CARDS_PER_GACHA, (c) => { done = true; });
         while (!done) yield return null;
 
-        if (_card1 != null)
+        int expected = 0;
+        if (_card1 != null && _selectedCharacters.Count > 0)
         {
+            expected++;
             loadCharacter(_card1, _selectedCharacters[0]);
         }
-        if (_card2 != null)
+        if (_card2 != null && _selectedCharacters.Count > 1)
         {
+            expected++;
             loadCharacter(_card2, _selectedCharacters[1]);
         }
-        if (_card3 != null)
+        if (_card3 != null && _selectedCharacters.Count > 2)
         {
+            expected++;
             loadCharacter(_card3, _selectedCharacters[2]);
         }
 
-        while (_loadedCards < CARDS_PER_GACHA) yield return null;
+        while (_loadedCards < expected) yield return null;
 
         _fader.StartAnimation();
     }
@@ -79,7 +83,7 @@ public class GachaDoorPedestalsLoader : MonoBehaviour
         var set = Enumerable.Range(0, int.MaxValue).Select(i => rand.Next(rangeMin, rangeMax)).Distinct().Take(Math.Min(partySize, rangeMax - rangeMin)).ToList();
 
         //get a random character from every pedestal configuration.
-        for (int i = 0; i < charactersNumber; i++)
+        for (int i = 0; i < set.Count; i++)
         {
             string characterID = chars[set[i]].CharacterId.ToString();
             _selectedCharacters.Add(characterID);
