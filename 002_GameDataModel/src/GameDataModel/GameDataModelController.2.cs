@@ -763,7 +763,7 @@ namespace GameDataModel
 					// The stored date is read as milliseconds since 1970-01-01; for example
 					// "86400000" is 1970-01-02. Text that is not an integer makes long.Parse
 					// throw. An empty date gives default(DateTime).
-					return new DateTime (1970, 1, 1).AddMilliseconds (long.Parse(instance.currentDate)).ToUniversalTime ();
+					return new DateTime (1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds (long.Parse(instance.currentDate)).ToUniversalTime ();
 				}
 				else {
 					return new DateTime();
