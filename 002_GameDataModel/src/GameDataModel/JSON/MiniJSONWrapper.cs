@@ -121,7 +121,7 @@ namespace GameDataModel.JSON
             }else{
                 // A scalar uses ToString of the boxed value, so strings are written without
                 // quotes.
-                return currentValue.ToString();
+                return null == currentValue ? "null" : currentValue.ToString();
             }
         }
 
@@ -184,12 +184,11 @@ namespace GameDataModel.JSON
                     return (float)currentValue;
                 }else if(currentValue is Int64)
                 {
-                    // The Int64 is cast to float before widening to double, which can lose
-                    // precision. For example, 16777217 reads back as 16777216.
-                    return (float)(Int64)currentValue;
+                    // The Int64 is widened to double, which is exact up to 2^53.
+                    return (double)(Int64)currentValue;
                 }else if(currentValue is int)
                 {
-                    return (float)(int)currentValue;
+                    return (double)(int)currentValue;
                 }
 
                 return 0;
