@@ -111,7 +111,7 @@ namespace GameDataModel.Models
                 }
 
                 float value = 0f;
-                if (!float.TryParse(_value, out value))
+                if (!float.TryParse(_value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value))
                 {
                     Log.Error(">>>GameConstantModel.Float:: Error Trying to parse Float={0}", _value);
                 }
