@@ -48,7 +48,7 @@ namespace GameDataModel.Models
             _slideType 			= data.Contains (GameDataModel.Metas.MetaDailyDungeonModel.meta_slide_type) 					? data.GetObject(GameDataModel.Metas.MetaDailyDungeonModel.meta_slide_type).GetInt : 0;
             _version 			= data.Contains (GameDataModel.Metas.MetaDailyDungeonModel.meta_version) 						? data.GetObject(GameDataModel.Metas.MetaDailyDungeonModel.meta_version).GetInt : 0;
             _matchRounds 		= data.Contains (GameDataModel.Metas.MetaDailyDungeonModel.meta_match_rounds) 					? data.GetObject(GameDataModel.Metas.MetaDailyDungeonModel.meta_match_rounds).GetInt : 0;
-            // Waves defaults to 0, and a target of 0 makes Enemies empty out the whole pool.
+            // Waves defaults to 0, and a target of 0 makes Enemies keep the whole pool.
             _waves 				= data.Contains (GameDataModel.Metas.MetaDailyDungeonModel.meta_waves) 							? data.GetObject(GameDataModel.Metas.MetaDailyDungeonModel.meta_waves).GetInt : 0;
             _rewardBundleId 	= data.Contains (GameDataModel.Metas.MetaDailyDungeonModel.meta_reward_bundle_id) 				? data.GetObject(GameDataModel.Metas.MetaDailyDungeonModel.meta_reward_bundle_id).GetInt : 0;
             _staminaCost 		= data.Contains (GameDataModel.Metas.MetaDailyDungeonModel.meta_stamina_cost) 					? data.GetObject(GameDataModel.Metas.MetaDailyDungeonModel.meta_stamina_cost).GetInt : 0;
@@ -164,9 +164,9 @@ namespace GameDataModel.Models
                 List<GameEnemyPartyPoolModel> sortedList = GameDataModelController.EnemyPartyPool.GetAllModelsByPoolID(_enemyPartyPoolId);
 
                 // Random entries are removed until the count equals Waves. If the pool is already
-                // smaller than Waves, the loop removes everything and returns no enemies. Each
+                // no larger than Waves, or Waves is 0, the whole pool is kept. Each
                 // read gives a new random pick.
-                while (sortedList.Count != _waves && sortedList.Count > 0)
+                while (_waves > 0 && sortedList.Count > _waves)
                 {
                     // Random.Range with int arguments excludes the maximum, so the index always
                     // stays within the list.
