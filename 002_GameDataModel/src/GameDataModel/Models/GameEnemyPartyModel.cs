@@ -146,11 +146,10 @@ namespace GameDataModel.Models
 					// every later caller too.
 					characters.Sort(
 						delegate (UserCharacter char1, UserCharacter char2) {
-							// For different rarities both branches return a positive value, so the
-							// comparer does not give a consistent order between rarities; equal
+							// Higher rarity sorts first; equal
 							// rarity sorts by Power ascending.
 							if (char1.characterDM.Rarity > char2.characterDM.Rarity)
-								return char1.characterDM.Rarity - char2.characterDM.Rarity;
+								return char2.characterDM.Rarity - char1.characterDM.Rarity;
 							else if (char1.characterDM.Rarity < char2.characterDM.Rarity)
 								return char2.characterDM.Rarity - char1.characterDM.Rarity;
 							else
