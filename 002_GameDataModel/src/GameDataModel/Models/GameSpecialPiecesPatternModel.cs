@@ -43,7 +43,7 @@ namespace GameDataModel.Models
 				if (_onColorPieces == null)
 				{
 					_onColorPieces = new List<GamePuzzlePieceModel>();
-					var pieces = JsonMapper.ToObject(_onColorGeneration);
+					var pieces = JsonMapper.ToObject(string.IsNullOrEmpty(_onColorGeneration) ? "[]" : _onColorGeneration);
 					for (int i = 0; i < pieces.Count; ++i)
 					{
 						var pieceId = (int)pieces[i];
@@ -71,7 +71,7 @@ namespace GameDataModel.Models
 				if (_offColorPieces == null)
 				{
 					_offColorPieces = new List<GamePuzzlePieceModel>();
-					var pieces = JsonMapper.ToObject(_offColorGeneration);
+					var pieces = JsonMapper.ToObject(string.IsNullOrEmpty(_offColorGeneration) ? "[]" : _offColorGeneration);
 					for (int i = 0; i < pieces.Count; ++i)
 					{
 						var pieceId = (int)pieces[i];
