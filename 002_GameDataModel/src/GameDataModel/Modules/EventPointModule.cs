@@ -44,14 +44,14 @@ public class EventPointModule : DataModuleController<GameEventPointModel, MetaEv
 	{
 		if (!regionEventPoints.ContainsKey(regionId))
 		{
-			// The key is added before the zone loop, so the cached list and the one filled are the
-			// same instance.
-			regionEventPoints.Add(regionId, new List<GameEventPointModel>());
+			// The list is cached only after the zone loop, since filling the zones may clear the caches.
+			List<GameEventPointModel> regionList = new List<GameEventPointModel>();
 			List<GameZoneModel> list = GameDataModelController.Zone.GetAllModelsByRegion(regionId);
 			for (int i = 0; i < list.Count; i++)
 			{
-				regionEventPoints[regionId].AddRange(GetAllModelsByZone(list[i].Id));
+				regionList.AddRange(GetAllModelsByZone(list[i].Id));
 			}
+			regionEventPoints[regionId] = regionList;
 		}
 		return regionEventPoints[regionId];
 	}
@@ -60,17 +60,18 @@ public class EventPointModule : DataModuleController<GameEventPointModel, MetaEv
 	{
 		if (!zoneEventPoints.ContainsKey(zone))
 		{
-			zoneEventPoints.Add(zone, new List<GameEventPointModel>());
 			List<GameEventPointModel> list = GetAllModels();
+			List<GameEventPointModel> zoneList = new List<GameEventPointModel>();
 			for (int i = 0; i < list.Count; i++)
 			{
 				// The zone id is compared in its string form, so the caller must pass exactly that
 				// text.
 				if (list[i].ZoneId.ToString() == zone)
 				{
-					zoneEventPoints[zone].Add(list[i]);
+					zoneList.Add(list[i]);
 				}
 			}
+			zoneEventPoints[zone] = zoneList;
 		}
 		return zoneEventPoints[zone];
 	}
