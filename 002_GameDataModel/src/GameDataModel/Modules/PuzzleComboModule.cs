@@ -23,9 +23,14 @@ public class PuzzleComboModule : DataModuleController<GamePuzzleComboModel, Meta
 	}
 			
 	/// <summary>
-	/// Built lazily; ClearCache is not overridden here, so the curve is never rebuilt after the
-	/// models reload.
+	/// Built lazily; ClearCache resets the curves so they are rebuilt after the models reload.
 	/// </summary>
+	public override void ClearCache()
+	{
+		base.ClearCache();
+		_damageCurve = null;
+		_speedCurve = null;
+	}
 	private AnimationCurve _damageCurve;
 	private AnimationCurve damageCurve
 	{
