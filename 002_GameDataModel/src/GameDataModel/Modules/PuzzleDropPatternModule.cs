@@ -37,8 +37,8 @@ public class PuzzleDropPatternModule : DataModuleController<GamePuzzleDropPatter
 	{
 		if (!patternByPatternID.ContainsKey(patternId))
 		{
-			patternByPatternID.Add(patternId, new List<GamePuzzleDropPatternModel>());
 			List<GamePuzzleDropPatternModel> list = GetAllModels();
+			patternByPatternID.Add(patternId, new List<GamePuzzleDropPatternModel>());
 			for (int i = 0; i < list.Count; i++)
 			{
 				if (list[i].DropPatternId == patternId)
@@ -71,7 +71,12 @@ public class PuzzleDropPatternModule : DataModuleController<GamePuzzleDropPatter
             // This sorts the cached list in place, so other callers of GetAllModelsByPatternID
             // also see it highest first.
             rawModels.Sort((x, y) => Math.Sign(y.Probability - x.Probability));
-            // An empty pattern makes this index throw.
+            // An empty pattern has no main pieces.
+            if (rawModels.Count == 0)
+            {
+                mainClassesByPatternID[patternId] = new List<CharacterClass>();
+                return mainClassesByPatternID[patternId];
+            }
             var maxProbability = rawModels[0].Probability;
             var threshold = GameDataModelController.Constant.MainPiecesToShowThreshold;
             var fittingModels = rawModels.FindAll(t => t.Probability >= maxProbability - threshold);
