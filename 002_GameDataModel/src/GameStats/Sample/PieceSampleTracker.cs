@@ -69,6 +69,7 @@ namespace GameStats.Sample
 			jsonString.Clear ();
 			myWatch.Reset ();
 			deltaCount = 0;
+			maxOverall = 0;
 
 			foreach (BBPieceType type in pieceTypes) {
 				pieceStats[ type ].Clear ();
