@@ -30,8 +30,17 @@ public class GlowHA : BaseHotweenAnimation
 	protected TweenParms scaleTParams = new TweenParms();
 	protected TweenParms positionTParams = new TweenParms();
 
+	private static bool isCloning;
+
 	private void Awake()
 	{
+		if (isCloning)
+		{
+			enabled = false;
+			Destroy(this);
+			return;
+		}
+
 		animationDelay = 0f;
 		animationTime = 2f;
 		tweenEaseType = EaseType.EaseOutBack;
@@ -42,7 +51,15 @@ public class GlowHA : BaseHotweenAnimation
 
 		// The clone shares the sprite's parent, so ShadowScale and ShadowPosition act in the same
 		// local space as the original.
-		shadowObject = Instantiate(sprite.gameObject) as GameObject;
+		isCloning = true;
+		try
+		{
+			shadowObject = Instantiate(sprite.gameObject) as GameObject;
+		}
+		finally
+		{
+			isCloning = false;
+		}
 		shadowObject.transform.parent = sprite.gameObject.transform.parent;
 		shadow = shadowObject.GetComponent<tk2dBaseSprite>();
 
