@@ -127,6 +127,7 @@ public class NumberTextAnimation : MonoBehaviour
         {
             currentValue = animateTo;
             numberAnimationRunning = false;
+            isNegative = false;
         }
     }
 
@@ -182,6 +183,7 @@ public class NumberTextAnimation : MonoBehaviour
                 animateFrom = from.Value;
             }
         }
+        currentValue = animateFrom;
         SetValue(animateFrom);
 
         // Units per second, e.g. from 0 to 1000 over 500 ms gives 2000 per second.
@@ -227,7 +229,7 @@ public class NumberTextAnimation : MonoBehaviour
 
             StartCoroutine(PulseCoroutine(_pulseCount, _pulseDuration));
 
-            while (currentValue != animateTo || isNegative)
+            while (currentValue != animateTo)
             {
                 if (isNegative)
                 {
@@ -271,6 +273,7 @@ public class NumberTextAnimation : MonoBehaviour
                 yield return new WaitForSeconds(rateUpdateTime);
             }
             numberAnimationRunning = false;
+            isNegative = false;
 
             if (animateColor)
             {
