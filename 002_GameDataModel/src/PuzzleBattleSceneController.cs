@@ -241,6 +241,11 @@ public class PuzzleBattleSceneController : SceneController
 				_shieldAnimationController.PlayEnemyTurn(callback);
 				break;
 			}
+			case ShieldStampType.BattleComplete:
+			{
+				_shieldAnimationController.PlayBattleComplete(callback);
+				break;
+			}
 		}
 	}
 
