@@ -94,6 +94,7 @@ public class PuzzleCharacterIntroController : MonoBehaviour
 
     public void SetCharactersRight(GameDataModel.Models.GameCharacterModel char1, GameDataModel.Models.GameCharacterModel char2, GameDataModel.Models.GameCharacterModel char3)
     {
+        bool rightAlreadySet = _charRightModels != null;
         if( _charRightModels == null ) {
             _charRightModels = new GameDataModel.Models.GameCharacterModel[3];
         }
@@ -102,7 +103,7 @@ public class PuzzleCharacterIntroController : MonoBehaviour
         _charRightModels[1] = char2;
         _charRightModels[2] = char3;
 
-        if( _textureRequested > 0 ) {
+        if( rightAlreadySet && _textureRequested > 0 ) {
             _textureRequested -= 3;
         }
         
