@@ -83,6 +83,7 @@ public class RegionEventPointsManager : Singleton<RegionEventPointsManager>
     /// </summary>
     private void createEventPointDictionariesByZone (int regionID)
     {
+        metadataEvenPointsDictionary.Clear ();
         List<GameEventPointModel> arrEventModels = GameDataModelController.EventPoint.GetAllModelsByRegion (regionID.ToString());
         int length = arrEventModels.Count;
 
