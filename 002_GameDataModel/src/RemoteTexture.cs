@@ -25,6 +25,8 @@ public abstract class RemoteTexture : MonoBehaviour
     protected bool _isLoading; // Image OR Bundle is Being Loaded
     //GetTexture
     private int requestNumber = -1;
+    //GetTextureParallel
+    private int parallelLoad;
 
     #region Virtual___________________________
     protected abstract void assignUVS();
@@ -139,9 +141,15 @@ public abstract class RemoteTexture : MonoBehaviour
         // Accelerating TextureManager request!
         if (priority)
         {
-            // The parallel path does not record a request number, so DestroyTexture cancels with
-            // whatever number requestNumber still holds.
-            RemoteTextureCache.GetTextureParallel(imageUrl, setTexture);
+            // The parallel path does not record a request number, so a stale callback is returned
+            // to the cache instead of being installed.
+            requestNumber = -1;
+            int load = ++parallelLoad;
+            RemoteTextureCache.GetTextureParallel(imageUrl, t =>
+            {
+                if (load == parallelLoad && _isLoading) setTexture(t);
+                else returnTexture(t);
+            });
         }
         else
         {
@@ -156,7 +164,7 @@ public abstract class RemoteTexture : MonoBehaviour
         // This can happen for Any Reason
         //      isLoading/isLoaded is false, last image was unloaded during callback execution
         //      Trying to Load WebImage on Object that was DESTROYED!
-        if (gameObject == null)
+        if (this == null)
         {
             Log.WarningNoTrace(">>>RemoteTexture.setTexture:: Current GameObject is null");
             returnTexture(texture);
