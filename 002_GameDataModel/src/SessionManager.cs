@@ -138,7 +138,7 @@ public class SessionManager : Singleton<SessionManager>
 
         // Connected is set and cb called only once the login process reports completion.
         LoginController.StartLoginProcess(() => {
-            CurrentConnectionState = ConnectedState.Connected;
+            SetConnectedState(ConnectedState.Connected);
 
             if (cb != null)
                 cb();
@@ -304,7 +304,7 @@ public class SessionManager : Singleton<SessionManager>
         network.Server().AfterResourceOfType<JsonData>((response) => {
             response.ThreadPoolManager.RunOnMainThread(() => {
                 JsonData body = response.Resource();
-                if (body != null) {
+                if (body != null && body.ContainsAndNotNull("result")) {
                     JsonData result = body["result"];
                     StartCoroutine(WaitForMetadata(result));
                 }
@@ -323,7 +323,7 @@ public class SessionManager : Singleton<SessionManager>
         }
 
         if (result != null) {
-            JsonData user = result["user"];
+            JsonData user = result.ContainsAndNotNull("user") ? result["user"] : null;
             if (user != null && UserProfileManager.instance.UserProfile == null) {
                 UserProfileManager.instance.UpdateUserProfile(user, () => {
                     Log.Info("profile created");
