@@ -132,6 +132,7 @@ public class SpineAnimationPlayer : MonoBehaviour {
     public void PlayByIndex(int index){
         // Accepts only indices from 0 to Count-1; an empty list rejects every index.
         if (index.IsBetween(0, animationList.Count-1)) {
+            animator.state.Complete -= onSpineAnimationClipComplete;
             currentIndex = index;
             animator.loop = animationList[currentIndex].second;
             currentAnimation = animationList[currentIndex].first;
@@ -171,8 +172,7 @@ public class SpineAnimationPlayer : MonoBehaviour {
             if (CanPlayNext()) {
                 PlayNext();
             }
-
-            if (!CanPlayNext() && generalLoop) {
+            else if (generalLoop) {
                 PlayFirst();
             }
         }
