@@ -32,6 +32,7 @@ public class StaminaPanel : MonoBehaviour
         UpdateBarsInit();
         // Later changes come through the profile event; the initial values are drawn by
         // UpdateBarsInit just above.
+        UserProfileManager.instance.UserProfile.notifyStaminaChange -= UpdateBars;
         UserProfileManager.instance.UserProfile.notifyStaminaChange += UpdateBars;
     }
 
@@ -40,6 +41,14 @@ public class StaminaPanel : MonoBehaviour
         if (init)
         {
             UpdateStamina();
+        }
+    }
+
+    void OnDestroy ()
+    {
+        if (init && UserProfileManager.instance != null && UserProfileManager.instance.UserProfile != null)
+        {
+            UserProfileManager.instance.UserProfile.notifyStaminaChange -= UpdateBars;
         }
     }
 
