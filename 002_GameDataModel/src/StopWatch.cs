@@ -35,6 +35,7 @@ public class StopWatch
     public void Start()
     {
         initialTick = DateTime.Now.Ticks;
+        finalTick = 0;
 
         // While running, tiks holds the start tick. Stop replaces it with the duration, so Result
         // is a duration only after Stop.
