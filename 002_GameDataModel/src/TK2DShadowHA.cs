@@ -26,8 +26,12 @@ public class TK2DShadowHA : BaseHotweenAnimation
 	protected TweenParms scaleTParams = new TweenParms();
 	protected TweenParms positionTParams = new TweenParms();
 
+	private static bool isCloning;
+
 	private void Awake()
 	{
+		if (isCloning)
+			return;
 		animationDelay = 0f;
 		animationTime = 2f;
 		tweenEaseType = EaseType.EaseOutBack;
@@ -38,7 +42,11 @@ public class TK2DShadowHA : BaseHotweenAnimation
 
 		// The clone shares the original's parent, so its local scale and position line up with the
 		// sprite's.
+		isCloning = true;
 		shadowObject = Instantiate(sprite.gameObject) as GameObject;
+		isCloning = false;
+		foreach (TK2DShadowHA copy in shadowObject.GetComponentsInChildren<TK2DShadowHA>(true))
+			DestroyImmediate(copy);
 		shadowObject.transform.parent = sprite.gameObject.transform.parent;
 		shadow = shadowObject.GetComponent<tk2dBaseSprite>();
 
