@@ -57,7 +57,7 @@ public static class TimeUtility {
     }
 
     public static string GetDateString(long timeStampDate, string format) {
-        timeStampDate += serverDelta;
+        timeStampDate += serverDelta / 1000;
 
         DateTime date = epochTime.AddSeconds(timeStampDate);        
         return string.Format(format, date);
@@ -99,9 +99,9 @@ public static class TimeUtility {
         
         date = epochTime;
         
-        date.AddDays(Convert.ToDouble(year));        
-        date.AddMonths(Convert.ToInt32(month));        
-        date.AddYears(Convert.ToInt32(year) - epochTime.Year);
+        date = date.AddYears(Convert.ToInt32(year) - epochTime.Year);
+        date = date.AddMonths(Convert.ToInt32(month) - 1);
+        date = date.AddDays(Convert.ToDouble(day) - 1);
 
         return date;
     }
