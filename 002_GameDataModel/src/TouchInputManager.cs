@@ -28,8 +28,7 @@ public class TouchInputManager : BridaFen.Common.Singleton.Singleton < TouchInpu
 
     private void Awake ( )
     {
-    // Array sizes are fixed here, so setting MaxTouchLimit after Awake raises the processing count
-    // without growing the arrays.
+    // Array sizes are set here; raising MaxTouchLimit after Awake grows the arrays to match.
     _firstTouchPos = new Vector2[ _maxNumberOfTouches ];
     _currentTouchPos = new Vector2[ _maxNumberOfTouches ];
     _objectTouched = new GameObject[ _maxNumberOfTouches ];
@@ -124,9 +123,8 @@ public class TouchInputManager : BridaFen.Common.Singleton.Singleton < TouchInpu
     // Action to process when the finger moves in the screen
     private void onTouchMoved ( Touch touch , int index )
         {
-        // This check passes only for the last slot or beyond. With one touch slot it passes for
-        // index 0.
-        if (_currentTouchPos.Length <= index + 1)
+        // This check passes for every slot within the arrays.
+        if (index < _currentTouchPos.Length)
             {
             _currentTouchPos[ index ] = touch.position;
             if (onMove != null)
@@ -185,13 +183,22 @@ public class TouchInputManager : BridaFen.Common.Singleton.Singleton < TouchInpu
         }
 
     /// <summary>
-    /// Only read when the arrays are built in Awake and each frame in Update, so the value must be
-    /// set before Awake to take effect safely.
+    /// Read when the arrays are built in Awake and each frame in Update. Raising it after Awake
+    /// grows the arrays.
     /// </summary>
     public int MaxTouchLimit
         {
         get { return _maxNumberOfTouches; }
-        set { _maxNumberOfTouches = value; }
+        set
+            {
+            _maxNumberOfTouches = value;
+            if (_firstTouchPos != null && value > _firstTouchPos.Length)
+                {
+                Array.Resize(ref _firstTouchPos , value);
+                Array.Resize(ref _currentTouchPos , value);
+                Array.Resize(ref _objectTouched , value);
+                }
+            }
         }
 
     public bool TouchEnabled
@@ -224,9 +231,8 @@ public class TouchInputManager : BridaFen.Common.Singleton.Singleton < TouchInpu
     //Just Check if the user is touching an object
     public bool IsTouchingAnObject ( )
     {
-    // This checks the array length, not its contents, so it is true after Awake even when nothing
-    // is touched.
-    if (_objectTouched != null && _objectTouched.Length > 0) // If there is at least 1 object
+    // True only when at least one touch slot holds an object.
+    if (_objectTouched != null && Array.Exists(_objectTouched , o => o != null)) // If there is at least 1 object
         {
         return true;
         } else
@@ -262,8 +268,8 @@ public class TouchInputManager : BridaFen.Common.Singleton.Singleton < TouchInpu
     //Get the Distance of the specific Swipe Movement
     public float GetSwipeDistance ( int index )
     {
-    // This returns a value only when the active touch count is at most index+1, and 0 otherwise.
-    if (Input.touchCount <= index + 1)
+    // This returns a value only for an index within the arrays, and 0 otherwise.
+    if (index < _firstTouchPos.Length)
         {
         return CalculateVector2Distance(_firstTouchPos[ index ] , _currentTouchPos[ index ]);
         } else
@@ -273,7 +279,7 @@ public class TouchInputManager : BridaFen.Common.Singleton.Singleton < TouchInpu
     //Get the Angle of specific Swipe Movement
     public float GetSwipeAngle ( int index )
     {
-    if (Input.touchCount <= index + 1)
+    if (index < _firstTouchPos.Length)
         {
         return CalculateVector2Angle(_firstTouchPos[ index ] , _currentTouchPos[ index ]);
         } else
@@ -283,9 +289,8 @@ public class TouchInputManager : BridaFen.Common.Singleton.Singleton < TouchInpu
     //Get the Specified Touch Object
     public GameObject GetTouchedObject ( int index )
     {
-    // Like the other indexed getters, the guard passes for small indexes. It does not bound-check
-    // larger ones.
-    if (_objectTouched.Length <= index + 1)
+    // Like the other indexed getters, the guard passes only for indexes within the arrays.
+    if (index < _objectTouched.Length)
         {
         return _objectTouched[ index ];
         } else
@@ -295,7 +300,7 @@ public class TouchInputManager : BridaFen.Common.Singleton.Singleton < TouchInpu
     //Get the Position of a specific Touch
     public Vector2 GetTouchPosition ( int index )
     {
-    if (_currentTouchPos.Length <= index + 1)
+    if (index < _currentTouchPos.Length)
         {
         return Camera.main.ScreenToWorldPoint(_currentTouchPos[ index ]);
         } else
