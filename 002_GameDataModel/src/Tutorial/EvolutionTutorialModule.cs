@@ -110,13 +110,15 @@ namespace Tutorial
             }
         }
         /// <summary>
-        /// There is no null check here, so a train click before the dialog callback has run would
-        /// throw.
+        /// The dialog is closed only if the dialog callback has already delivered it.
         /// </summary>
         void OnTrainClick(BBButton button)
         {
-            this._dialogController.Close();
-            this._dialogController = null;
+            if (this._dialogController != null)
+            {
+                this._dialogController.Close();
+                this._dialogController = null;
+            }
             TutorialMainController.SetStepState(this._currentData.Step, TutorialStepState.Finished);
         }
         #endregion
