@@ -22,6 +22,7 @@ namespace Tutorial
         private Dictionary<StepDataHighlight, GameObject> _objects = null;
         private TutorialDialogController _dialogController = null;
         private DialogData _currentData = null;
+        private System.Action _restoreHandlers = null;
 
         protected override void AfterAwake()
         {
@@ -66,6 +67,13 @@ namespace Tutorial
             }
             // The button's handlers are replaced so that the next click closes the dialog and
             // finishes the step.
+            var previousAsyncAction = _maxTrainButton.clickAsyncAction;
+            var previousAction = _maxTrainButton.clickAction;
+            _restoreHandlers = () =>
+            {
+                _maxTrainButton.clickAsyncAction = previousAsyncAction;
+                _maxTrainButton.clickAction = previousAction;
+            };
             _maxTrainButton.clickAsyncAction = OnClickAsync;
             _maxTrainButton.clickAction = OnClick;
             TutorialMainController.SetStepState(_currentData.Step, TutorialStepState.Started);
@@ -88,6 +96,11 @@ namespace Tutorial
 
         private void OnClick(BBButton button)
         {
+            if (_restoreHandlers != null)
+            {
+                _restoreHandlers();
+                _restoreHandlers = null;
+            }
             _dialogController.Close();
             _dialogController = null;
             TutorialMainController.SetStepState(_currentData.Step, TutorialStepState.Finished);
