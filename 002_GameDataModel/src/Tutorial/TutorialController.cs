@@ -649,9 +649,6 @@ public class TutorialMainController : HeavySingleton<TutorialMainController>
           foreach(TutorialUserAction action in actions.Values )
           {
             _userActions[action.Model.Id] = action.Model.Total;
-            // Other steps waiting on the same action type get their saved progress raised to this
-            // step's total.
-            cascadeFinishUpdateUserActions(key, action.Model.ActionType);
           }
         }
         else
@@ -661,6 +658,17 @@ public class TutorialMainController : HeavySingleton<TutorialMainController>
           {
             _userActions[action.Model.Id] = (int)action.Progress;
           }
+        }
+      }
+      foreach(TutorialStepType key in tutorialSteps.Keys)
+      {
+        if(tutorialSteps[key].Model.SetId != setId)
+          continue;
+        foreach(TutorialUserAction action in tutorialSteps[key].Actions.Values )
+        {
+          // Other steps waiting on the same action type get their saved progress raised to this
+          // step's total.
+          cascadeFinishUpdateUserActions(key, action.Model.ActionType);
         }
       }
       updateTutorialToServer();
@@ -682,7 +690,7 @@ public class TutorialMainController : HeavySingleton<TutorialMainController>
               continue;
             if(target.Progress(userEventType) < source.Total(userEventType))
             {
-               int total = source.Total(userEventType);
+               int total = Math.Min(source.Total(userEventType), target.Total(userEventType));
               _userActions[target.Actions[userEventType].Model.Id] = total;
             }
           }
