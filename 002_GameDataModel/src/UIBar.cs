@@ -140,12 +140,15 @@ public class UIBar : MonoBehaviour
     public void SetContainerSize(float newSize)
     {
         _barContainer.dimensions = new Vector2(_barContainer.dimensions.x * newSize, _barContainer.dimensions.y);
-        _bar.transform.localPosition = new Vector3(-_barContainer.dimensions.x * newSize / 2f, 0f, -10f);
+        _bar.transform.localPosition = new Vector3(0f, 0f, -10f);
         if (_glow != null)
         {
             _glow.dimensions = _barContainer.dimensions;
         }
         // Recomputes bar width and usable width from the new container size.
+        int currentValue = _barValue;
         SetupBar();
+        _lastbarValue = -1;
+        SetValue(currentValue);
     }
 }
