@@ -80,6 +80,7 @@ public class UnitDataFilterHandler : MonoBehaviour {
 		case FilterTypes.HPOutputBoost: return typeof(HPBoostOutputFilter);
 		case FilterTypes.PowerBoost: return typeof(PowerBoostFilter);
 		case FilterTypes.PowerBuff: return typeof(PowerBuffFilter);
+		case FilterTypes.SpeedBoost: return typeof(SpeedBoostFilter);
 		case FilterTypes.SpeedBuff: return typeof(SpeedBuffFilter);
 		case FilterTypes.CurseInput: return typeof(CurseInputFilter);
 		case FilterTypes.CurseOutput: return typeof(CurseOutputFilter);
