@@ -162,9 +162,13 @@ public class UnitShieldManager : MonoBehaviour {
 	public void ApplyDamage(float[] values, DamageType[] types) {
 		var totalCurrentShieldLife = 0f;
 		foreach(var shield in _shields) {
-			// This array overload goes through Shield.CheckDamage, which does not lower shield
-			// health, so the recomputed total stays the same.
-			shield.CheckDamage(values, types);
+			// Each entry is applied to the shield in turn, lowering its health and leaving the
+			// remainder in place for the next shield.
+			for(int i=0; i < values.Length; i++) {
+				if(values[i] > 0) {
+					values[i] = shield.ApplyDamage(values[i], types[i]);
+				}
+			}
 
 			totalCurrentShieldLife += shield.health;
 		}
