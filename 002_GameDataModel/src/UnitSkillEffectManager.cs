@@ -59,7 +59,7 @@ public class UnitSkillEffectManager : MonoBehaviour {
             yield return StartCoroutine(CounterEffectCoroutine(item));
         } else {
             // Refresh equivalent skill counts; always keep better/stronger/newer
-            foreach (var effect in _effects.Where(e => e.Equals(item))) {
+            foreach (var effect in _effects.Where(e => e.Equals(item)).ToList()) {
                 // An existing equal effect is refreshed in place when the new item ranks at or
                 // above it, then dropped by the removal below.
                 if (item.CompareTo(effect) >= 0) {
@@ -274,7 +274,8 @@ public class UnitSkillEffectManager : MonoBehaviour {
     private IEnumerator TickCoroutine(Action<SkillEffect, Action<SkillEffect>> tickAction, Action callback) {
         HashSet<SkillEffect> effectsToRemove = new HashSet<SkillEffect>();
         int effectCount = 0;
-        foreach (var effect in _effects) {
+        var snapshot = new List<SkillEffect>(_effects);
+        foreach (var effect in snapshot) {
             tickAction(effect, e => {
                 if (e.expired) {
                     effectsToRemove.Add(e);
@@ -283,7 +284,7 @@ public class UnitSkillEffectManager : MonoBehaviour {
             });
             yield return null;
         }
-        while (effectCount < _effects.Count) {
+        while (effectCount < snapshot.Count) {
             yield return null;
         }
         RemoveAll(effectsToRemove.Contains, removedCount => {
