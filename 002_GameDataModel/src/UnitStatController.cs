@@ -79,7 +79,7 @@ public class UnitStatController:AbstractViewController<UnitStatController.DataMo
 			if (_bonusValueAnimationPlayer != null) {
 				_bonusValueAnimationPlayer.PlayFirst(()=>{
 					if (_bonusValue != null) {
-						SetRendererEnabled(_bonusValue.renderer, true);
+						SetRendererEnabled(_bonusValue.renderer, false);
 					}
 				});
 			}
