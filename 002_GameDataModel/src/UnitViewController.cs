@@ -503,9 +503,8 @@ public class UnitViewController : BaseViewController
 	
 	public void PlayMeleeReach(UnitController from, UnitController to, Action callback = null)
 	{
-		// First throws when no entry matches this from/to pair; only a null array falls back to
-		// the callback path.
-		var animation = _meleeShortReachAnimations != null ? _meleeShortReachAnimations.First(a => a.from == from.index && a.to == to.index) : null;
+		// A null array or no entry matching this from/to pair falls back to the callback path.
+		var animation = _meleeShortReachAnimations != null ? Array.Find(_meleeShortReachAnimations, a => a.from == from.index && a.to == to.index) : null;
 		if(_animationPlayer != null && animation != null && !String.IsNullOrEmpty(animation.name))
 		{
 			_animationPlayer.Play(animation.name, false, callback);
