@@ -38,8 +38,9 @@ public class UserStats
 		{
 			level = (int)json["level"];
             GameUserLevelModel levelItem = GameDataModelController.UserLevel.GetModel(level);
-            // A level change also resets maxEnergy from the level table, but not maxReserve.
+            // A level change also resets maxEnergy and maxReserve from the level table.
             maxEnergy = levelItem.MaxStamina;
+            maxReserve = levelItem.MaxReserve;
             updated = true;
 		}
 		if (json.ContainsAndNotNull("played"))
