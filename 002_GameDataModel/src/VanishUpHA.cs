@@ -24,7 +24,8 @@ public class VanishUpHA : BaseHotweenAnimation
 		if (l_text == null)
 			l_text = gameObject.GetComponentInChildren<tk2dTextMesh>();
 
-		text = l_text;
+		if (text == null)
+			text = l_text;
 		// Keeps the text's starting RGB so that only alpha goes to zero.
 		vanishColor = new Color(TextColor.r, TextColor.g, TextColor.b, 0f);
 	}
