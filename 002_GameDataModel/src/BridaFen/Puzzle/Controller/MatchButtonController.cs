@@ -47,14 +47,18 @@ namespace BridaFen.Puzzle.Controller
 		}
 
 		/// <summary>
-		/// Setting a token subscribes to its notifier but never unsubscribes from a previous one,
-		/// so each new token adds another subscription.
+		/// Setting a token unsubscribes from the previous token's notifier before subscribing to
+		/// the new one.
 		/// </summary>
 		public ITurnObject Token
 		{
 			get { return _token; }
 			set
 			{
+				if (_token != null)
+				{
+					_token.Notifier.Unsubscribe(onTokenNotify);
+				}
 				_token = value;
 				if (_token != null)
 				{
