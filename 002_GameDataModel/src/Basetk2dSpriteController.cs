@@ -19,17 +19,17 @@ public class Basetk2dSpriteController : BaseSpriteSizeController {
 	}
 
 	protected override void updateView(){
-		// Same gating as the setters: width follows enableVertical, height enableHorizontal.
+		// Same gating as the setters: width follows enableHorizontal, height enableVertical.
 		tk2dSlicedSprite sliced = sprite as tk2dSlicedSprite;
 		if(sliced != null){
 			Vector2 dimensions = sliced.dimensions;
-			if(enableVertical) dimensions.x = width.Current;
-			if(enableHorizontal) dimensions.y = height.Current;
+			if(enableHorizontal) dimensions.x = width.Current;
+			if(enableVertical) dimensions.y = height.Current;
 			sliced.dimensions = dimensions;
 		}else{
 			Vector3 scale = sprite.scale;
-			if(enableVertical) scale.x = width.Current;
-			if(enableHorizontal) scale.y = height.Current;
+			if(enableHorizontal) scale.x = width.Current;
+			if(enableVertical) scale.y = height.Current;
 			sprite.scale = scale;
 		}
 	}
