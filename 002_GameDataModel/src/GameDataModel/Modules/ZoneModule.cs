@@ -35,9 +35,9 @@ namespace GameDataModel.Modules
         {
             if (!zoneByRegion.ContainsKey(region))
             {
+                List<GameZoneModel> all = GetAllModels();
                 zoneByRegion.Add(region, new List<GameZoneModel>());
 
-                List<GameZoneModel> all = GetAllModels();
                 for (int i = 0; i < all.Count; i++)
                 {
                     if (all[i].RegionId.ToString() == region)
