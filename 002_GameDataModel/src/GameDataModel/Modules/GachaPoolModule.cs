@@ -42,8 +42,8 @@ public class GachaPoolModule : DataModuleController<GameGachaPoolModel, MetaGach
 	{
 		if (!gachaByPoolID.ContainsKey(poolId))
 		{
-			gachaByPoolID.Add(poolId, new List<GameGachaPoolModel>());
 			List<GameGachaPoolModel> list = GetAllModels();
+			gachaByPoolID.Add(poolId, new List<GameGachaPoolModel>());
 			for (int i = 0; i < list.Count; i++)
 			{
 				if (list[i].PoolId == poolId)
@@ -62,8 +62,8 @@ public class GachaPoolModule : DataModuleController<GameGachaPoolModel, MetaGach
 	{
 		if (!showableGachaByPoolID.ContainsKey(poolId))
 		{
-			showableGachaByPoolID.Add(poolId, new List<GameGachaPoolModel>());
 			List<GameGachaPoolModel> list = GetAllModels();
+			showableGachaByPoolID.Add(poolId, new List<GameGachaPoolModel>());
 			for (int i = 0; i < list.Count; i++)
 			{
 				if (list[i].PoolId == poolId && list[i].Show)
