@@ -40,9 +40,9 @@ namespace GameDataModel.Modules
         {
             if (!dataByStepId.ContainsKey(stepId))
             {
+                List<GameTutorialStepDataModel> all = GetAllModels();
                 dataByStepId.Add(stepId, new List<GameTutorialStepDataModel>());
 
-                List<GameTutorialStepDataModel> all = GetAllModels();
                 for (int i = 0; i < all.Count; i++)
                 {
                     if (all[i].StepId == stepId)
