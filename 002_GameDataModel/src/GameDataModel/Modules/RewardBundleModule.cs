@@ -46,8 +46,8 @@ public class RewardBundleModule : DataModuleController<GameRewardBundleModel, Me
 	{
 		if (!bundleById.ContainsKey(bundleId))
 		{
-			bundleById.Add(bundleId, new List<GameRewardBundleModel>());
 			List<GameRewardBundleModel> list = GetAllModels();
+			bundleById.Add(bundleId, new List<GameRewardBundleModel>());
 			for (int i = 0; i < list.Count; i++)
 			{
 				if (list[i].BundleId.ToString() == bundleId)
