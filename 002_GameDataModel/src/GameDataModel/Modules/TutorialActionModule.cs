@@ -37,8 +37,8 @@ public class TutorialActionModule : DataModuleController<GameTutorialActionModel
 	{
 		if (!actionsByStepId.ContainsKey(stepId))
 		{
-			actionsByStepId.Add(stepId, new List<GameTutorialActionModel>());
 			List<GameTutorialActionModel> list = GetAllModels();
+			actionsByStepId.Add(stepId, new List<GameTutorialActionModel>());
 			for (int i = 0; i < list.Count; i++)
 			{
 				if (list[i].StepId == stepId)
