@@ -41,8 +41,8 @@ public class StoreModule : DataModuleController<GameStoreModel, MetaStoreModel>
 	{
 		if (!storeObjectByType.ContainsKey(type))
 		{
-			storeObjectByType.Add(type, new List<GameStoreModel>());
 			List<GameStoreModel> list = GetAllModels();
+			storeObjectByType.Add(type, new List<GameStoreModel>());
 			for (int i = 0; i < list.Count; i++)
 			{
 				if (list[i].ObjectType == type)
