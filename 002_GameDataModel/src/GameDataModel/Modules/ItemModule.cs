@@ -42,8 +42,8 @@ public class ItemModule : DataModuleController<GameItemModel, MetaItemModel>
 	{
 		if (!itemByType.ContainsKey(itemType))
 		{
-			itemByType.Add(itemType, new List<GameItemModel>());
 			List<GameItemModel> list = GetAllModels();
+			itemByType.Add(itemType, new List<GameItemModel>());
 			for (int i = 0; i < list.Count; i++)
 			{
 				if (list[i].ItemCategory == itemType)
