@@ -45,8 +45,8 @@ public class RewardPoolModule : DataModuleController<GameRewardPoolModel, MetaRe
 	{
 		if (!poolById.ContainsKey(poolId))
 		{
-			poolById.Add(poolId, new List<GameRewardPoolModel>());
 			List<GameRewardPoolModel> list = GetAllModels();
+			poolById.Add(poolId, new List<GameRewardPoolModel>());
 			for (int i = 0; i < list.Count; i++)
 			{
 				if (list[i].PoolId.ToString() == poolId)
@@ -66,8 +66,8 @@ public class RewardPoolModule : DataModuleController<GameRewardPoolModel, MetaRe
 	{
 		if (!bestPoolById.ContainsKey(poolId))
 		{
-			bestPoolById.Add(poolId, new Dictionary<BundleRewardType, GameRewardPoolModel>());
 			List<GameRewardPoolModel> list = GetAllModels();
+			bestPoolById.Add(poolId, new Dictionary<BundleRewardType, GameRewardPoolModel>());
 			for (int i = 0; i < list.Count; i++)
 			{
 				if (list[i].PoolId.ToString() == poolId)
