@@ -27,8 +27,8 @@ namespace GameDataModel.Modules
 		/// </summary>
 		public List<GameDailyDungeonModel> GetAllModelsByDay(int day){
 			if(!dungeonsByDay.ContainsKey(day)){
-				dungeonsByDay.Add(day,new List<GameDailyDungeonModel>());
 				List<GameDailyDungeonModel> dungeons = GetAllModels();
+				dungeonsByDay.Add(day,new List<GameDailyDungeonModel>());
 				for(int i = 0;i< dungeons.Count;i++){
 					if(dungeons[i].Day == day){
 						dungeonsByDay[day].Add(dungeons[i]);
