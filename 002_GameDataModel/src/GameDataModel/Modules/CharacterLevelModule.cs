@@ -28,8 +28,8 @@ namespace GameDataModel.Modules
 		/// </summary>
 		public List<GameCharacterLevelModel> GetAllModelsByCurve(string curve){
 			if(!levelsByCurve.ContainsKey(curve)){
-				levelsByCurve.Add(curve,new List<GameCharacterLevelModel>());
 				List<GameCharacterLevelModel> levels = GetAllModels();
+				levelsByCurve.Add(curve,new List<GameCharacterLevelModel>());
 				for(int i = 0;i< levels.Count;i++){
 					if(levels[i].Curve == curve){
 						levelsByCurve[curve].Add(levels[i]);
