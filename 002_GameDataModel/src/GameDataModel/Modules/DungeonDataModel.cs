@@ -37,8 +37,8 @@ namespace GameDataModel.Modules
 			if(!eventsByDungeon.ContainsKey(id)){
 				// The empty list is cached before filling, so an ID with no matching events still
 				// gets a cached empty list and is not scanned again until ClearCache.
-				eventsByDungeon.Add(id,new List<GameDungeonEventModel>());
 				List<GameDungeonEventModel> events = GetAllModels();
+				eventsByDungeon.Add(id,new List<GameDungeonEventModel>());
 				// Sorting once before filtering keeps each dungeon's list in ascending EventOrder;
 				// OrderBy is stable, so equal orders keep their load order.
 				List<GameDungeonEventModel> sortedEvent = events.OrderBy(elem => elem.EventOrder).ToList();
@@ -72,8 +72,8 @@ namespace GameDataModel.Modules
 
 		public List<GameDungeonWaveModel> GetAllModelsByEventID(string id){
 			if(!wavesByEvent.ContainsKey(id)){
-				wavesByEvent.Add(id,new List<GameDungeonWaveModel>());
 				List<GameDungeonWaveModel> waves = GetAllModels();
+				wavesByEvent.Add(id,new List<GameDungeonWaveModel>());
 				for(int i = 0;i< waves.Count;i++){
 					if(waves[i].DungeonEventIdString == id){
 						wavesByEvent[id].Add(waves[i]);
