@@ -31,8 +31,8 @@ namespace GameDataModel.Modules
 			if(!poolsByEvent.ContainsKey(id)){
 				// An ID with no pools is cached as an empty list until ClearCache, so it is
 				// scanned only once.
-				poolsByEvent.Add(id,new List<GameEnemyPartyPoolModel>());
 				List<GameEnemyPartyPoolModel> pools = GetAllModels();
+				poolsByEvent.Add(id,new List<GameEnemyPartyPoolModel>());
 				for(int i = 0;i< pools.Count;i++){
 					if(pools[i].PoolId == id){
 						poolsByEvent[id].Add(pools[i]);
