@@ -140,6 +140,17 @@ namespace Game.Tests
         }
 
         [Test]
+        public void TheBotGivesACommandToAUnitWhoseClassLosesToEveryEnemy()
+        {
+            // The rogue loses to the warrior: its attack scores the class's -2 and 1 for the attack.
+            Battle battle = Ready(new[] { Character(1, 100, 40, 30) }, new[] { Character(4, 200, 20, 10) });
+            IEnumerable<BattleCommand> commands = null;
+            battle.Opponent.GetComponent<BattleBotPlayerController>().RequestBattleCommands(battle.Player, 0, (e, c, manual, auto) => commands = c);
+            Until(() => commands != null);
+            Assert.That(commands.Count(), Is.EqualTo(1));
+        }
+
+        [Test]
         public void ACursedUnitTakesHalfAgainAsMuchDamageAndDealsHalf()
         {
             Battle battle = Ready(new[] { Character(1, 100, 40, 30), Character(2, 200, 40, 30) }, new[] { Character(4, 200, 20, 10) });

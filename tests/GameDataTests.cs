@@ -86,6 +86,9 @@ namespace Game.Tests
             Assert.That(GameDataModelController.Zone.GetAllModelsByRegion(region.Id).Select(z => z.Id), Is.EqualTo(new[] { "1", "2" }));
             Assert.That(region.Dungeons.Select(d => d.intId), Is.EqualTo(new[] { 1, 2 }));
             Assert.That(GameDataModelController.Dungeon.GetModel(2).PrevDungeonID, Is.EqualTo(1));
+            // A lookup by zone loads the records first, also once the caches were cleared.
+            GameDataModelController.ClearAllCaches();
+            Assert.That(GameDataModelController.EventPoint.GetAllModelsByZone("1").Select(p => p.Id), Is.EqualTo(new[] { "1", "2", "4" }));
 
             Assert.That(GameDataModelController.Item.GetModel(GameDataModelController.Constant.GachaKey).ItemCategory, Is.EqualTo(ItemType.GACHA_KEY));
             Assert.That(GameDataModelController.Constant.StaminaRecoveryTime, Is.EqualTo(5));

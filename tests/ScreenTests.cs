@@ -239,6 +239,9 @@ namespace Game.Tests
             Assert.That(Profile.userSettings.musicVolume, Is.EqualTo(50));
             Assert.That(pause.valueUpdated, Is.True);
 
+            // Quit does nothing without a quit action and leaves the buttons to Resume.
+            pause.Quit();
+
             // Resume sends the settings and waits for the server's answer, which carries what it
             // stored back into the profile: the 50 sent, not a change made after sending.
             pause.Resume();
