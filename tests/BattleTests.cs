@@ -14,7 +14,7 @@ using static Game.Tests.SessionTests;
 
 namespace Game.Tests
 {
-    // Job 5: the battle. BattleController's states take the party of the LocalPlayerController and
+    // The battle. BattleController's states take the party of the LocalPlayerController and
     // the wave of the BotPlayerController through targetting and resolving; the commands become skill
     // effects on the units until one side has no unit left, and the end is reported to the server.
     public class BattleTests

@@ -10,7 +10,7 @@ using UnityEngine;
 
 namespace Game.Tests
 {
-    // Job 2: the game data. GameDataModelController and its modules load the shipped bootstrap data
+    // The game data. GameDataModelController and its modules load the shipped bootstrap data
     // on the frame loop and answer from it; server data is saved and read back on the next start.
     public class GameDataTests
     {

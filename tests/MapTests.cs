@@ -11,7 +11,7 @@ using static Game.Tests.SessionTests;
 
 namespace Game.Tests
 {
-    // Job 6: the map. From the start, the map scene's objects are built as the scene holds them; a
+    // The map. From the start, the map scene's objects are built as the scene holds them; a
     // tap on an event point opens its encounters' preparation dialog, whose Fight starts the dungeon
     // event on the server and pushes the battle; the won battle's victory dialog goes back to the map.
     // The arena's point opens the battle against the arena's holder, and a win makes it the player's;

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Game.Tests
 {
-    // Job 8: 001_part's TestInJsScript runs SomeTestsInJsScripts through the runner at Start.
+    // 001_part's TestInJsScript runs SomeTestsInJsScripts through the runner at Start.
     public class PartOneTests
     {
         [SetUp]

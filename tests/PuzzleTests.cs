@@ -13,7 +13,7 @@ using UnityEngine;
 
 namespace Game.Tests
 {
-    // Job 4: the puzzle board. PuzzleMatrixController owns the board model and hands turns out
+    // The puzzle board. PuzzleMatrixController owns the board model and hands turns out
     // through its TurnController; a player seat gets a TurnObject as its token and controls.
     public class PuzzleTests
     {

@@ -14,7 +14,7 @@ using static Game.Tests.SessionTests;
 
 namespace Game.Tests
 {
-    // Job 6: the screens' rules, on the game as the start program brings it online (server stand-in,
+    // The screens' rules, on the game as the start program brings it online (server stand-in,
     // login, metadata, profile). The screens' own objects are built here as their scenes would hold
     // them, since no scene can be loaded.
     public class ScreenTests

@@ -17,7 +17,7 @@ using UnityEngine;
 
 namespace Game.Tests
 {
-    // Job 7: the services beside play. Puzzle stats are sampled in a battle of the game brought online
+    // The services beside play. Puzzle stats are sampled in a battle of the game brought online
     // as the start program brings it; notifications and the asset downloads run against the game server
     // stand-in, started as the session tests start it; analytics go to the LCD stand-in.
     public class ServicesTests

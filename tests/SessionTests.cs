@@ -9,7 +9,7 @@ using UnityEngine;
 
 namespace Game.Tests
 {
-    // Job 3: SessionManager logs in through the OAuth steps and sends its requests to the game server
+    // SessionManager logs in through the OAuth steps and sends its requests to the game server
     // stand-in, started here on a free port; each answer comes back parsed, a game error as GameError.
     public class SessionTests
     {

@@ -6,7 +6,7 @@ using Game.Start;
 
 namespace Game.Tests
 {
-    // Job 1: the start. The splash scene, built as the start program builds it, brings up the frontend,
+    // The start. The splash scene, built as the start program builds it, brings up the frontend,
     // plays the intro of a first launch, logs in to the game server stand-in, updates the metadata and
     // loads the profile; at OnlineReady it pushes the map scene.
     public class StartTests
