@@ -17,7 +17,7 @@ public class DialogPortrait : MonoBehaviour {
 	[SerializeField]
 	private tk2dTextMesh _buttonText;
 
-	protected DataModel cgh;
+	protected DataModel _model;
 
 	public class DataModel {
 		public string messageID;
@@ -34,14 +34,14 @@ public class DialogPortrait : MonoBehaviour {
 
 	public virtual void Init (DataModel m)
 	{	
-		cgh = m;
-		_tutorialText.text = Singleton<LocalizationManager>.instance.Get(cgh.messageID);
+		_model = m;
+		_tutorialText.text = Singleton<LocalizationManager>.instance.Get(_model.messageID);
 		_buttonText.text = Singleton<LocalizationManager>.instance.Get(nextText);
 		
 		// With no title key the title background is hidden rather than shown empty.
-		if(!string.IsNullOrEmpty(cgh.titleID)){
+		if(!string.IsNullOrEmpty(_model.titleID)){
 			_titleBackground.SetActive(true);
-			_titleText.text = Singleton<LocalizationManager>.instance.Get(cgh.titleID);
+			_titleText.text = Singleton<LocalizationManager>.instance.Get(_model.titleID);
 		}else{
 			_titleBackground.SetActive(false);
 		}
@@ -59,8 +59,8 @@ public class DialogPortrait : MonoBehaviour {
 	private void DestroyInstance ()
 	{
 		// finishCB may be null; the tutorial controller uses it to move on to the next substep.
-		if(cgh.finishCB!=null){
-			cgh.finishCB();
+		if(_model.finishCB!=null){
+			_model.finishCB();
 		}
 		Destroy(gameObject);
 	}

@@ -16,7 +16,7 @@ public class DialogPortraitBig : DialogPortrait {
 	public DataModel model
 	{
 		get {
-			return cgh as DataModel;
+			return _model as DataModel;
 		}
 	}
 	
