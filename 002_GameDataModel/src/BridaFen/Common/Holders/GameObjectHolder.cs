@@ -22,7 +22,7 @@ namespace BridaFen.Common.Holders
 		private List<GameObject> _cloneList;
 		private GameObjectSyncPool _objectPool;
 
-		private Queue<GameObject> _swiftQueue;
+		private Queue<GameObject> _shiftQueue;
 
 		#endregion
 
@@ -33,7 +33,7 @@ namespace BridaFen.Common.Holders
 			_childs = new Dictionary<GameObject, Transform>();
 			_childsList = new List<GameObject>();
 			_cloneList = new List<GameObject>();
-			_swiftQueue = new Queue<GameObject>();
+			_shiftQueue = new Queue<GameObject>();
 		}
 
 		#endregion
@@ -73,8 +73,8 @@ namespace BridaFen.Common.Holders
 			{
 				for (var i = 0; i < positions; i++)
 				{
-					SwiftOriginal(1);
-					SwiftClone(1);
+					ShiftOriginal(1);
+					ShiftClone(1);
 
 					SwapPosition(GetOriginal(0), GetClone(0));
 				}
@@ -84,8 +84,8 @@ namespace BridaFen.Common.Holders
 			{
 				for (int i = 0, count = Mathf.Abs(positions); i < count; i++)
 				{
-					SwiftOriginal(-1);
-					SwiftClone(-1);
+					ShiftOriginal(-1);
+					ShiftClone(-1);
 
 					// Assumes both lists are the same length, as CloneAll produces.
 					SwapPosition(GetOriginal(OriginalCount - 1), GetClone(CloneCount - 1));
@@ -147,20 +147,20 @@ namespace BridaFen.Common.Holders
 		/// and index 2 goes to 0. A diff of -1 gives (3-1+i)%3, and diffs below -Count would give a
 		/// negative index.
 		/// </summary>
-		public void SwiftOriginal(int diff)
+		public void ShiftOriginal(int diff)
 		{
-			_swiftQueue.Clear();
+			_shiftQueue.Clear();
 
 			for (var i = 0; i < _childsList.Count; i++)
 			{
-				_swiftQueue.Enqueue(_childsList[i]);
+				_shiftQueue.Enqueue(_childsList[i]);
 			}
 
 			for (var i = 0; i < _childsList.Count; i++)
 			{
 				var newIndex = ((_childsList.Count + diff) + i) % _childsList.Count;
 
-				_childsList[newIndex] = _swiftQueue.Dequeue();
+				_childsList[newIndex] = _shiftQueue.Dequeue();
 			}
 		}
 
@@ -178,20 +178,20 @@ namespace BridaFen.Common.Holders
 			return _cloneList[index];
 		}
 
-		public void SwiftClone(int diff)
+		public void ShiftClone(int diff)
 		{
-			_swiftQueue.Clear();
+			_shiftQueue.Clear();
 
 			for (var i = 0; i < _cloneList.Count; i++)
 			{
-				_swiftQueue.Enqueue(_cloneList[i]);
+				_shiftQueue.Enqueue(_cloneList[i]);
 			}
 
 			for (var i = 0; i < _cloneList.Count; i++)
 			{
 				var newIndex = ((_cloneList.Count + diff) + i) % _cloneList.Count;
 
-				_cloneList[newIndex] = _swiftQueue.Dequeue();
+				_cloneList[newIndex] = _shiftQueue.Dequeue();
 			}
 		}
 

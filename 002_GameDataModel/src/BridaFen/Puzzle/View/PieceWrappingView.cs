@@ -105,8 +105,8 @@ namespace BridaFen.Puzzle.View
 
 					// deltaX / |deltaX| is the step direction, always +1 or -1 here since deltaX
 					// is non-zero.
-					this._container.SwiftOriginal( deltaX / Mathf.Abs(deltaX) );
-					this._container.SwiftClone( deltaX / Mathf.Abs(deltaX) );
+					this._container.ShiftOriginal( deltaX / Mathf.Abs(deltaX) );
+					this._container.ShiftClone( deltaX / Mathf.Abs(deltaX) );
 				}				
 			}
 			if( deltaY != 0 )
@@ -127,8 +127,8 @@ namespace BridaFen.Puzzle.View
 						this._container.SwapPosition( this._container.GetOriginal(this._container.OriginalCount-1) , this._container.GetClone(this._container.CloneCount-1) );
 					}
 
-					this._container.SwiftOriginal( deltaY / Mathf.Abs(deltaY) );
-					this._container.SwiftClone( deltaY / Mathf.Abs(deltaY) );
+					this._container.ShiftOriginal( deltaY / Mathf.Abs(deltaY) );
+					this._container.ShiftClone( deltaY / Mathf.Abs(deltaY) );
 				}				
 				
 			}
