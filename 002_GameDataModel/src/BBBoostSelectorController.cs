@@ -174,16 +174,16 @@ public class BBBoostSelectorController : AbstractViewController<BBBoostSelectorC
 	public List<GameItemModel> FilterBoosts(List<GameItemModel> boosts) {
 		List<GameItemModel> filtered = new List<GameItemModel>();
 		
-		int minCost = 0;
+		int lastKeptId = 0;
 		foreach(GameItemModel model in boosts) {
 			if(model.Type != (int) ItemType.BOOST) {
 				continue;
 			}
 			
-			int piwCost = model.intId - minCost;
-			if(piwCost >= 10) {
+			int idGap = model.intId - lastKeptId;
+			if(idGap >= 10) {
 				filtered.Add(model);
-				minCost = model.intId;
+				lastKeptId = model.intId;
 			}
 		}
 		
