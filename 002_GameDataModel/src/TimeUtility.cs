@@ -63,7 +63,7 @@ public static class TimeUtility {
         return string.Format(format, date);
     }
 
-    public static long GetTimeAgoString(long timeStampDate) {        
+    public static long GetMillisecondsAgo(long timeStampDate) {        
         long agoMils = ServerTs - timeStampDate;
         return agoMils;
     }
