@@ -88,7 +88,7 @@ public class LocalizationManager : Singleton<LocalizationManager>
             Log.WarningNoTrace(">>>LocalizationManager.Get:: Non Existant Key {0}", key);
             // A missing key is shown as readable words instead of failing, and a warning is
             // logged.
-            return GetSomethingReadable(key);
+            return KeyToReadableText(key);
         }
 
         GameLocalizationModel _localization = GameDataModelController.Localization[key];
@@ -106,7 +106,7 @@ public class LocalizationManager : Singleton<LocalizationManager>
                 break;
             case Language.None:
                 Log.WarningNoTrace(">>>LocalizationManager.Get:: Language.None selected. Cannot lozalize {0}", key);
-                return GetSomethingReadable(key);
+                return KeyToReadableText(key);
         }
 
         // Turns the two-character sequence backslash-n stored in the data into a real line break.
@@ -133,25 +133,25 @@ public class LocalizationManager : Singleton<LocalizationManager>
         // format items.
         return string.Format(ApplyDataContainer(localized), args);
     }
-    string GetSomethingReadable(string data)
+    string KeyToReadableText(string data)
     {
         // Strips "ui_", then splits on underscores and capitalizes each part, joining the parts
         // with spaces.
-        string _somethingReadable = data.Replace("ui_", string.Empty).CameCaseToSnakeCase();
+        string readable = data.Replace("ui_", string.Empty).CameCaseToSnakeCase();
         // Collapses doubled underscores so the split gives fewer empty words.
-        _somethingReadable = _somethingReadable.Replace("__", "_");
-        string[] _names = _somethingReadable.Split('_');
+        readable = readable.Replace("__", "_");
+        string[] words = readable.Split('_');
 
-        _somethingReadable = string.Empty;
-        for (int _i = 0; _i < _names.Length; _i++)
+        readable = string.Empty;
+        for (int i = 0; i < words.Length; i++)
         {
-            _somethingReadable += _names[_i].ToUpperCaseFirst();
-            if (_i + 1 < _names.Length)
+            readable += words[i].ToUpperCaseFirst();
+            if (i + 1 < words.Length)
             {
-                _somethingReadable += " ";
+                readable += " ";
             }
         }
-        return _somethingReadable;
+        return readable;
     }
 
     string CleanString(string raw)
