@@ -137,7 +137,7 @@ public class LocalizationManager : Singleton<LocalizationManager>
     {
         // Strips "ui_", then splits on underscores and capitalizes each part, joining the parts
         // with spaces.
-        string readable = data.Replace("ui_", string.Empty).CameCaseToSnakeCase();
+        string readable = data.Replace("ui_", string.Empty).CamelCaseToSnakeCase();
         // Collapses doubled underscores so the split gives fewer empty words.
         readable = readable.Replace("__", "_");
         string[] words = readable.Split('_');

@@ -8,7 +8,7 @@ public static class StringExtensions
     /// <summary>
     /// "someKeyName" becomes "some_key_name": each capital starts a new lower-case word.
     /// </summary>
-    public static string CameCaseToSnakeCase(this string text)
+    public static string CamelCaseToSnakeCase(this string text)
     {
         StringBuilder snake = new StringBuilder(text.Length + 8);
         for (int i = 0; i < text.Length; i++)
