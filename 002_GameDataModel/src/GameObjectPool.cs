@@ -116,7 +116,7 @@ public class GameObjectPool : MonoBehaviour {
 	}
 
 	private void setDefaultState(GameObject go){
-		gameObject.transform.IamYourFather (go.transform);
+		gameObject.transform.SetAsParentOf (go.transform);
 		go.name = _defaultName;
 		go.SetChildrenActiveRecursively (false);
 		// Runs on every build and every Release. A function set after Init reaches already pooled

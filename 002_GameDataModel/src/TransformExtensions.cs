@@ -15,9 +15,9 @@ public static class TransformExtensions
     /// <summary>
     /// Sets the second transform's parent to the first; the child keeps its world pose.
     /// </summary>
-    public static void IamYourFather(this Transform darth, Transform luke)
+    public static void SetAsParentOf(this Transform parent, Transform child)
     {
-        luke.parent = darth;
+        child.parent = parent;
     }
 
     /// <summary>
