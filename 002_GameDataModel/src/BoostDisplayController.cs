@@ -19,7 +19,7 @@ public class BoostDisplayController : MonoBehaviour
     {
         // boostType is cleared first, so each call shows only the currently selected boosts.
         boostType.Clear();
-        getTheBoostsPleaseOMGWFT();
+        CollectSelectedBoostTypes();
         
 		GameObject newInstance = Instantiate(animationPrefab) as GameObject;
         newInstance.transform.parent = animationContainer.transform;
@@ -39,7 +39,7 @@ public class BoostDisplayController : MonoBehaviour
     /// Adds at most one entry per sub-category, because Find returns only the first matching
     /// selected boost.
     /// </summary>
-    void getTheBoostsPleaseOMGWFT()
+    void CollectSelectedBoostTypes()
     {
     	GameItemModel boost1 = UserProfileManager.instance.UserProfile.userSettings.selectedBoosts.Find(
     		delegate(GameItemModel i) { return i.ItemSubCategory == ItemSubType.POWER; });
