@@ -156,56 +156,56 @@ namespace BridaFen.Puzzle.Controller
 
 			jsonHelper.AddKeyValue("battle_id", UserProfileManager.instance.UserProfile.battleId);
 
-			var obj = "{";
+			var puzzleRounds = "{";
 			for (int i = 0; i < _waveData.Count; i++)
 			{
-				obj += string.Empty + _waveData[i].Count;
+				puzzleRounds += string.Empty + _waveData[i].Count;
 				if (i + 1 < _waveData.Count)
 				{
-					obj += "|";
+					puzzleRounds += "|";
 				}
 			}
-			obj += "}";
-			jsonHelper.AddKeyObject("puzzle_rounds", obj);
+			puzzleRounds += "}";
+			jsonHelper.AddKeyObject("puzzle_rounds", puzzleRounds);
 			
-			var obj1 = "{";
-			var obj2 = "{";
-			var obj3 = "{";
-			var obj4 = "{";
+			var onColorMatches = "{";
+			var offColorMatches = "{";
+			var maxCombos = "{";
+			var remainingMoves = "{";
 			for (int i = 0; i < _waveData.Count; i++)
 			{
 				var round = _waveData[i];
 				for (int j = 0; j < round.Count; j++)
 				{
-					obj1 += string.Empty + round[j].OnColorMatches;
-					obj2 += string.Empty + round[j].OffColorMatches;
-					obj3 += string.Empty + round[j].MaxCombo;
-					obj4 += string.Empty + round[j].RemainingMoves;
+					onColorMatches += string.Empty + round[j].OnColorMatches;
+					offColorMatches += string.Empty + round[j].OffColorMatches;
+					maxCombos += string.Empty + round[j].MaxCombo;
+					remainingMoves += string.Empty + round[j].RemainingMoves;
 					if (j + 1 < round.Count)
 					{
-						obj1 += ",";
-						obj2 += ",";
-						obj3 += ",";
-						obj4 += ",";
+						onColorMatches += ",";
+						offColorMatches += ",";
+						maxCombos += ",";
+						remainingMoves += ",";
 					}
 				}
 				if (i + 1 < _waveData.Count)
 				{
-					obj1 += "|";
-					obj2 += "|";
-					obj3 += "|";
-					obj4 += "|";
+					onColorMatches += "|";
+					offColorMatches += "|";
+					maxCombos += "|";
+					remainingMoves += "|";
 				}
 			}
-			obj1 += "}";
-			obj2 += "}";
-			obj3 += "}";
-			obj4 += "}";
+			onColorMatches += "}";
+			offColorMatches += "}";
+			maxCombos += "}";
+			remainingMoves += "}";
 			
-			jsonHelper.AddKeyObject("num_on_match", obj1);
-			jsonHelper.AddKeyObject("num_off_match", obj2);
-			jsonHelper.AddKeyObject("combo", obj3);
-			jsonHelper.AddKeyObject("remaining_moves", obj4);
+			jsonHelper.AddKeyObject("num_on_match", onColorMatches);
+			jsonHelper.AddKeyObject("num_off_match", offColorMatches);
+			jsonHelper.AddKeyObject("combo", maxCombos);
+			jsonHelper.AddKeyObject("remaining_moves", remainingMoves);
 			
 			Analytics.AnalyticsController.AddEventToQueue("GAME", "PUZZLESTATS", jsonHelper,
 				UserProfileManager.instance.UserProfile.GeneratePlayerStateJSON());
