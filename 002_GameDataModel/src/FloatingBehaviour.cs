@@ -32,17 +32,17 @@ public class FloatingBehaviour : MonoBehaviour
     public void StartFloat()
     {
         Vector3 localPosition = gameObject.transform.localPosition;
-        Vector3 vector = new Vector3(localPosition.x, localPosition.y + distance, localPosition.z);
-        Vector3 vector2 = new Vector3(localPosition.x, localPosition.y - distance, localPosition.z);
+        Vector3 upPosition = new Vector3(localPosition.x, localPosition.y + distance, localPosition.z);
+        Vector3 downPosition = new Vector3(localPosition.x, localPosition.y - distance, localPosition.z);
         // First moves down by distance over half the duration, then hands over to the looping
         // sequence in doFloat.
         Sequence sequence = new Sequence(new SequenceParms().OnComplete(doFloat));
-        sequence.Append(HOTween.To(gameObject.transform, duration * 0.5f, new TweenParms().Prop("localPosition", vector2).Ease(EaseType.Linear)));
+        sequence.Append(HOTween.To(gameObject.transform, duration * 0.5f, new TweenParms().Prop("localPosition", downPosition).Ease(EaseType.Linear)));
         // With Yoyo and -1 loops, the up-then-down pair plays forward and back without end; for
         // example distance 80 swings between y+80 and y-80.
         floating = new Sequence(new SequenceParms().Loops(-1, LoopType.Yoyo));
-        floating.Append(HOTween.To(gameObject.transform, duration, new TweenParms().Prop("localPosition", vector).Ease(EaseType.Linear)));
-        floating.Append(HOTween.To(gameObject.transform, duration, new TweenParms().Prop("localPosition", vector2).Ease(EaseType.Linear)));
+        floating.Append(HOTween.To(gameObject.transform, duration, new TweenParms().Prop("localPosition", upPosition).Ease(EaseType.Linear)));
+        floating.Append(HOTween.To(gameObject.transform, duration, new TweenParms().Prop("localPosition", downPosition).Ease(EaseType.Linear)));
         sequence.Play();
     }
 
