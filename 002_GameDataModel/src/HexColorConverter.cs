@@ -12,17 +12,17 @@ public static class HexColorConverter
     /// </summary>
     public static bool TryParseColor(string stringColor, out Color color)
         {
-        int num;
+        int rgba;
         // Parsing into a signed int still accepts all eight digits, because values with a top bit
         // of FF just come out negative and the shifts below still pull each byte out.
-        if (int.TryParse(stringColor, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out num))
+        if (int.TryParse(stringColor, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out rgba))
             {
             // Red sits in the highest byte, so a six-digit RRGGBB string lands in green, blue and
             // alpha instead.
-            var r = (byte)((num >> 24) & 255);
-            var g = (byte)((num >> 16) & 255);
-            var b = (byte)((num >> 8) & 255);
-            var a = (byte)((num >> 0) & 255);
+            var r = (byte)((rgba >> 24) & 255);
+            var g = (byte)((rgba >> 16) & 255);
+            var b = (byte)((rgba >> 8) & 255);
+            var a = (byte)((rgba >> 0) & 255);
             color = new Color32(r, g, b, a);
             return true;
             }
