@@ -117,8 +117,8 @@ public class UIBar : MonoBehaviour
         _barValue = barValue;
         _lastbarValue = _barValue;
         // Example: value 50 of 100 with a 170 width gives 50*170/100 + 20 = 105.
-        float num = (float)barValue * _totalWidth / (float)_totalBarValue + 20f;
-        _bar.dimensions = new Vector2(num, _bar.dimensions.y);
+        float barWidth = (float)barValue * _totalWidth / (float)_totalBarValue + 20f;
+        _bar.dimensions = new Vector2(barWidth, _bar.dimensions.y);
     }
 
     public void SetBarColor(Color c)
