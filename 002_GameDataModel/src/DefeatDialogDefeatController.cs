@@ -118,12 +118,12 @@ public class DefeatDialogDefeatController : AbstractViewController<DefeatDialogD
 		IList<BaseReward> combinedRewards = BBRewardBundleController.CombineRewards(this.model.discardedRewards);
 		// A displayOrder of 0 means unordered and sorts last: orders 3, 0, 1 come out as 1, 3, 0.
 		IOrderedEnumerable<BaseReward, int> orderedRewards = (combinedRewards == null) ? null : Enumerable.OrderBy<BaseReward, int>(combinedRewards, (BaseReward r) => (r.displayOrder != 0) ? r.displayOrder : int.MaxValue);
-		List<BBRewardController.DataModel> list = new List<BBRewardController.DataModel>((combinedRewards != null) ? Enumerable.Count<BaseReward>(orderedRewards) : 0);
+		List<BBRewardController.DataModel> rewardModels = new List<BBRewardController.DataModel>((combinedRewards != null) ? Enumerable.Count<BaseReward>(orderedRewards) : 0);
 		if (orderedRewards != null)
 		{
-			foreach (BaseReward current in orderedRewards)
+			foreach (BaseReward reward in orderedRewards)
 			{
-				list.Add(BBRewardController.CreateDataModel(current));
+				rewardModels.Add(BBRewardController.CreateDataModel(reward));
 			}
 		}
 		// Every call replaces the bundle's whole list; nothing from earlier calls is kept.
@@ -135,7 +135,7 @@ public class DefeatDialogDefeatController : AbstractViewController<DefeatDialogD
 			}
 			return;
 		}
-		this._rewardBundle.model.rewards = list;
+		this._rewardBundle.model.rewards = rewardModels;
 		this._rewardBundle.UpdateModel(delegate(BBRewardBundleController c)
 		{
 			if (callback != null)
