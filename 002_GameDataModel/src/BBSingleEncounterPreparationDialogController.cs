@@ -127,14 +127,14 @@ public class BBSingleEncounterPreparationDialogController : BBBasePreparationDia
     {
         // Empty boost slots are null and are dropped, so only real item ids are sent to the
         // server.
-        List<string> list = Enumerable.ToList<string>(Enumerable.Select<GameItemModel, string>(Enumerable.Where<GameItemModel>(boosts, (GameItemModel boost) => 
+        List<string> boostIds = Enumerable.ToList<string>(Enumerable.Select<GameItemModel, string>(Enumerable.Where<GameItemModel>(boosts, (GameItemModel boost) => 
         {
             return boost != null;
         }), (GameItemModel boost) => 
         {
             return boost.Id;
         }));
-        Singleton<SessionManager>.instance.BattleArenaStart(this.model.eventPoint.Id, list, delegate(RestResponse r)
+        Singleton<SessionManager>.instance.BattleArenaStart(this.model.eventPoint.Id, boostIds, delegate(RestResponse r)
         {
             if (r.Error == null)
             {
