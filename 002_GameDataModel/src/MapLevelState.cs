@@ -104,8 +104,8 @@ public class MapLevelState
 		{
 			string id = GameDataModelController.Dungeon[eventPointId].NextDungeonId.ToString();
 		
-			var list1 = GameDataModelController.DungeonEvent.GetAllModelsByDungeonID(id);
-			foreach (var model in list1) {
+			var nextDungeonEvents = GameDataModelController.DungeonEvent.GetAllModelsByDungeonID(id);
+			foreach (var model in nextDungeonEvents) {
 				if(model.EventOrder == 1){
 					nextEventPointId = model.Id;
 				}
