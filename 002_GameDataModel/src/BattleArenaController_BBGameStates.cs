@@ -447,34 +447,34 @@ public class BattleArenaController : MapEventPointController
 			{
 				bool hasHappened = TimeUtility.CheckIfEventAlreadyHappened(battleArenaLog.availableAt);
 				float span = TimeUtility.GetSpanToServerInSeconds(battleArenaLog.availableAt);
-				BattleArenaEventStruct bAL;
-				bAL = new BattleArenaEventStruct();
+				BattleArenaEventStruct arenaEvent;
+				arenaEvent = new BattleArenaEventStruct();
 
 				// Abs makes the wait positive whatever the sign of the span, and +1 lands just
 				// after the event. A span of -42.3 gives 43.3.
-				bAL.SecondsToEvent = Mathf.Abs(span) + 1.0f;
-				bAL.Claimed = battleArenaLog.claimed;
-				bAL.Defended = battleArenaLog.defended;
+				arenaEvent.SecondsToEvent = Mathf.Abs(span) + 1.0f;
+				arenaEvent.Claimed = battleArenaLog.claimed;
+				arenaEvent.Defended = battleArenaLog.defended;
 				
 				if(hasHappened)
 				{
-					if (!bAL.Defended)
+					if (!arenaEvent.Defended)
 					{
 						_dungeonState = BattleArenaStates.NOT_OWNED;
 						// With several undefended logs, the last one in iteration order sets the
 						// loss time.
 						_battleArenaLostTime = battleArenaLog.availableAt;
 					}
-					else if (!bAL.Claimed)
+					else if (!arenaEvent.Claimed)
 					{
 						_unclaimedDefenseReward++;
 					}
 					
-					_battleArenaPastHistoryList.Add(bAL);
+					_battleArenaPastHistoryList.Add(arenaEvent);
 				}
 				else
 				{
-					_battleArenaFutureHistoryList.Add(bAL);
+					_battleArenaFutureHistoryList.Add(arenaEvent);
 				}
 			}
 			
