@@ -825,7 +825,7 @@ public class SessionManager : Singleton<SessionManager>
 		RequestBodyHelper body = new RequestBodyHelper ();
 		body.addInt ("music", musicVolume);
 		body.addInt ("sfx", sfxVolume);
-		body.addInt ("lan", (int)language);
+		body.addInt ("lan", language);
 		body.addBoolean ("notf", notifications);
 		body.addBoolean ("renew", autoRenewBoosts);
 
