@@ -169,8 +169,8 @@ public class BBClaimRewardDialogController : DialogController
 		// Recomputed every frame; e.g. 3725 seconds gives 1 hour, 2 minutes, 5 seconds, shown as
 		// 01:02:05.
 		var seconds = TimeUtility.SecondsUntilTomorrow();
-		_hours = Mathf.FloorToInt((float)seconds / (float)3600);
-		_minutes = Mathf.FloorToInt((float)(seconds - (_hours * 3600)) / (float)60);
+		_hours = Mathf.FloorToInt((float)seconds / 3600);
+		_minutes = Mathf.FloorToInt((float)(seconds - (_hours * 3600)) / 60);
 		_seconds = (int)(seconds - (_hours * 3600) - (_minutes * 60));
 		SetTimerText();
 	}
