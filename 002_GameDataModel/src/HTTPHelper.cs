@@ -100,8 +100,7 @@ public class HTTPHelper
         url += prepareGet(data);
         HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
         req.Method = "HEAD";
-        AsyncHTTPRequest pair = new AsyncHTTPRequest(req, null);
-        return pair;
+        return new AsyncHTTPRequest(req, null);
     }
 
     /// <summary>
@@ -332,8 +331,7 @@ public class HTTPHelper
     {
         url += prepareGet(data);
         HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
-        AsyncHTTPRequest pair = new AsyncHTTPRequest(req, null);
-        return pair;
+        return new AsyncHTTPRequest(req, null);
     }
 
     
