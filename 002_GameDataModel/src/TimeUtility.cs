@@ -70,8 +70,7 @@ public static class TimeUtility {
 
     public static long GetDeltaInSeconds(long t1) {
         // Positive while t1 (ms) is still ahead; partial seconds are dropped toward zero.
-        long delta = (t1 - ServerTs) / 1000;
-        return delta;
+        return (t1 - ServerTs) / 1000;
     }
 
     public static long StringDateToTimeStamp(string stringDate) {
