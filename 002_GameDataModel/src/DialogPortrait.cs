@@ -27,8 +27,7 @@ public class DialogPortrait : MonoBehaviour {
 	}
 
 	public DataModel CreateDataModel(string messageid, string title, Action finishCallback){
-		DataModel dm = new DataModel(){ messageID = messageid, titleID = title, finishCB = finishCallback};
-		return dm;
+		return new DataModel(){ messageID = messageid, titleID = title, finishCB = finishCallback};
 	}
 
 
