@@ -21,8 +21,7 @@ public class DialogPortraitBig : DialogPortrait {
 	}
 	
 	public DataModel CreateDataModel(string messageid, string image, string title, Action finishCallback=null){
-		DataModel dm = new DataModel(){ messageID = messageid, titleID = title, imageUrl = image, finishCB = finishCallback};
-		return dm;
+		return new DataModel(){ messageID = messageid, titleID = title, imageUrl = image, finishCB = finishCallback};
 	}
 
 
