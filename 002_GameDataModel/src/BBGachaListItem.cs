@@ -271,9 +271,7 @@ public class BBGachaListItem : AbstractViewController<BBGachaListItem.DataModel>
         GameItemModel itemModel = GameDataModelController.Item.GetModel(GameDataModelController.Constant.GachaKey);
 
         // ガチャキーの所持数を取得する
-        int userKeyNum = (itemModel != null) ? Singleton<UserProfileManager>.instance.UserProfile.GetItemQuantity(itemModel.Id) : 0;
-        
-        return userKeyNum;
+        return (itemModel != null) ? Singleton<UserProfileManager>.instance.UserProfile.GetItemQuantity(itemModel.Id) : 0;
     }
 
     public class DataModel : ViewModel
