@@ -617,8 +617,7 @@ public class BBGachaPrisonScene : DialogController {
         }
         // Returns 0 if the key item is not defined, so purchases fall back to gold.
         GameItemModel gachaKeyItemModel = GameDataModelController.Item.GetModel(GameDataModelController.Constant.GachaKey);
-        int keyQuantity = gachaKeyItemModel != null ? model.profile.GetItemQuantity(gachaKeyItemModel.Id) : 0;
-        return keyQuantity;
+        return gachaKeyItemModel != null ? model.profile.GetItemQuantity(gachaKeyItemModel.Id) : 0;
     }
 
     private void UpdateCostButtons(BBGachaListItem.DataModel selectedGacha)
