@@ -178,8 +178,7 @@ public class BuffSkillEffect : SkillEffect {
 
 		// Effects count as equivalent when both the stat and the direction match; opposite
 		// directions on the same stat count as counters.
-		var b = (sign == o.sign && statType == o.statType);
-		return b;
+		return (sign == o.sign && statType == o.statType);
 	}
 
 	public override bool IsCounter(SkillEffect other) {
