@@ -115,8 +115,7 @@ public class BBStoreItemController : AbstractViewController<BBStoreItemControlle
     public static DataModel CreateDataModel (ItemData storeItem)
     {
         GameMobageGemStoreModel style = GameDataModelController.MobageGemStore.GetModel(storeItem.sku);
-        DataModel model = CreateDataModel(style.Name, CurrencyType.MONEY, (float)storeItem.price, style.Img, style.Badge, style.Deal, style.DisplayOrder, storeItem.value, ItemType.Gems, style.Style, storeItem, storeItem.displayPrice);
-        return model;
+        return CreateDataModel(style.Name, CurrencyType.MONEY, (float)storeItem.price, style.Img, style.Badge, style.Deal, style.DisplayOrder, storeItem.value, ItemType.Gems, style.Style, storeItem, storeItem.displayPrice);
     }
     
     /// <summary>
@@ -124,8 +123,7 @@ public class BBStoreItemController : AbstractViewController<BBStoreItemControlle
     /// </summary>
     public static DataModel CreateDataModel (GameInGameGemStoreModel storeItem)
     {
-        DataModel model = CreateDataModel(storeItem.Name, CurrencyType.GEMS, (float)storeItem.GemCost, storeItem.Img, storeItem.Badge, storeItem.Deal, storeItem.DisplayOrder, storeItem.ObjectAmount, ItemType.Gold, storeItem.Style, storeItem);
-        return model;
+        return CreateDataModel(storeItem.Name, CurrencyType.GEMS, (float)storeItem.GemCost, storeItem.Img, storeItem.Badge, storeItem.Deal, storeItem.DisplayOrder, storeItem.ObjectAmount, ItemType.Gold, storeItem.Style, storeItem);
     }
 
     public new DataModel model { get { return base.model; } }
