@@ -643,9 +643,7 @@ public class UnitController : MonoBehaviour
 		
 		_shieldManager.CheckDamage(dmgArray, _allDamageTypes);
 		
-		var totalDmg = dmgArray.Sum();
-
-		return totalDmg;
+		return dmgArray.Sum();
 	}
 
 	public bool CheckKill (SkillEffect effect)
