@@ -105,9 +105,7 @@ public class SpriteRemoteTextureCache : HeavySingleton<SpriteRemoteTextureCache>
         //Extrude - We need to wait until unity update this!
         Sprite sprite = Sprite.Create(req.texture, req.rect, req.pivot, req.pixelsPerUnit, req.extrude, req.meshType, req.border);
 #pragma warning restore
-        SpriteRemoteTextureCacheItem item = new SpriteRemoteTextureCacheItem(req.GetKey(), sprite);
-
-        return item;
+        return new SpriteRemoteTextureCacheItem(req.GetKey(), sprite);
     }
 
     private GameObject generateSpriteFromCache(string key)
