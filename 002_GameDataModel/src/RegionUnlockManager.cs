@@ -19,8 +19,7 @@ public class RegionUnlockManager : MonoBehaviour
 
             if (parentDungeonID > 0) {
                 int zoneID = GameDataModelController.EventPoint[parentDungeonID].ZoneId;
-                int regionID = GameDataModelController.Zone[zoneID].RegionId;
-                return regionID;
+                return GameDataModelController.Zone[zoneID].RegionId;
             }
             else {
                 return int.Parse(UserProfileManager.instance.UserProfile.mapLevelState.regionId);
