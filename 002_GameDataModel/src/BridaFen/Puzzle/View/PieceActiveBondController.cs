@@ -28,8 +28,7 @@ namespace BridaFen.Puzzle.View
 			/// </summary>
 			public override bool Equals (object obj)
 			{
-				PieceActiveModelPair mpObj;
-				mpObj = (PieceActiveModelPair)obj;
+				PieceActiveModelPair mpObj = (PieceActiveModelPair)obj;
 				if( ModelA == mpObj.ModelA
 				&&  ModelB == mpObj.ModelB )
 				{
