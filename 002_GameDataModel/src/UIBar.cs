@@ -20,8 +20,8 @@ public class UIBar : MonoBehaviour
     private int _lastbarValue = -1;
     private int _totalBarValue = 100;
     /// <summary>
-    /// These constants are not used below; Delta, Min and SetupBar write 10 and 20 directly, so
-    /// changes have to be made in every place.
+    /// The margin and the minimum width. Delta and Min return these constants, and SetupBar uses
+    /// them, so a change here applies in every place.
     /// </summary>
     private const int _delta = 10;
     private const int _min = 20;
@@ -42,7 +42,7 @@ public class UIBar : MonoBehaviour
     {
         get
         {
-            return 10;
+            return _delta;
         }
     }
 
@@ -50,7 +50,7 @@ public class UIBar : MonoBehaviour
     {
         get
         {
-            return 20;
+            return _min;
         }
     }
 
@@ -74,13 +74,13 @@ public class UIBar : MonoBehaviour
 
     public void SetupBar()
     {
-        _bar.dimensions = new Vector2(_barContainer.dimensions.x - 10f, _bar.dimensions.y);
+        _bar.dimensions = new Vector2(_barContainer.dimensions.x - _delta, _bar.dimensions.y);
         // Moves the bar left by half its width, so it grows from the left edge; calling this again
         // moves it again.
-        _bar.transform.localPosition = _bar.transform.localPosition + new Vector3(-(_barContainer.dimensions.x - 10f) / 2f, 0f, 0f);
+        _bar.transform.localPosition = _bar.transform.localPosition + new Vector3(-(_barContainer.dimensions.x - _delta) / 2f, 0f, 0f);
         // Example: a 200-wide container gives 200 - 10 - 20 = 170 of usable width on top of the 20
         // minimum.
-        _totalWidth = _barContainer.dimensions.x - 10f - 20f;
+        _totalWidth = _barContainer.dimensions.x - _delta - _min;
     }
 
     public void EnableGlow(bool enable)
