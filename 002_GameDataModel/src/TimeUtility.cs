@@ -64,8 +64,7 @@ public static class TimeUtility {
     }
 
     public static long GetMillisecondsAgo(long timeStampDate) {        
-        long agoMils = ServerTs - timeStampDate;
-        return agoMils;
+        return ServerTs - timeStampDate;
     }
 
     public static long GetDeltaInSeconds(long t1) {

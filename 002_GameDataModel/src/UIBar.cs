@@ -117,7 +117,7 @@ public class UIBar : MonoBehaviour
         _barValue = barValue;
         _lastbarValue = _barValue;
         // Example: value 50 of 100 with a 170 width gives 50*170/100 + 20 = 105.
-        float barWidth = (float)barValue * _totalWidth / (float)_totalBarValue + 20f;
+        float barWidth = barValue * _totalWidth / _totalBarValue + _min;
         _bar.dimensions = new Vector2(barWidth, _bar.dimensions.y);
     }
 
