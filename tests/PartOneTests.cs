@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Game.Tests
 {
-    // 001_part's TestInJsScript runs SomeTestsInJsScripts through the runner at Start.
+    // The first part's TestInJsScript runs SomeTestsInJsScripts through the runner at Start.
     public class PartOneTests
     {
         [SetUp]
