@@ -685,8 +685,8 @@ public class TutorialMainController : HeavySingleton<TutorialMainController>
           TutorialStep target = tutorialSteps[key];
           if(target.Contains(userEventType))
           {
-            // Targets already complete in memory are left alone.
-            if(target.Progress(userEventType) == target.Total(userEventType))
+            // Targets already complete in memory, or finished with the source's set, are left alone.
+            if(target.Progress(userEventType) == target.Total(userEventType) || target.Model.SetId == source.Model.SetId)
               continue;
             if(target.Progress(userEventType) < source.Total(userEventType))
             {
