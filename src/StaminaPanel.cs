@@ -25,6 +25,7 @@ public class StaminaPanel : MonoBehaviour
     private string _timeText;
 
     private bool init = false;
+    private UserProfile observedProfile;
 
     public void StartTrackingStamina()
     {
@@ -32,8 +33,9 @@ public class StaminaPanel : MonoBehaviour
         UpdateBarsInit();
         // Later changes come through the profile event; the initial values are drawn by
         // UpdateBarsInit just above.
-        UserProfileManager.instance.UserProfile.notifyStaminaChange -= UpdateBars;
-        UserProfileManager.instance.UserProfile.notifyStaminaChange += UpdateBars;
+        observedProfile = UserProfileManager.instance.UserProfile;
+        observedProfile.notifyStaminaChange -= UpdateBars;
+        observedProfile.notifyStaminaChange += UpdateBars;
     }
 
     void Update ()
@@ -46,9 +48,9 @@ public class StaminaPanel : MonoBehaviour
 
     void OnDestroy ()
     {
-        if (init && UserProfileManager.instance != null && UserProfileManager.instance.UserProfile != null)
+        if (observedProfile != null)
         {
-            UserProfileManager.instance.UserProfile.notifyStaminaChange -= UpdateBars;
+            observedProfile.notifyStaminaChange -= UpdateBars;
         }
     }
 
