@@ -61,10 +61,10 @@ namespace GameDataModel.Models
 				{
 					_skillEffects = new List<GameSkillEffectModel>();
 					// The effects field is expected to hold a JSON array of integer effect ids;
-					// the empty-string default is not parsed, and then the list stays empty when
-					// the field is absent.
-					var tagIdsParsed = string.IsNullOrEmpty(_skillEffectsList) ? null : JsonMapper.ToObject(_skillEffectsList);
-					for (int i = 0; tagIdsParsed != null && i < tagIdsParsed.Count; ++i)
+					// the empty-string default is read as an empty array, so the list stays empty
+					// when the field is absent.
+					var tagIdsParsed = JsonMapper.ToObject(string.IsNullOrEmpty(_skillEffectsList) ? "[]" : _skillEffectsList);
+					for (int i = 0; i < tagIdsParsed.Count; ++i)
 					{
 						// Each id must exist in the skill effect table, since the indexer is used
 						// directly with no existence check.
