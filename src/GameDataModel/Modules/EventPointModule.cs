@@ -61,17 +61,16 @@ public class EventPointModule : DataModuleController<GameEventPointModel, MetaEv
 		if (!zoneEventPoints.ContainsKey(zone))
 		{
 			List<GameEventPointModel> list = GetAllModels();
-			List<GameEventPointModel> zoneList = new List<GameEventPointModel>();
+			zoneEventPoints.Add(zone, new List<GameEventPointModel>());
 			for (int i = 0; i < list.Count; i++)
 			{
 				// The zone id is compared in its string form, so the caller must pass exactly that
 				// text.
 				if (list[i].ZoneId.ToString() == zone)
 				{
-					zoneList.Add(list[i]);
+					zoneEventPoints[zone].Add(list[i]);
 				}
 			}
-			zoneEventPoints[zone] = zoneList;
 		}
 		return zoneEventPoints[zone];
 	}
