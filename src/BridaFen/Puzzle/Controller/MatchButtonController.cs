@@ -28,7 +28,22 @@ namespace BridaFen.Puzzle.Controller
 
 		private void OnEnable()
 		{
-			if (!_registered && _token != null && _token.State == TurnState.Active)
+			if (_token != null && _token.State == TurnState.Active)
+			{
+				registerTouches();
+			}
+		}
+
+		private void OnDisable()
+		{
+			unregisterTouches();
+		}
+
+		// The flag keeps the touch handlers from being added twice when the token goes Active
+		// repeatedly.
+		private void registerTouches()
+		{
+			if (!_registered)
 			{
 				TouchInputManager.instance.onFirstTouch += onFirstTouch;
 				TouchInputManager.instance.onTouchEnd += onTouchEnd;
@@ -36,7 +51,7 @@ namespace BridaFen.Puzzle.Controller
 			}
 		}
 
-		private void OnDisable()
+		private void unregisterTouches()
 		{
 			if (_registered)
 			{
@@ -116,25 +131,16 @@ namespace BridaFen.Puzzle.Controller
 			{
 				_button.gameObject.SetActive(true);
 				enableButton(true);
-				// The flag keeps the touch handlers from being added twice when the token goes
-				// Active repeatedly.
-				if (!_registered && isActiveAndEnabled)
+				if (isActiveAndEnabled)
 				{
-					TouchInputManager.instance.onFirstTouch += onFirstTouch;
-					TouchInputManager.instance.onTouchEnd += onTouchEnd;
-					_registered = true;
+					registerTouches();
 				}
 			}
 			else
 			{
 				enableButton(false);
 				_button.gameObject.SetActive(false);
-				if (_registered)
-				{
-					TouchInputManager.instance.onFirstTouch -= onFirstTouch;
-					TouchInputManager.instance.onTouchEnd -= onTouchEnd;
-					_registered = false;
-				}
+				unregisterTouches();
 			}
 		}
 
