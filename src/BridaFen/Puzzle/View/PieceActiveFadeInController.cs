@@ -109,13 +109,18 @@ namespace BridaFen.Puzzle.View
 			doFadeIn();
 		}
 		
-		private void doFadeIn()
+		private void killCurrentTween()
 		{
 			if(_currentTween != null)
 			{
 				_currentTween.Kill();
 				_currentTween = null;
 			}
+		}
+		
+		private void doFadeIn()
+		{
+			killCurrentTween();
 			
 			// Snaps to the origin values first so the tween always starts from the same pose.
 			localScale = _originScale;
@@ -136,11 +141,7 @@ namespace BridaFen.Puzzle.View
 		
 		private void onShowComplete()
 		{
-			if(_currentTween != null)
-			{
-				_currentTween.Kill();
-				_currentTween = null;
-			}
+			killCurrentTween();
 			
 			_player.Stop();
 			_player.gameObject.SetActive(false);
@@ -164,11 +165,7 @@ namespace BridaFen.Puzzle.View
 			_isVisible = false;
 			_hideCallback = callback;
 			
-			if(_currentTween != null)
-			{
-				_currentTween.Kill();
-				_currentTween = null;
-			}
+			killCurrentTween();
 			
 			localScale = _targetScale;
 			localRotation = _targetRotation;
@@ -188,11 +185,7 @@ namespace BridaFen.Puzzle.View
 		
 		private void onHideComplete()
 		{
-			if(_currentTween != null)
-			{
-				_currentTween.Kill();
-				_currentTween = null;
-			}
+			killCurrentTween();
 			
 			_player.Stop();
 			_player.gameObject.SetActive(false);
