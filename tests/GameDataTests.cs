@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using GameDataModel;
 using GameDataModel.EnumTypes;
 using GameDataModel.Models;
@@ -14,10 +15,17 @@ namespace Game.Tests
     // on the frame loop and answer from it; server data is saved and read back on the next start.
     public class GameDataTests
     {
-        // Server data in which one character record has id 0 and one cannot be built (it has no id).
-        const string DataWithOddRecords =
-            "{\"version\": \"1\", \"date\": \"0\"," +
-            " \"character\": {\"data\": {\"0\": {\"id\": 0, \"kn\": \"char_zero\"}, \"7\": {\"id\": 7}, \"9\": {\"kn\": \"char_nine\"}}}}";
+        // Server data in which one character record has id 0 and one cannot be built (it has no id);
+        // the other collections are the bootstrap's.
+        static string DataWithOddRecords
+        {
+            get
+            {
+                JsonObject data = JsonNode.Parse(BootstrapText).AsObject();
+                data["character"] = JsonNode.Parse("{\"data\": {\"0\": {\"id\": 0, \"kn\": \"char_zero\"}, \"7\": {\"id\": 7}, \"9\": {\"kn\": \"char_nine\"}}}");
+                return data.ToJsonString();
+            }
+        }
 
         string dataPath;
 
@@ -111,6 +119,8 @@ namespace Game.Tests
                 .Replace("{\"id\": \"stamina_recovery_time\", \"v\": 1, \"t\": 1, \"vl\": \"5\"}", "{\"id\": \"stamina_recovery_time\", \"v\": 1, \"t\": 1, \"vl\": \"7\"}");
             LoadMetadataByFrames();
 
+            // Server data that lacks a collection the game reads is refused.
+            Assert.That(GameDataModelController.SetMetadata(serverData.Replace("\"skill\":", "\"skills\":")), Is.False);
             Assert.That(GameDataModelController.SetMetadata(serverData), Is.True);
             GameDataModelController.SaveData();
             bool written = false;

@@ -848,10 +848,8 @@ namespace GameDataModel
 		//-------------------------------------------------------------------------------
 		private static bool checkCollectionStructure (MetaBaseDefinition metaModel, InterfaceJson dataStructure)
 		{
-			// The detailed check's result is only computed here; this overload always returns
-			// true, so callers never stop on structure.
 			bool rslt = checkCollectionStructure (metaModel.CollectionName, dataStructure);
-			return true;
+			return rslt;
 		}
 		
 		//-------------------------------------------------------------------------------
