@@ -75,15 +75,19 @@ public class UnitSkillEffectManager : MonoBehaviour {
             } while (!removedDone);
 
             // If a same-type effect remaining in the list ranks at or above the new item, the
-            // discard visual plays. The item is still applied afterwards.
+            // discard visual plays and the item is not applied.
+            bool discarded = false;
             foreach (var equivEffect in _effects.Where(e => item.IsEquivalent(e))) {
                 if (item.CompareTo(equivEffect) <= 0) {
                     yield return StartCoroutine(DiscardSkillEffectCoroutine(item));
+                    discarded = true;
                     break;
                 }
             }
 
-            yield return StartCoroutine(ApplySkillEffectCoroutine(item));
+            if (!discarded) {
+                yield return StartCoroutine(ApplySkillEffectCoroutine(item));
+            }
         }
 
         if (callback != null) {

@@ -113,11 +113,50 @@ namespace Game.Tests
         [Test]
         public void APowerBuffRaisesThePowerOfItsTargetByHalfThePowerOfItsCaster()
         {
-            Battle battle = Ready(new[] { Character(2, 100, 40, 30), Character(1, 100, 30, 30) }, new[] { Character(4, 100, 20, 10) });
+            Battle battle = Ready(new[] { Character(2, 100, 40, 30), Character(1, 100, 30, 30), Character(3, 100, 20, 30) }, new[] { Character(4, 100, 20, 10) });
 
             Receive(battle.Player.units[1], battle.Player.units[0], 6);
 
             Assert.That(battle.Player.units[1].model.CurrentPower, Is.EqualTo(50));
+
+            // The weaker buff of another caster is discarded beside it.
+            Receive(battle.Player.units[1], battle.Player.units[2], 6);
+            Assert.That(battle.Player.units[1].model.CurrentPower, Is.EqualTo(50));
+        }
+
+        [Test]
+        public void TheSkillIconsMachineStartsInTheStateItIsGivenAndPlaysEachTransitionOnce()
+        {
+            Battle battle = Ready(new[] { Character(1, 100, 40, 30) }, new[] { Character(4, 100, 20, 10) });
+            SkillViewController skill = battle.Player.units[0].GetComponentInChildren<SkillViewController>();
+
+            // The skill counter's enter and exit transitions take half a second each.
+            GameObject flip = new GameObject("flip");
+            flip.AddComponent<Animation>().AddClip(new AnimationClip { length = 0.5f }, "flip");
+            GenericUnityAnimationPlayer player = flip.AddComponent<GenericUnityAnimationPlayer>();
+            player.AddAnimation("flip", false);
+            var transitions = new SkillViewState.TransitionAnimator
+            {
+                animationPlayer = player,
+                enterTransitions = new[] { new SkillViewState.EnterTransition { animation = "flip" } },
+                exitTransitions = new[] { new SkillViewState.ExitTransition { animation = "flip" } },
+            };
+            transitions.Initialize();
+            Boot.Set(skill.GetComponentsInChildren<SkillViewSkillCounterState>(true).Single(), "_transitionAnimator", transitions);
+            float start = Time.time;
+            Wait(cb => skill.GoToSkillCounter(cb));
+            Wait(cb => skill.GoToRarity(cb));
+            Assert.That(Time.time - start, Is.LessThan(1.5f));
+
+            // A machine initialized with a state is in it once initialized.
+            GameObject icon = new GameObject("icon");
+            icon.SetActive(false);
+            SkillViewStateMachine machine = icon.AddComponent<SkillViewStateMachine>();
+            SkillViewHiddenState hidden = State<SkillViewHiddenState>(icon, skill);
+            Boot.Set(machine, "_states", new SkillViewState[] { hidden, State<SkillViewRarityState>(icon, skill) });
+            icon.SetActive(true);
+            Wait(cb => machine.Initialize(hidden, cb));
+            Assert.That(machine.state, Is.EqualTo(hidden));
         }
 
         [Test]
