@@ -30,7 +30,9 @@ public class SkillViewSkillCounterState : SkillViewState
 		// Subscribes only after the enter transition so no updates arrive mid-animation.
 		this.PlayEnterTransition(from, () => {
 			this.controller.model.Subscribe(OnNotification);
-			base.EnterPrimitive(from, callback);
+			if (callback != null) {
+				callback(null);
+			}
 		});
 	}
 
@@ -39,7 +41,9 @@ public class SkillViewSkillCounterState : SkillViewState
 		// Unsubscribes before the exit transition so late notifications cannot re-enter states.
 		this.controller.model.Unsubscribe(OnNotification);
 		this.PlayExitTransition(to, () => {
-			base.ExitPrimitive(to, callback);
+			if (callback != null) {
+				callback(null);
+			}
 		});
 	}
 	

@@ -25,7 +25,9 @@ public class SkillViewSkillReadyState : SkillViewState
 	{
 		this.controller.model.Unsubscribe(OnNotification);
 		this.PlayExitTransition(to, () => {
-			base.ExitPrimitive(to, callback);
+			if (callback != null) {
+				callback(null);
+			}
 		});
 	}
 	
