@@ -142,9 +142,9 @@ namespace BridaFen.FiniteStateMachine
 			Action<T> sharedTickAction,
 			Action<Exception> callback = null)
 		{
-			StateModel state;
-			// default(T) is allowed as the initial value even though it is never looked up.
-			// Initialize does not enter initialState; it only checks it.
+			StateModel state = null;
+			// default(T) is allowed as the initial value even though it is never looked up; any
+			// other initial state is entered once the machine is initialized.
 			if(!EqualityComparer<T>.Default.Equals(default(T), initialState) && !_states.TryGetValue(initialState, out state)) { 
 				Debug.LogError("Initial state state " + GetStateName(initialState) + " not found!", gameObject);
 				if(callback != null) callback(new Exception("Initial state state " + GetStateName(initialState) + " not found!"));
@@ -161,6 +161,10 @@ namespace BridaFen.FiniteStateMachine
 				if(e == null) {
 					initialized = true;
 					_processing = false;
+					if(state != null) {
+						GoTo(initialState, callback);
+						return;
+					}
 				}
 				if(callback != null) callback(e);
 			});
