@@ -238,12 +238,12 @@ public class HTTPHelper
         AsyncHTTPRequest pair = (AsyncHTTPRequest)asynchronousResult.AsyncState;
         HttpWebRequest  req = pair.httpreq;
         byte[] paramsb = pair.postData;
-        // 
-        Stream stream = req.EndGetRequestStream(asynchronousResult);
-        stream.Write(paramsb, 0, paramsb.Length);
-        stream.Close();
         try
         {
+            // 
+            Stream stream = req.EndGetRequestStream(asynchronousResult);
+            stream.Write(paramsb, 0, paramsb.Length);
+            stream.Close();
             // this will block the calling thread waiting for response
             HttpWebResponse response = (HttpWebResponse)req.GetResponse();
             ProcessRequest(response, pair.Callback);
