@@ -347,15 +347,13 @@ namespace Tutorial
                 }
             }
 
-            // Pause happens before the Started check, so a step already Started still pauses but
-            // pushes no dialog and so has no OnHide to unpause.
-            HeavySingleton<BBFrontend>.instance.hud.pauseController.Pause();
-
             if (TutorialMainController.StepState(_currentData.Step1) >= TutorialStepState.Started)
             {
                 return;
             }
 
+            // The game pauses only when a dialog is pushed, whose OnHide unpauses it.
+            HeavySingleton<BBFrontend>.instance.hud.pauseController.Pause();
             TutorialMainController.SetStepState(_currentData.Step1, TutorialStepState.Started);
             TutorialDialogController.DataModel model1 = TutorialDialogController.CreateDataModel(_currentData.Step1, null, null);
             model1._camera = _mapCamera;
