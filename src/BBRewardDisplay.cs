@@ -19,8 +19,8 @@ public class BBRewardDisplay : MonoBehaviour
         {(int)BundleRewardType.CHARACTER, "Asset_Map_TapReward_Character"},
         {(int)BundleRewardType.GOLD, "Asset_Map_TapReward_Coin"},
         {(int)BundleRewardType.GEMS, "Asset_Map_TapReward_Gem"},
-        {(int)BundleRewardType.POOL, "Asset_Map_TapReward_XP"},
-        {(int)BundleRewardType.XP, "Asset_Map_TapReward_Pool"},
+        {(int)BundleRewardType.POOL, "Asset_Map_TapReward_Pool"},
+        {(int)BundleRewardType.XP, "Asset_Map_TapReward_XP"},
     };
 
     /// <summary>

@@ -170,6 +170,73 @@ namespace Game.Tests
         }
 
         [Test]
+        public void TheRewardIconsMatchTheirRewardsAndTheSwapPanelShowsACharacterOnceOneIsSet()
+        {
+            var icon = new GameObject("Reward");
+            icon.AddComponent<tk2dSprite>();
+            var reward = icon.AddComponent<BBRewardDisplay>();
+            reward.SetIcon(BundleRewardType.XP);
+            Assert.That(icon.GetComponent<tk2dSprite>().GetCurrentSpriteDef().name, Is.EqualTo("Asset_Map_TapReward_XP"));
+            reward.SetIcon(BundleRewardType.POOL);
+            Assert.That(icon.GetComponent<tk2dSprite>().GetCurrentSpriteDef().name, Is.EqualTo("Asset_Map_TapReward_Pool"));
+
+            // A swap panel shown with no character shows the instructions; its update with one shows
+            // the details.
+            var panel = new GameObject("SwapInfo");
+            panel.SetActive(false);
+            var swap = panel.AddComponent<BBSwapCharacterInfoPanelController>();
+            var infos = BattleTests.Child<BBCharacterInfoController>(panel, "Infos");
+            var instructions = BattleTests.Child<BBSwapInstructionPanelController>(panel, "Instructions");
+            Boot.Set(swap, "_infos", infos);
+            Boot.Set(swap, "_instructions", instructions);
+            panel.SetActive(true);
+            bool ready = false;
+            swap.Initialize(BBSwapCharacterInfoPanelController.CreateDataModel(Profile), c => ready = true);
+            Until(() => ready);
+            swap.Show(null);
+            Until(() => instructions.state == ViewState.Shown);
+
+            swap.model.character = Profile.characterInventory.Values.Single();
+            swap.UpdateModel();
+            Assert.That(Engine.StepUntil(() => infos.state == ViewState.Shown, 5f), Is.True);
+            Assert.That(instructions.state, Is.EqualTo(ViewState.Hidden));
+        }
+
+        [Test]
+        public void AnAsyncButtonReleasedBeforeItsPressWorkEndsRegainsItsSizeAndChainedOrReplayedFadesShow()
+        {
+            // An async button whose press starts work that ends after the release.
+            var go = new GameObject("Button");
+            go.AddComponent<tk2dUIItem>();
+            var button = go.AddComponent<BBButton>();
+            button.async = true;
+            Action pressDone = null;
+            button.downAsyncAction = (b, done) => pressDone = done;
+            go.GetComponent<tk2dUIItem>().SimulateClick();
+            pressDone();
+            Engine.Step(0.1f);
+            Assert.That(go.transform.localScale, Is.EqualTo(Vector3.one));
+
+            // A fade out whose end fades the sprite back in.
+            var sprite = new GameObject("Fade").AddComponent<tk2dSprite>();
+            var fade = sprite.gameObject.AddComponent<BBFade>();
+            Boot.Set(fade, "_sprite", sprite);
+            Boot.Set(fade, "_animation", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)));
+            Boot.Set(fade, "_animationTime", 0.5f);
+            fade.FadeOut(() => fade.FadeIn());
+            Engine.StepUntil(() => false, 2f);
+            Assert.That(sprite.color.a, Is.EqualTo(1f));
+
+            // A text that vanished shows again when it vanishes a second time.
+            var text = new GameObject("Vanish").AddComponent<tk2dTextMesh>();
+            var vanish = text.gameObject.AddComponent<VanishUpHA>();
+            Assert.That(Engine.StepUntil(() => text.color.a == 0f && !vanish.isPlaying, 5f), Is.True);
+            vanish.PlayAnimation();
+            Engine.StepUntil(() => false, 0.2f);
+            Assert.That(text.color.a, Is.GreaterThan(0.5f));
+        }
+
+        [Test]
         public void ATutorialStepIsRaisedOnItsUserActionAndFinishedStepsStayFinishedAtTheNextLogin()
         {
             var raised = new List<TutorialStepType>();
