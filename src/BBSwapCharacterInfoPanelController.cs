@@ -110,11 +110,10 @@ public class BBSwapCharacterInfoPanelController : AbstractViewController<BBSwapC
             _infos.model.versusCharacter = model.versusCharacter;
             _infos.UpdateModel(delegate(BBCharacterInfoController c)
             {
-                // The tab switch to details happens only when a callback was given.
+                _tabController.currentPanel = _infos;
+
                 if (callback != null)
                 {
-                    _tabController.currentPanel = _infos;
-
                     callback(this);
                 }
             });
