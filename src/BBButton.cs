@@ -312,6 +312,9 @@ public class BBButton : MonoBehaviour, IInputHandler
 			yield return null;
 		}
 		
+		// A press released while the call was running could not restore its scale, so it is
+		// restored here.
+		_layout.localScale = _defaultScale;
 		if(callback != null) callback(this);
 	}
 	
