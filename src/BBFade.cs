@@ -36,13 +36,13 @@ public class BBFade : MonoBehaviour
 
 	void Update()
 	{
-		// Once the duration has elapsed, the end opacity is set exactly, the callback runs once,
-		// and the component disables itself so Update stops.
+		// Once the duration has elapsed, the end opacity is set exactly, the component disables
+		// itself so Update stops, and the callback runs once; a fade it chains enables it again.
 		if (Time.time - _startTime >= _animationTime)
 		{
 			_sprite.color = new Color(_sprite.color.r, _sprite.color.g, _sprite.color.b, _endOpacity);
-			if (doneCallback != null) doneCallback();
 			enabled = false;
+			if (doneCallback != null) doneCallback();
 			return;
 		}
 		
