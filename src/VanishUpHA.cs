@@ -13,6 +13,7 @@ public class VanishUpHA : BaseHotweenAnimation
 	protected float deltaY = 100;
 
 	protected Color vanishColor;
+	protected Color textColor;
 
 	private void Awake()
 	{
@@ -26,7 +27,8 @@ public class VanishUpHA : BaseHotweenAnimation
 
 		if (text == null)
 			text = l_text;
-		// Keeps the text's starting RGB so that only alpha goes to zero.
+		// Keeps the text's starting colour, restored at each play, so that only alpha goes to zero.
+		textColor = TextColor;
 		vanishColor = new Color(TextColor.r, TextColor.g, TextColor.b, 0f);
 	}
 
@@ -43,6 +45,7 @@ public class VanishUpHA : BaseHotweenAnimation
 		// Relative to the current position, so each play starts from wherever the last one ended.
 		float positionY = localPosition.y + deltaY;
 		float positionZ = localPosition.z;
+		TextColor = textColor;
 		yield return CommonWaitForSeconds.waitZero;
 
 		tParams.Prop("localPosition", new Vector3(positionX, positionY, positionZ));
